@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to MenuButton.
+/// </summary>
+public class ColoredMenuButton : MenuButton    
+{
+}

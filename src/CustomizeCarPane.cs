@@ -1,0 +1,125 @@
+using UnityEngine;
+
+/// <summary>
+/// Customization screen; it always opens in paint and decals mode.
+/// </summary>
+public class CustomizeCarPane : Pane
+{
+	public GameObject mainBar;
+	public GameObject customizeBar;
+	public GameObject decalsBar;
+	public CustomizeDecalsWindow paintAndDecalsWindow;
+
+	private State currentState = State.Main;
+
+	CarShowcase Showcase
+	{
+		get
+		{
+			return MenuControl.instance.mainShowcase;
+		}
+	}
+
+	public override void Init ()
+	{
+		base.Init ();
+		paintAndDecalsWindow.Init();
+	}
+
+	protected override void WillShow ()
+	{
+		base.WillShow();
+		
+		Showcase.SetForCustomize();
+		Showcase.ShowCurrentPlayerCar();
+		Showcase.SetActive("customize", true);
+		
+		// The paint window loads the current player car only when entering this state, so it
+		// reflects the car just shown.
+		SetForState(State.PaintDecals);
+		MenuAudio.instance.SwitchToGarage();
+	}
+
+	protected override void WillHide ()
+	{
+		base.WillHide();
+		// Uses the main showcase directly to put the player's car back after customizing.
+		MenuControl.instance.mainShowcase.ShowCurrentPlayerCar();
+
+		MenuAudio.instance.SwitchFromGarage();
+		
+		TutorialManager.Instance.TutorialEventCompleted(TutorialEvent.CustomizeLeft);
+	}
+	
+	protected override void HideFinished ()
+	{
+		base.HideFinished();
+		// The boss dealer setup is turned off only once the hide animation has finished.
+		Showcase.SetActive("bossdealer", false);
+	}
+
+	void SetForState (State state)
+	{
+		currentState = state;
+		
+		switch (currentState)
+		{
+		case State.Main:
+
+			decalsBar.SetActive(false);
+			break;
+			
+		case State.Customize:
+
+			decalsBar.SetActive(false);
+			break;
+
+		case State.PaintDecals:
+
+			decalsBar.SetActive(true);
+			paintAndDecalsWindow.LoadCurrentPlayerCar();
+			break;
+
+		case State.Plate:
+		
+			decalsBar.SetActive(false);
+			break;
+		}
+	}
+
+	/// <summary>
+	/// Called when leaving the plate editor without saving a text.
+	/// </summary>
+	public void GoBackFromPlate()
+	{
+		SetForState(State.Main);
+	}
+	
+	/// <summary>
+	/// Stores the plate text on the current player car before returning to the main state.
+	/// </summary>
+	public void GoBackFromPlate(string text)
+	{
+		var car = CarManager.Instance.CurrentPlayerCar;
+		car.SetCustomPlateText(text);
+
+		SetForState(State.Main);
+	}
+	
+	void PaintDecalsAction()
+	{
+		SetForState(State.PaintDecals);
+	}
+
+	void ChoosePlateAction()
+	{
+		SetForState(State.Plate);
+	}
+
+	void NextAction()
+	{
+		MenuControl.instance.ShowPane(PaneType.Map, true);
+	}
+
+	enum State {Main, Customize, PaintDecals, Plate}
+}

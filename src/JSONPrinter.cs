@@ -1,0 +1,54 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using LitJson;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class JSONPrinter
+{
+	public static string Print(Dictionary<string, object> dictionary)
+	{
+		return Print(dictionary, String.Empty);
+	}
+
+	/// <summary>
+	/// Each nesting level adds a tab before startGizmo. Lists print on one line, such as "k =&gt;
+	/// array(1,2)".
+	/// </summary>
+	public static string Print(Dictionary<string, object> dictionary, string startGizmo)
+	{
+		string returnString = String.Empty;
+		
+		foreach (KeyValuePair<string, object> item in dictionary)
+		{
+			if (item.Value is Dictionary<string,object>) 
+			{
+				returnString = returnString + startGizmo + " " + item.Key + " => dict(\n" + 
+					Print((Dictionary<string,object>)item.Value, "\t" + startGizmo) + startGizmo + ")\n";
+			}
+			else if (item.Value is IList) 
+			{
+				returnString = returnString + startGizmo + " " + item.Key + " => array(";
+				IList tempList = item.Value as IList;
+				if (tempList.Count > 0) 
+				{
+					for (int i = 0; i < tempList.Count - 1; i++) 
+					{
+						returnString = returnString + tempList[i] + ",";
+					}
+					returnString = returnString + tempList[tempList.Count - 1] + ")\n";
+				}
+				else 
+				{
+					returnString += ")\n";
+				}
+			}
+			else 
+			{
+				returnString = returnString + startGizmo + " " + item.Key + " => " + item.Value + "\n";
+			}
+		}
+		return returnString;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Exposes a PlayerCar reference in the inspector.
+/// </summary>
+public class PlayerCarViewer : MonoBehaviour
+{
+	public PlayerCar playerCar;
+}
