@@ -1,4 +1,5 @@
 using UnityEngine;
+using DG.Tweening;
 
 /// <summary>
 /// Lazily created singleton that survives scene loads and crossfades between the ambient and

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MIVEFEN.Other.Info;
 using UnityEngine;
 using DG.Tweening;
-using MIVEFEN.Ads;
 
 /// <summary>
 /// Startup screen that stays alive across the menu load and destroys itself only after both the

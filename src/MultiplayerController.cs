@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Prime31;
 using System.Collections;
 using System;
-using TBE.LitJson;
+using LitJson;
 
 public class MultiplayerController : MonoBehaviour {
 	public static MultiplayerController instance;

@@ -648,14 +648,14 @@ public class RaceUI : MonoBehaviour, IEscapeBackable
                     this.tutorialElements.shift.SetActive(false);
                     if (focusedCar.CurrentPotentialShiftType != Car.ShiftType.Late && focusedCar.CurrentPotentialShiftType != Car.ShiftType.Perfect)
                     {
-                        Reinvoke(TutorialEarlyNoticeShow, .2f); // wait for gear to shift up
+                        this.Reinvoke(TutorialEarlyNoticeShow, .2f); // wait for gear to shift up
                     }
                 }
                 else if (this.tutorialStep == TutorialStep.InitialOpponentRace)
                 {
                     if (focusedCar.GearNum > 1 && focusedCar.CurrentPotentialShiftType != Car.ShiftType.Late && focusedCar.CurrentPotentialShiftType != Car.ShiftType.Perfect)
                     {
-                        Reinvoke(TutorialEarlyNoticeShow, .2f); // wait for gear to shift up
+                        this.Reinvoke(TutorialEarlyNoticeShow, .2f); // wait for gear to shift up
                     }
 
                     // In gear 3, with nitro unused and still available, time is frozen and the

@@ -36,17 +36,17 @@ public class RaterWindow : Window, IEscapeBackable {
 	}
 
 	public void NoAction() {
-		MIVEFEN.Rater.Standard.StandardRaterBase<MIVEFEN.Rater.Example.StandardRater>.Instance.NoAction();
+		Rater.NoAction();
 		Hide();
 	}
 
 	public void LowAction() {
-		MIVEFEN.Rater.Standard.StandardRaterBase<MIVEFEN.Rater.Example.StandardRater>.Instance.LowAction();
+		Rater.LowAction();
         ShowThanks();
 	}
 
 	public void HighAction() {
-		MIVEFEN.Rater.Standard.StandardRaterBase<MIVEFEN.Rater.Example.StandardRater>.Instance.HighAction();
+		Rater.HighAction();
 		ShowThanks();
 	}
 

@@ -1,8 +1,5 @@
 using UnityEngine;
-using Menu;
-using Menu.PlayerInfo;
 using DG.Tweening;
-using I2.Loc;
 using System.Collections.Generic;
 
 /// <summary>

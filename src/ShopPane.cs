@@ -1,6 +1,4 @@
 using UnityEngine;
-using Menu.PlayerInfo;
-using I2.Loc;
 
 /// <summary>
 /// Shop screen with a main menu and separate cash and premium pack windows; only one of them is

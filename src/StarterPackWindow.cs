@@ -287,7 +287,7 @@ public class StarterPackWindow : Window, IEscapeBackable {
 
         public void Set(StarterPackData.CurrencyPack currencyPack) {
             if (currencyPack != null) {
-                icon.sprite = currencyPack.type == StarterPackData.CurrencyPack.CurrentencyType.Cash ?
+                icon.sprite = currencyPack.type == CurrencyType.Cash ?
                     MenuSprites.Instance.GetCurrencySprite(MenuSprites.CurrencySpriteType.CashBig) :
                     MenuSprites.Instance.GetCurrencySprite(MenuSprites.CurrencySpriteType.PremiumOrangeBig);
 
