@@ -1,0 +1,50 @@
+/// <summary>
+/// Starts the game's data and the player's state. Init loads the game data and the saves; LateInit
+/// starts the services that read them.
+/// </summary>
+public static class Global
+{
+	public static void Init()
+	{
+		GameData.LoadFromXML();
+		DistributedPrefs.Init();
+		GameSessionInfo.Init();
+		LoadPlayerState();
+	}
+
+	public static void LateInit()
+	{
+		Rater.Init();
+		Analytics.Init();
+		StoreManager.Init();
+		GameServices.Init();
+		MultiplayerController.Init();
+	}
+
+	/// <summary>
+	/// Reads every manager's state again from the save; fromSnapshot first takes the cloud
+	/// snapshot that GameServices loaded as the save.
+	/// </summary>
+	public static void ForceReload(bool fromSnapshot)
+	{
+		if (fromSnapshot)
+			SaveManager.Instance.ForceLoadFromString(DistributedPrefs.loadedAndSnapshot);
+		LoadPlayerState();
+	}
+
+	/// <summary>
+	/// Pause and focus events come while an ad is on screen too; they are not the player leaving.
+	/// </summary>
+	public static bool PauseEventSuppressed()
+	{
+		return AdManager.isAdShowing;
+	}
+
+	static void LoadPlayerState()
+	{
+		PlayerData.Load();
+		CarManager.Load();
+		RaceManager.Load();
+		ProfileData.Load();
+	}
+}

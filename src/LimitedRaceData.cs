@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public class LimitedRaceData : ProgressableRaceData
+{
+	public override RaceVariant Variant
+	{
+		get { return RaceVariant.Limited; }
+	}
+}

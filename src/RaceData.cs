@@ -1,0 +1,55 @@
+using System;
+using System.Xml.Serialization;
+
+/// <summary>
+/// One race: the opponent, the target time in milliseconds the opponent is tuned to, the distance,
+/// the fuel it costs and the reward for a win. Tier is set from the tier that holds the race when
+/// the game data is set up.
+/// </summary>
+[Serializable]
+public class RaceData
+{
+	[XmlAttribute("targetTime")]
+	public int targetTime;
+
+	[XmlAttribute("distance")]
+	public RaceDistance distance;
+
+	[XmlAttribute("fuelCost")]
+	public int fuelCost;
+
+	public Reward winReward;
+
+	public Opponent opponent;
+
+	[XmlIgnore]
+	public int Tier { get; set; }
+
+	public virtual RaceVariant Variant
+	{
+		get { return RaceVariant.Career; }
+	}
+
+	public string NameId
+	{
+		get { return "race_name_" + Variant.ToString().ToLowerInvariant(); }
+	}
+
+	public virtual Opponent GetOpponent()
+	{
+		return opponent;
+	}
+
+	/// <summary>
+	/// The copy has its own opponent, so changing it leaves this race as it was.
+	/// </summary>
+	public RaceData Clone()
+	{
+		RaceData clone = (RaceData)MemberwiseClone();
+		if (opponent != null)
+		{
+			clone.opponent = opponent.Clone();
+		}
+		return clone;
+	}
+}

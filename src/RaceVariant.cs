@@ -1,0 +1,12 @@
+public enum RaceVariant
+{
+	Career,
+	Tutorial,
+	Zone,
+	Daily,
+	Influence,
+	Limited,
+	Master,
+	Modified,
+	Boss
+}
