@@ -53,6 +53,14 @@ public class CarParams
 		get { return GetCarData().GetUpgradedStats(upgradeLevels); }
 	}
 
+	/// <summary>
+	/// The car's simulated time in ms over a quarter or half mile, with or without the mechanic's boost.
+	/// </summary>
+	public int GetSimTime(bool halfMile, bool boosted)
+	{
+		return GameSimulator.SimulateTime(this, halfMile ? RaceDistance.Half : RaceDistance.Quarter, boosted ? Race.MechanicBoost : 1f);
+	}
+
 	public CarParams Clone()
 	{
 		return (CarParams)MemberwiseClone();

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Spawns prefabs by their resource path, or a prefab object, and bare script instances. The
-/// spawned object is named after its prefab and carries the requested component.
+/// spawned object is named after its prefab and carries the requested component, its fields
+/// holding what the prefab would (placeholders, as there are no prefab files).
 /// </summary>
 public static class CreationHelper
 {
@@ -13,9 +14,7 @@ public static class CreationHelper
 
 	public static T Spawn<T>(string path, Vector3 position) where T : Component
 	{
-		T spawned = Create<T>(NameOf(path), null);
-		spawned.transform.position = position;
-		return spawned;
+		return Create<T>(NameOf(path), null, position, false, true);
 	}
 
 	public static GameObject SpawnLocal(string path, Transform parent)
@@ -30,9 +29,7 @@ public static class CreationHelper
 
 	public static T SpawnLocal<T>(string path, Transform parent, Vector3 localPosition) where T : Component
 	{
-		T spawned = Create<T>(NameOf(path), parent);
-		spawned.transform.localPosition = localPosition;
-		return spawned;
+		return Create<T>(NameOf(path), parent, localPosition, true, true);
 	}
 
 	public static T SpawnLocal<T>(Object prefab, Transform parent) where T : Component
@@ -42,22 +39,33 @@ public static class CreationHelper
 
 	public static T SpawnLocal<T>(Object prefab, Transform parent, Vector3 localPosition) where T : Component
 	{
-		T spawned = Create<T>(prefab.name, parent);
-		spawned.transform.localPosition = localPosition;
-		return spawned;
+		return Create<T>(prefab.name, parent, localPosition, true, true);
 	}
 
 	public static T SpawnScriptInstance<T>(Transform parent) where T : Component
 	{
-		return Create<T>(typeof(T).Name, parent);
+		return Create<T>(typeof(T).Name, parent, Vector3.zero, true, false);
 	}
 
-	static T Create<T>(string name, Transform parent) where T : Component
+	/// <summary>
+	/// The object wakes up only once it is placed and, for a prefab, its fields are filled.
+	/// </summary>
+	static T Create<T>(string name, Transform parent, Vector3 position, bool local, bool fromPrefab) where T : Component
 	{
 		var spawned = new GameObject(name);
+		spawned.SetActive(false);
 		spawned.transform.parent = parent;
+		if (local)
+			spawned.transform.localPosition = position;
+		else
+			spawned.transform.position = position;
 		T component = spawned.GetComponent<T>();
-		return component != null ? component : spawned.AddComponent<T>();
+		if (component == null)
+			component = spawned.AddComponent<T>();
+		if (fromPrefab)
+			EngineLoop.FillPlaceholders(component);
+		spawned.SetActive(true);
+		return component;
 	}
 
 	static string NameOf(string path)

@@ -46,5 +46,9 @@ public static class Global
 		CarManager.Load();
 		RaceManager.Load();
 		ProfileData.Load();
+		TutorialManager.Load();
+		AchievementManager.Load();
+		DailyManager.Load();
+		PromotionManager.Load();
 	}
 }

@@ -19,6 +19,7 @@ public class PlayerCar
 	public UpgradeVals upgrades;
 	public BestTimePair bestTime = new BestTimePair();
 	public int decalPromptCounter;
+	public string customPlateText = string.Empty;
 
 	public PlayerCar(string carId, int colorId)
 	{
@@ -40,6 +41,7 @@ public class PlayerCar
 		upgrades = new UpgradeVals(Array.ConvertAll(fields[5].Split(','), int.Parse));
 		bestTime = new BestTimePair(fields[6]);
 		decalPromptCounter = int.Parse(fields[7]);
+		customPlateText = fields[8];
 	}
 
 	public CarData Data
@@ -62,6 +64,14 @@ public class PlayerCar
 		carParams.partGroupId = partGroupId;
 		carParams.upgradeLevels = upgrades;
 		return carParams;
+	}
+
+	/// <summary>
+	/// The car's simulated quarter-mile time in ms.
+	/// </summary>
+	public int GetSimdQuarterTime()
+	{
+		return GetParams().GetSimTime(false, false);
 	}
 
 	public bool NeedsCustomization()
@@ -90,6 +100,15 @@ public class PlayerCar
 		return false;
 	}
 
+	/// <summary>
+	/// The separators of the save are left out of the plate.
+	/// </summary>
+	public void SetCustomPlateText(string text)
+	{
+		customPlateText = text.Replace(Structs.SaveSeparator.ToString(), string.Empty).Replace(";", string.Empty);
+		CarManager.Instance.Save();
+	}
+
 	public bool TrySettingBestTime(RaceDistance distance, int time)
 	{
 		bool best = bestTime.TrySetBest(distance, time);
@@ -104,6 +123,6 @@ public class PlayerCar
 		string upgradeLevels = string.Join(",", upgrades.engine, upgrades.turbo, upgrades.intake, upgrades.nitro,
 			upgrades.body, upgrades.tires, upgrades.gearbox);
 		return carId + s + currentColorId + s + currentDecalId + s + currentDecalColorId + s + partGroupId + s
-			+ upgradeLevels + s + bestTime.ToSaveString() + s + decalPromptCounter;
+			+ upgradeLevels + s + bestTime.ToSaveString() + s + decalPromptCounter + s + customPlateText;
 	}
 }

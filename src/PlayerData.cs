@@ -44,6 +44,14 @@ public static class PlayerData
 		get { return FuelTankExtension ? ExtendedTankSize : TankSize; }
 	}
 
+	/// <summary>
+	/// Seconds until the next fuel unit comes back.
+	/// </summary>
+	public static int SecondsToNextFuelUnit
+	{
+		get { return (int)Math.Max(0, fuelTimerStart + FuelUnitSeconds - Now()); }
+	}
+
 	public static bool IsFuelFull()
 	{
 		return UnlimitedFuel || Fuel >= MaxFuel;

@@ -166,6 +166,8 @@ public class RaceManager
 			TotalModifiedRacesCompleted++;
 		else
 			TotalStreetRacesCompleted++;
+		if (race.Variant == RaceVariant.Daily)
+			DailyManager.Instance.RaceCompleted((DailyRaceData)race, won);
 
 		if (won)
 		{

@@ -227,6 +227,81 @@ namespace UnityEngine
 			return string.Join("\n", lines);
 		}
 
+		/// <summary>
+		/// What a scene file or prefab would hold for the fields that no one set: Unity's serializer leaves no
+		/// array, list or string null, and each display field gets a blank child named after it (with that
+		/// component on it, filled the same way one level down) or blank art. Fields typed as a bare
+		/// MonoBehaviour, Behaviour or Component are left alone. A child's Awake runs after its fields are set.
+		/// </summary>
+		public static T FillPlaceholders<T>(T component) where T : Component
+		{
+			FillPlaceholders(component, 0);
+			return component;
+		}
+
+		static void FillPlaceholders(Component component, int depth)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				Type type = field.FieldType;
+				object value = field.GetValue(component);
+				if (value is Object ? (Object)value != null : value != null)
+				{
+					continue;
+				}
+				if (type == typeof(string))
+				{
+					value = string.Empty;
+				}
+				else if (type.IsArray)
+				{
+					value = Array.CreateInstance(type.GetElementType(), 0);
+				}
+				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					value = Activator.CreateInstance(type);
+				}
+				else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+				{
+					if (type.IsAbstract || type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component) || depth > 1)
+					{
+						continue;
+					}
+					var child = new GameObject(field.Name);
+					child.SetActive(false);
+					child.transform.parent = component.transform;
+					if (type == typeof(GameObject))
+					{
+						value = child;
+					}
+					else
+					{
+						Component part = type == typeof(Transform) ? child.transform : child.AddComponent(type);
+						FillPlaceholders(part, depth + 1);
+						value = part;
+					}
+					field.SetValue(component, value);
+					child.SetActive(true);
+					continue;
+				}
+				else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
+				{
+					value = PlaceholderArt(type, field.Name);
+				}
+				else
+				{
+					continue;
+				}
+				field.SetValue(component, value);
+			}
+		}
+
+		static Object PlaceholderArt(Type type, string name)
+		{
+			MethodInfo load = typeof(Resources).GetMethods().First(m => m.Name == "Load" && m.IsGenericMethodDefinition);
+			return (Object)load.MakeGenericMethod(type).Invoke(null, new object[] { name });
+		}
+
 		/// <summary>The first active object with that name, depth first from the scene roots.</summary>
 		public static GameObject Find(string name)
 		{

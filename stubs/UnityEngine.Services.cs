@@ -319,16 +319,23 @@ namespace UnityEngine
 	}
 
 	/// <summary>The engine's log, written to stderr.</summary>
+	/// <summary>
+	/// The game's log goes to stderr only with UNITY_LOG=1, as a player's log is not on screen.
+	/// </summary>
 	public static class Debug
 	{
+		static readonly bool enabled = Environment.GetEnvironmentVariable("UNITY_LOG") == "1";
+
 		public static void Log(object message)
 		{
-			Console.Error.WriteLine(message);
+			if (enabled)
+				Console.Error.WriteLine(message);
 		}
 
 		public static void LogWarning(object message)
 		{
-			Console.Error.WriteLine("Warning: " + message);
+			if (enabled)
+				Console.Error.WriteLine("Warning: " + message);
 		}
 	}
 

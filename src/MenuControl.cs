@@ -1,0 +1,282 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs the menu: a stack of panes with the shown one on top, the windows, and whether menu input
+/// is taken. Showing a pane hides the one on top first; GoBack returns to the pane below.
+/// </summary>
+public class MenuControl : MonoBehaviour
+{
+	public static MenuControl instance;
+
+	public static bool InputSuppressed;
+	public static bool InputSuppressedByLoader;
+
+	/// <summary>
+	/// Menu input counts only when neither the menu nor the loader holds it back.
+	/// </summary>
+	public static bool InputEnabled
+	{
+		get { return !InputSuppressed && !InputSuppressedByLoader; }
+	}
+
+	public Pane[] panes;
+	public MainPane mainPane;
+	public MapPane mapPane;
+	public MechanicPane mechanicPane;
+	public OptionsPane optionsPane;
+	public DailyPane dailyPane;
+	public DealerPane dealerPane;
+	public BossCarPane bossCarPane;
+
+	public CarShowcase mainShowcase;
+	public CarShowcase specialShowcase;
+
+	public StarterPackWindow starterPackWindow;
+	public NotificationPromptWindow notifPromptWindow;
+	public CreditsWindow creditsWindow;
+	public RankingWindow rankingWindow;
+	public RankingWindow rankingWindowMultiplayer;
+
+	/// <summary>
+	/// Where the next GoBack leads instead of the pane below, as to the daily pane after a daily race.
+	/// </summary>
+	public PaneType? forceNextPane;
+
+	/// <summary>
+	/// The panes that were open when a race started; the menu opens them again, with the results on
+	/// top, when the race is over.
+	/// </summary>
+	static PaneType[] panesBeforeRace;
+
+	PseudoStack<Pane> stack = new PseudoStack<Pane>();
+	Pane hidingPane;
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void Start()
+	{
+		foreach (Pane pane in panes)
+		{
+			pane.gameObject.SetActive(false);
+		}
+
+		if (panesBeforeRace != null && Race.current != null)
+		{
+			foreach (PaneType type in panesBeforeRace)
+				stack.Push(GetPane(type));
+			panesBeforeRace = null;
+			if (Race.current.forfeited)
+			{
+				Race.current = null;
+				Pane top = stack.Pop();
+				Show(top, false);
+			}
+			else
+			{
+				ShowPane(PaneType.Results);
+			}
+		}
+		else
+		{
+			ShowPane(PaneType.Main);
+		}
+	}
+
+	/// <summary>
+	/// Hands the race to the race scene; the menu comes back with the results.
+	/// </summary>
+	public void GoRace(RaceData raceData)
+	{
+		var types = new PaneType[stack.Count];
+		for (int i = 0; i < stack.Count; i++)
+			types[i] = stack[i].type;
+		if (RaceLoader.LoadRace(raceData))
+			panesBeforeRace = types;
+	}
+
+	/// <summary>
+	/// Awards each pending level, one popup a level.
+	/// </summary>
+	public void AwardPendingLevels()
+	{
+		while (PlayerData.TryAwardPendingLevel())
+		{
+			CharacterPopup popup = PopupManager.GetCleanCharPopup();
+			popup.SetPic("agent");
+			popup.SetLabel("popup_level_up_label");
+			popup.SetBody("popup_level_up");
+			popup.SetButtons(new PopupButtonParams(PopupButton.Variant.Orange, null, true, "popup_ok"));
+		}
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+			instance = null;
+	}
+
+	public Pane CurrentPane
+	{
+		get { return stack.Peek(); }
+	}
+
+	public void ShowPane(PaneType type)
+	{
+		ShowPane(type, false);
+	}
+
+	/// <summary>
+	/// With replaceCurrent the pane on top leaves the stack, so going back skips it.
+	/// </summary>
+	public void ShowPane(PaneType type, bool replaceCurrent)
+	{
+		Pane pane = GetPane(type);
+		if (pane == null)
+			return;
+		Show(pane, replaceCurrent);
+	}
+
+	void Show(Pane pane, bool replaceCurrent)
+	{
+		Pane current = CurrentPane;
+		if (current == pane)
+			return;
+		if (current != null)
+		{
+			if (!current.CanHide())
+			{
+				current.PrepareToHide();
+				return;
+			}
+			current.Hide();
+			if (replaceCurrent)
+				stack.Pop();
+		}
+		stack.RemoveFromEnd(pane);
+		stack.Push(pane);
+		pane.Show();
+	}
+
+	public void GoBack()
+	{
+		if (forceNextPane.HasValue)
+		{
+			PaneType next = forceNextPane.Value;
+			forceNextPane = null;
+			GoBackTo(next);
+			return;
+		}
+		Pane current = CurrentPane;
+		if (current == null || stack.Count < 2)
+			return;
+		if (!current.CanHide())
+		{
+			current.PrepareToHide();
+			return;
+		}
+		stack.Pop();
+		current.Hide();
+		CurrentPane.Show();
+	}
+
+	/// <summary>
+	/// Goes back down the stack to the pane of that type, or shows it when it is not on the stack.
+	/// </summary>
+	public void GoBackTo(PaneType type)
+	{
+		Pane pane = GetPane(type);
+		if (pane == null)
+			return;
+		if (!stack.Contains(pane))
+		{
+			ShowPane(type, true);
+			return;
+		}
+		Pane current = CurrentPane;
+		while (CurrentPane != pane)
+			stack.Pop();
+		if (current != pane)
+		{
+			current.Hide();
+			pane.Show();
+		}
+	}
+
+	public void RemovePane(PaneType type)
+	{
+		Pane pane = GetPane(type);
+		if (pane != null && CurrentPane != pane)
+			stack.RemoveFromEnd(pane);
+	}
+
+	public void PaneShown(Pane pane)
+	{
+		pane.Refresh();
+	}
+
+	public void PaneWillHide(Pane pane)
+	{
+		hidingPane = pane;
+	}
+
+	public void PaneHidden(Pane pane)
+	{
+		if (hidingPane == pane)
+			hidingPane = null;
+	}
+
+	Pane GetPane(PaneType type)
+	{
+		foreach (Pane pane in panes)
+		{
+			if (pane.type == type)
+				return pane;
+		}
+		return null;
+	}
+
+	public void ShowOptions()
+	{
+		ShowPane(PaneType.Options);
+	}
+
+	public void ShowMechanic(MechanicPane.Mode mode)
+	{
+		mechanicPane.SetMode(mode);
+		ShowPane(PaneType.Mechanic);
+	}
+
+	public void ShowDealerFromMain()
+	{
+		ShowPane(PaneType.CarShop);
+	}
+
+	public void ShowCustomize()
+	{
+		GoBackTo(PaneType.Customize);
+	}
+
+	public void ShowUpgrades()
+	{
+		GoBackTo(PaneType.Upgrades);
+	}
+
+	public void ShowPendingBossCar()
+	{
+		bossCarPane.SetForBeatenTier(PromotionManager.Instance.PendingBossCarTier.Value);
+		ShowPane(PaneType.BossCar);
+	}
+
+	public void ShowAchievements()
+	{
+		GameServices.ShowAchievements();
+	}
+
+	public void ShowLeaderboards()
+	{
+		GameServices.ShowLeaderboards();
+	}
+}

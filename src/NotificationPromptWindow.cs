@@ -1,0 +1,26 @@
+/// <summary>
+/// Asks the player whether the game may notify them when the fuel is full or the next daily race
+/// opens.
+/// </summary>
+public class NotificationPromptWindow : Window
+{
+	public StringLabel bodyLabel;
+
+	public void ShowFor(Notifications.Place place)
+	{
+		bodyLabel.RefreshWithId(place == Notifications.Place.Fuel ? "notif_prompt_fuel" : "notif_prompt_daily");
+		Show();
+	}
+
+	void YesAction()
+	{
+		Options.NotificationsEnabled = true;
+		Hide();
+	}
+
+	void NoAction()
+	{
+		Options.NotificationsEnabled = false;
+		Hide();
+	}
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// A bar whose fill is scaled along x from empty (0) to its full width in the scene (1).
+/// </summary>
+public class ProgressBar : MonoBehaviour
+{
+	public Transform fill;
+
+	bool initialized = false;
+	Vector3 fullScale;
+
+	void Awake()
+	{
+		Init();
+	}
+
+	public void Init()
+	{
+		if (initialized || !fill)
+		{
+			return;
+		}
+
+		fullScale = fill.localScale;
+		initialized = true;
+	}
+
+	public void Set(float progress)
+	{
+		// Init here covers Set being called before Awake has run.
+		Init();
+
+		Vector3 scale = fullScale;
+		scale.x = Mathf.Clamp01(progress) * fullScale.x;
+		fill.localScale = scale;
+	}
+}
