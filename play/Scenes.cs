@@ -10,18 +10,30 @@ using UnityEngine;
 public static class Scenes
 {
 	static readonly List<GameObject> roots = new List<GameObject>();
+	static readonly List<GameObject> allRoots = new List<GameObject>();
 
 	public static void Register()
 	{
 		EngineLoop.RegisterScene("Loader", () => Build(BuildLoader));
 		EngineLoop.RegisterScene(RaceLoader.MenuSceneName, () => Build(BuildMenu));
+		EngineLoop.RegisterScene(RaceLoader.RaceSceneName, () => Build(BuildRace));
 		EngineLoop.RegisterScene("AdWordsTest", () => Build(() => Add<AdWordsTest>("AdWordsTest", null)));
 	}
 
+	/// <summary>
+	/// After the builder has wired what carries behaviour, every field still unset gets its
+	/// placeholder, then the scene wakes up.
+	/// </summary>
 	static void Build(Action builder)
 	{
 		roots.Clear();
+		allRoots.Clear();
 		builder();
+		foreach (GameObject root in allRoots)
+		{
+			foreach (Component component in root.GetComponentsInChildren<Component>(true))
+				EngineLoop.FillPlaceholders(component);
+		}
 		foreach (GameObject root in roots)
 			root.SetActive(true);
 	}
@@ -33,7 +45,6 @@ public static class Scenes
 	{
 		Loader loader = Add<Loader>("Loader", null);
 		loader.bar = Add<ProgressBar>("bar", loader.transform);
-		EngineLoop.FillPlaceholders(loader);
 	}
 
 	/// <summary>
@@ -43,6 +54,7 @@ public static class Scenes
 	static void BuildMenu()
 	{
 		Add<MenuAudio>("MenuAudio", null);
+		Add<MenuSprites>("MenuSprites", null);
 		MenuControl menu = Add<MenuControl>("MenuControl", null);
 
 		InfoBar infoBar = Add<InfoBar>("InfoBar", null);
@@ -50,8 +62,8 @@ public static class Scenes
 		Button(infoBar.transform, "cash", infoBar, "ShopAction", "shop");
 		Button(infoBar.transform, "fuel", infoBar, "FuelAction", "");
 
-		menu.mainShowcase = Add<CarShowcase>("mainShowcase", null);
-		menu.specialShowcase = Add<CarShowcase>("specialShowcase", null);
+		menu.mainShowcase = Showcase("mainShowcase");
+		menu.specialShowcase = Showcase("specialShowcase");
 
 		Transform panes = Add<Transform>("Panes", null);
 		menu.mainPane = Pane<MainPane>(panes, PaneType.Main, "MainPane");
@@ -63,7 +75,7 @@ public static class Scenes
 			"achievements:AchievementsAction:achievements", "social:SocialRewardsAction:social");
 
 		menu.mapPane = Pane<MapPane>(panes, PaneType.Map, "MapPane");
-		menu.mapPane.list.mapPane = menu.mapPane;
+		EngineLoop.FillPlaceholders(menu.mapPane).list.mapPane = menu.mapPane;
 		menu.mapPane.tiers = new MapTier[2];
 		for (int i = 0; i < menu.mapPane.tiers.Length; i++)
 			menu.mapPane.tiers[i] = Add<MapTier>("Tier" + (i + 1), menu.mapPane.transform);
@@ -102,15 +114,81 @@ public static class Scenes
 			menu.optionsPane, menu.dealerPane, menu.bossCarPane, results };
 
 		menu.starterPackWindow = Add<StarterPackWindow>("StarterPackWindow", null);
+		Buttons(menu.starterPackWindow, "buypack:BuyAction", "closepack:HideAction");
 		menu.notifPromptWindow = Add<NotificationPromptWindow>("NotificationPromptWindow", null);
 		Buttons(menu.notifPromptWindow, "yes:YesAction", "no:NoAction");
 		menu.creditsWindow = Add<CreditsWindow>("CreditsWindow", null);
 		Buttons(menu.creditsWindow, "close:CloseAction");
 		menu.rankingWindow = Add<RankingWindow>("RankingWindow", null);
+		Buttons(menu.rankingWindow, "ranking:ButtonAction");
 		menu.rankingWindowMultiplayer = Add<RankingWindow>("RankingWindowMultiplayer", null);
+		Buttons(menu.rankingWindowMultiplayer, "rankingmp:ButtonAction");
 		foreach (Window window in new Window[] { menu.starterPackWindow, menu.notifPromptWindow, menu.creditsWindow,
 			menu.rankingWindow, menu.rankingWindowMultiplayer, menu.mainPane.socialPromotionWindow })
-			window.gameObject.SetActive(false);
+			roots.Remove(window.gameObject);
+	}
+
+	/// <summary>
+	/// A car showcase sleeps until a pane shows it; each of its camera pivots holds a camera.
+	/// </summary>
+	static CarShowcase Showcase(string name)
+	{
+		CarShowcase showcase = EngineLoop.FillPlaceholders(Add<CarShowcase>(name, null));
+		Add<Camera>("camera", showcase.cameraPivot);
+		Add<Camera>("camera", showcase.cameraPivot2);
+		roots.Remove(showcase.gameObject);
+		return showcase;
+	}
+
+	/// <summary>
+	/// The race: RaceControl and its HUD, whose throttle is held, and whose shift, nitro and pause
+	/// buttons call RaceUI's actions. RaceControl brings the cars.
+	/// </summary>
+	static void BuildRace()
+	{
+		RaceControl control = Add<RaceControl>("RaceControl", null);
+		RaceUI ui = Add<RaceUI>("RaceUI", null);
+		control.ui = ui;
+		ui.control = control;
+		ui.input = Add<MTouchSCamController>("input", ui.transform);
+		ui.throttle = Add<RaceUIBoolButton>("throttle", ui.transform);
+		ui.gearUp = RaceButton<ShiftButton>(ui, "shift", "GearUpAction");
+		ui.nitroButton = RaceButton<NitroButton>(ui, "nitro", "NitroAction");
+		ui.pauseButton = RaceButton<RaceUIButton>(ui, "pause", "PauseAction").gameObject;
+		ui.skipIntroCollider = RaceButton<RaceUIButton>(ui, "skipintro", "SkipIntroAction").gameObject;
+		ui.pauseWindow = Add<RacePauseWindow>("pauseWindow", ui.transform);
+		RaceButton<RaceUIButton>(ui, "resume", "ResumeAction").transform.parent = ui.pauseWindow.transform;
+		RaceButton<RaceUIButton>(ui, "quit", "QuitAction").transform.parent = ui.pauseWindow.transform;
+		ui.pauseWindow.gameObject.SetActive(false);
+		Add<RaceTutorialElements>("tutorial", ui.transform);
+
+		EngineLoop.FillPlaceholders(ui);
+		ui.finishDisplay.control = control;
+		ui.fadeOverlay.AddComponent<MeshRenderer>();
+		ui.overlay.AddComponent<MeshRenderer>();
+		ui.gearUp.glowSprites = Art<Sprite>("glow", 7);
+		ui.gearUp.pressedSprites = Art<Sprite>("pressed", 7);
+		ui.gearUp.releasedSprites = Art<Sprite>("released", 7);
+	}
+
+	/// <summary>
+	/// A scene's list of blank pictures.
+	/// </summary>
+	static T[] Art<T>(string name, int count) where T : UnityEngine.Object
+	{
+		var art = new T[count];
+		for (int i = 0; i < count; i++)
+			art[i] = Resources.Load<T>(name + i);
+		return art;
+	}
+
+	static T RaceButton<T>(RaceUI ui, string name, string method) where T : MultiTouchButton
+	{
+		T button = Add<T>(name, ui.transform);
+		button.control = ui;
+		button.methodToCall = method;
+		button.gameObject.AddComponent<TextMesh>().text = "[" + name + "]";
+		return button;
 	}
 
 	static T Pane<T>(Transform parent, PaneType type, string name) where T : Pane
@@ -143,8 +221,7 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A new object carrying T under parent (a scene root when parent is null), its unset display
-	/// fields filled with placeholders.
+	/// A new object carrying T under parent (a scene root, asleep, when parent is null).
 	/// </summary>
 	public static T Add<T>(string name, Transform parent) where T : Component
 	{
@@ -153,11 +230,12 @@ public static class Scenes
 		{
 			gameObject.SetActive(false);
 			roots.Add(gameObject);
+			allRoots.Add(gameObject);
 		}
 		gameObject.transform.parent = parent;
 		T component = gameObject.GetComponent<T>();
 		if (component == null)
 			component = gameObject.AddComponent<T>();
-		return EngineLoop.FillPlaceholders(component);
+		return component;
 	}
 }

@@ -13,7 +13,7 @@ public class MultiTouchButton : MultiTouchable
 	{
 		if (control != null && !string.IsNullOrEmpty(methodToCall))
 		{
-			control.Invoke(methodToCall, 0f);
+			control.SendMessage(methodToCall);
 		}
 	}
 }

@@ -258,6 +258,12 @@ namespace UnityEngine
 		public Transform transform { get { return ReferenceEquals(owner, null) ? null : owner.transform; } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 
+		/// <summary>Calls the method of that name on every behaviour of the object, at once.</summary>
+		public void SendMessage(string methodName)
+		{
+			EngineLoop.SendToObject(owner, methodName);
+		}
+
 		public override string name
 		{
 			get { return ReferenceEquals(owner, null) ? base.name : owner.name; }

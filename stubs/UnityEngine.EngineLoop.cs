@@ -230,8 +230,9 @@ namespace UnityEngine
 		/// <summary>
 		/// What a scene file or prefab would hold for the fields that no one set: Unity's serializer leaves no
 		/// array, list or string null, and each display field gets a blank child named after it (with that
-		/// component on it, filled the same way one level down) or blank art. Fields typed as a bare
-		/// MonoBehaviour, Behaviour or Component are left alone. A child's Awake runs after its fields are set.
+		/// component on it, filled the same way down to three levels) or blank art. Fields typed as a bare
+		/// MonoBehaviour, Behaviour or Component, or as a controller, are left alone. A child's Awake runs after
+		/// its fields are set.
 		/// </summary>
 		public static T FillPlaceholders<T>(T component) where T : Component
 		{
@@ -241,10 +242,19 @@ namespace UnityEngine
 
 		static void FillPlaceholders(Component component, int depth)
 		{
-			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			FillFields(component, component.transform, depth, string.Empty);
+		}
+
+		/// <summary>
+		/// A [Serializable] class field is made too, as the serializer makes it, its own fields filled
+		/// under the same owner with names prefixed by the field's.
+		/// </summary>
+		static void FillFields(object target, Transform owner, int depth, string prefix)
+		{
+			foreach (FieldInfo field in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 			{
 				Type type = field.FieldType;
-				object value = field.GetValue(component);
+				object value = field.GetValue(target);
 				if (value is Object ? (Object)value != null : value != null)
 				{
 					continue;
@@ -263,13 +273,14 @@ namespace UnityEngine
 				}
 				else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 				{
-					if (type.IsAbstract || type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component) || depth > 1)
+					if (type.IsAbstract || type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component) || depth > 2
+						|| IsController(type))
 					{
 						continue;
 					}
-					var child = new GameObject(field.Name);
+					var child = new GameObject(prefix + field.Name);
 					child.SetActive(false);
-					child.transform.parent = component.transform;
+					child.transform.parent = owner;
 					if (type == typeof(GameObject))
 					{
 						value = child;
@@ -280,7 +291,7 @@ namespace UnityEngine
 						FillPlaceholders(part, depth + 1);
 						value = part;
 					}
-					field.SetValue(component, value);
+					field.SetValue(target, value);
 					child.SetActive(true);
 					continue;
 				}
@@ -288,12 +299,35 @@ namespace UnityEngine
 				{
 					value = PlaceholderArt(type, field.Name);
 				}
+				else if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false)
+					&& type.GetConstructor(Type.EmptyTypes) != null && depth <= 2)
+				{
+					value = Activator.CreateInstance(type);
+					FillFields(value, owner, depth + 1, prefix + field.Name + ".");
+				}
 				else
 				{
 					continue;
 				}
-				field.SetValue(component, value);
+				field.SetValue(target, value);
 			}
+		}
+
+		/// <summary>
+		/// A field that points at a controller (a …Control, …Controller or …Manager, a pane, a window, or a
+		/// class with a static instance of itself) refers to the one in the scene, which the builder wires.
+		/// </summary>
+		static bool IsController(Type type)
+		{
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				if (t.Name.EndsWith("Control") || t.Name.EndsWith("Controller") || t.Name.EndsWith("Manager") || t.Name == "Pane" || t.Name == "Window")
+				{
+					return true;
+				}
+			}
+			return type.GetFields(BindingFlags.Public | BindingFlags.Static).Any(f => f.FieldType == type)
+				|| type.GetProperties(BindingFlags.Public | BindingFlags.Static).Any(p => p.PropertyType == type);
 		}
 
 		static Object PlaceholderArt(Type type, string name)
@@ -466,7 +500,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void SendToObject(GameObject go, string message)
+		internal static void SendToObject(GameObject go, string message)
 		{
 			foreach (Component c in go.components.ToArray())
 			{
