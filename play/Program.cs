@@ -33,6 +33,7 @@ public static class Program
 				break;
 			output.Write(Command(line));
 		}
+		EngineLoop.Quit();
 	}
 
 	/// <summary>

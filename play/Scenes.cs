@@ -17,6 +17,7 @@ public static class Scenes
 		EngineLoop.RegisterScene("Loader", () => Build(BuildLoader));
 		EngineLoop.RegisterScene(RaceLoader.MenuSceneName, () => Build(BuildMenu));
 		EngineLoop.RegisterScene(RaceLoader.RaceSceneName, () => Build(BuildRace));
+		EngineLoop.RegisterScene("Test", () => Build(() => Add<Test>("Test", null)));
 		EngineLoop.RegisterScene("AdWordsTest", () => Build(() => Add<AdWordsTest>("AdWordsTest", null)));
 	}
 

@@ -107,6 +107,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The application quits: every behaviour of a live object gets OnApplicationQuit.</summary>
+		public static void Quit()
+		{
+			foreach (GameObject go in objects.ToArray())
+			{
+				SendToObject(go, "OnApplicationQuit");
+			}
+		}
+
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray())
@@ -149,7 +158,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Presses and releases on the active object of that name, or else clicks the GUI button of that label
-		/// drawn in the last OnGUI pass. False when there is neither.
+		/// (as `screen` shows it, line breaks as " | ") drawn in the last OnGUI pass. False when there is neither.
 		/// </summary>
 		public static bool Tap(string name)
 		{
@@ -164,9 +173,10 @@ namespace UnityEngine
 				Frame();
 				return true;
 			}
-			if (GUI.lastButtons.Contains(name))
+			string label = GUI.lastButtons.FirstOrDefault(l => l == name || OneLine(l) == name);
+			if (label != null)
 			{
-				ClickGUI(name);
+				ClickGUI(label);
 				return true;
 			}
 			return false;

@@ -1,0 +1,48 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// The start, run as its own process on typed commands, with its saves in the folder given: a new
+/// process per run is a restart of the game.
+/// </summary>
+public static class Game
+{
+	/// <summary>
+	/// From a new player's first start to the main menu: the loader, the privacy policy accepted,
+	/// the starter pack offer closed.
+	/// </summary>
+	public const string ToMainMenu = "wait 1\ntap accept\nwait 8\ntap closepack\nwait 1\n";
+
+	public static string NewSaveFolder()
+	{
+		return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	}
+
+	public static string Run(string saveFolder, string commands, string scene = null)
+	{
+		var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\"" + (scene == null ? "" : " " + scene));
+		start.RedirectStandardInput = true;
+		start.RedirectStandardOutput = true;
+		start.RedirectStandardError = true;
+		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = saveFolder;
+		start.WorkingDirectory = RepoFolder();
+		using (Process process = Process.Start(start))
+		{
+			process.StandardInput.Write(commands.Replace("\\n", "\n"));
+			process.StandardInput.Close();
+			var errors = process.StandardError.ReadToEndAsync();
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			return output + errors.Result;
+		}
+	}
+
+	public static string RepoFolder()
+	{
+		string folder = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(folder, "Assets/Res/Raw")))
+			folder = Path.GetDirectoryName(folder);
+		return folder;
+	}
+}
