@@ -161,7 +161,7 @@ public static class Scenes
 		RaceButton<RaceUIButton>(ui, "resume", "ResumeAction").transform.parent = ui.pauseWindow.transform;
 		RaceButton<RaceUIButton>(ui, "quit", "QuitAction").transform.parent = ui.pauseWindow.transform;
 		ui.pauseWindow.gameObject.SetActive(false);
-		Add<RaceTutorialElements>("tutorial", ui.transform);
+		TutorialNotices(Add<RaceTutorialElements>("tutorial", ui.transform), ui);
 
 		EngineLoop.FillPlaceholders(ui);
 		ui.finishDisplay.control = control;
@@ -170,6 +170,41 @@ public static class Scenes
 		ui.gearUp.glowSprites = Art<Sprite>("glow", 7);
 		ui.gearUp.pressedSprites = Art<Sprite>("pressed", 7);
 		ui.gearUp.releasedSprites = Art<Sprite>("released", 7);
+	}
+
+	/// <summary>
+	/// The race tutorial's notices, hidden until RaceUI shows one. Those that stop the time are
+	/// answered by a tap: shift, nitro, tooFastTap, or the popup's retry.
+	/// </summary>
+	static void TutorialNotices(RaceTutorialElements tutorial, RaceUI ui)
+	{
+		tutorial.rev = Notice(tutorial, "rev", "Hold the throttle: the countdown starts when the revs are in the green");
+		tutorial.shift = Notice(tutorial, "shift", "Shift now! Tap shift");
+		tutorial.perfectEssential = Notice(tutorial, "perfectEssential", "A perfect start is essential: launch in the green");
+		tutorial.keepGreen = Notice(tutorial, "keepGreen", "Keep the revs in the green for the start");
+		tutorial.tooFast = Notice(tutorial, "tooFast", "Too early! Shift when the needle is in the green");
+		tutorial.shortTooFast = Notice(tutorial, "shortTooFast", "Too early");
+		tutorial.shortTooLate = Notice(tutorial, "shortTooLate", "Too late");
+		tutorial.gearShiftReminder = Notice(tutorial, "gearShiftReminder", "Shift gear!");
+		tutorial.nitro = Notice(tutorial, "nitro", "Fire the nitro! Tap nitro");
+		tutorial.tooFastTap = RaceButton<RaceUIButton>(ui, "tooFastTap", "TutorialEarlyNoticeHide").gameObject;
+		tutorial.tooFastTap.GetComponent<TextMesh>().text = "[tooFastTap] Too early! Shift in the green. Tap to go on";
+		tutorial.tooFastTap.transform.parent = tutorial.transform;
+		tutorial.tooFastTap.SetActive(false);
+		tutorial.tutorialRestartPopup = Notice(tutorial, "tutorialRestartPopup", null);
+		tutorial.tutorialPopupText = Add<StringLabel>("tutorialPopupText", tutorial.tutorialRestartPopup.transform);
+		tutorial.tutorialPopupButton = Add<Button>("retry", tutorial.tutorialRestartPopup.transform);
+		tutorial.tutorialPopupButton.control = ui;
+		tutorial.tutorialPopupButton.gameObject.AddComponent<TextMesh>().text = "[retry]";
+	}
+
+	static GameObject Notice(RaceTutorialElements tutorial, string name, string text)
+	{
+		GameObject notice = Add<Transform>(name, tutorial.transform).gameObject;
+		if (text != null)
+			notice.AddComponent<TextMesh>().text = text;
+		notice.SetActive(false);
+		return notice;
 	}
 
 	/// <summary>

@@ -173,7 +173,7 @@ public class Car : MonoBehaviour
 			bonusTimer = BonusTime;
 		else if (start == ShiftType.Late)
 			wheelspinTimer = BonusTime;
-		clutchRPM = RPM;
+		clutchRPM = Math.Min(RPM, perfectShiftRPMs[0]);
 		GearNum = 1;
 		launched = true;
 	}

@@ -1,0 +1,118 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class ProgressTests : EngineTest
+{
+	public ProgressTests()
+	{
+		Global.Init();
+	}
+
+	/// <summary>
+	/// A race run to its result; the menu then looks at the tutorial's step, as it does on return.
+	/// </summary>
+	static void Complete(RaceData raceData, bool won)
+	{
+		Race.current = new Race(raceData);
+		Race.current.Finish(new Race.Result { timeMillis = won ? 10000 : 30000 }, new Race.Result { timeMillis = 20000 });
+		TutorialStep seen = TutorialManager.Instance.Step;
+	}
+
+	[Fact]
+	public void ADailyRaceIsRacedOncePerDayAndTheNextOpensAfterItsCooldown()
+	{
+		DailyManager daily = DailyManager.Instance;
+		DailyRaceData first = daily.GetCurrentRace();
+		Assert.True(daily.CanRace());
+
+		Complete(first, true);
+		Complete(first, true);
+
+		Assert.False(daily.CanRace());
+		Assert.True(daily.CooldownSeconds > 0);
+		Assert.Equal(0, daily.ClearedDay);
+		string save = SaveManager.Instance.GetString("DailyManager");
+		SaveManager.Instance.SetString("DailyManager", Regex.Replace(save, "next=\\d+", "next=0"));
+		DailyManager.Load();
+		Assert.True(DailyManager.Instance.CanRace());
+		Assert.Equal(first.day + 1, DailyManager.Instance.GetCurrentRace().day);
+	}
+
+	[Fact]
+	public void TheFreeFuelRefillIsGivenOnce()
+	{
+		Assert.False(PromotionManager.Instance.FreeFuelRefillUsed);
+
+		PromotionManager.Instance.MarkFreeFuelUsed();
+		PromotionManager.Load();
+
+		Assert.True(PromotionManager.Instance.FreeFuelRefillUsed);
+	}
+
+	[Fact]
+	public void AStarterPackIsAssignedAndLaterChanged()
+	{
+		PromotionManager.Instance.GetNewStarterPack(true, false);
+		string first = PromotionManager.Instance.currentStarterPackId;
+		Assert.NotNull(first);
+
+		foreach (BossRaceData boss in RaceManager.Instance.GetTierData(1).bossRaceGroup.races)
+			RaceManager.Instance.RaceCompleted(boss, true);
+		ProfileData.AddCarCashSpent(1000000);
+		PromotionManager.Load();
+
+		Assert.NotEqual(first, PromotionManager.Instance.currentStarterPackId);
+		Assert.True(PromotionManager.Instance.HasNewStarterPackPending());
+	}
+
+	[Fact]
+	public void TheTutorialRestrictsTheMenuButtonsItNamesUntilItIsDone()
+	{
+		TutorialManager tutorial = TutorialManager.Instance;
+		RaceTier tier = RaceManager.Instance.GetTierData(1);
+		Assert.True(tutorial.IsActionRestricted("dealer"));
+		Assert.False(tutorial.IsActionRestricted(""));
+
+		Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
+		Assert.Equal(TutorialStep.InitialOpponentRace, tutorial.Step);
+		Complete(tier.zoneRaceGroup.GetCurrentRace(), false);
+		Assert.Equal(TutorialStep.InitialOpponentRaceLost, tutorial.Step);
+		Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
+		Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
+		Complete(tier.influenceRaceGroup.GetCurrentRace(), true);
+		Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
+		Assert.Equal(TutorialStep.BossRace, tutorial.Step);
+		Assert.True(tutorial.IsActionRestricted("customize"));
+		Complete(tier.bossRaceGroup.GetCurrentRace(), true);
+
+		Assert.True(tutorial.IsDone());
+		Assert.False(tutorial.IsActionRestricted("dealer"));
+	}
+
+	[Fact]
+	public void AnAchievementCountedInTheProfileIsSavedAndLeftUnreportedWhileSignedOut()
+	{
+		ProfileData.AddCash(999999);
+		Assert.False(AchievementManager.Instance.achievements[AchievID.Millionare].unlocked);
+
+		ProfileData.AddCash(1);
+		AchievementManager.Load();
+
+		AchievementManager.Achievement millionaire = AchievementManager.Instance.achievements[AchievID.Millionare];
+		Assert.True(millionaire.unlocked);
+		Assert.False(millionaire.reportedToServices);
+	}
+
+	[Fact]
+	public void FollowingOnTwitterGivesItsFuelOnce()
+	{
+		PlayerData.TryUsingFuel(4);
+		SocialMedia.instance.FollowOnTwitter();
+		Assert.True(PlayerData.IsFuelFull());
+
+		PlayerData.TryUsingFuel(4);
+		SocialMedia.instance.FollowOnTwitter();
+
+		Assert.Equal(PlayerData.MaxFuel - 4, PlayerData.Fuel);
+	}
+}
