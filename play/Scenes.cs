@@ -56,6 +56,8 @@ public static class Scenes
 	{
 		Add<MenuAudio>("MenuAudio", null);
 		Add<MenuSprites>("MenuSprites", null);
+		Add<MenuTutorialItems>("MenuTutorialItems", null);
+		Add<SocialPromotion>("SocialPromotion", null);
 		MenuControl menu = Add<MenuControl>("MenuControl", null);
 
 		InfoBar infoBar = Add<InfoBar>("InfoBar", null);
@@ -105,6 +107,7 @@ public static class Scenes
 			"notifications:NotificationAction", "credits:CreditsAction", "restore:RestoreAction", "language:LanguageAction");
 
 		menu.dealerPane = Pane<DealerPane>(panes, PaneType.CarShop, "DealerPane");
+		Add<TextMesh>("title", menu.dealerPane.transform).text = "Car dealer";
 		menu.bossCarPane = Pane<BossCarPane>(panes, PaneType.BossCar, "BossCarPane");
 		Buttons(menu.bossCarPane, "buy:PurchaseAction", "close:CloseAction");
 

@@ -49,7 +49,6 @@ public class MenuControl : MonoBehaviour
 	static PaneType[] panesBeforeRace;
 
 	PseudoStack<Pane> stack = new PseudoStack<Pane>();
-	Pane hidingPane;
 
 	void Awake()
 	{
@@ -212,20 +211,25 @@ public class MenuControl : MonoBehaviour
 			stack.RemoveFromEnd(pane);
 	}
 
+	/// <summary>
+	/// The shown pane takes the back key, until it starts to hide.
+	/// </summary>
 	public void PaneShown(Pane pane)
 	{
+		EscapeButtonHandler.Register(pane);
 		pane.Refresh();
 	}
 
 	public void PaneWillHide(Pane pane)
 	{
-		hidingPane = pane;
+		EscapeButtonHandler.Deregister(pane);
 	}
 
+	/// <summary>
+	/// Nothing in the menu waits for a pane to finish hiding.
+	/// </summary>
 	public void PaneHidden(Pane pane)
 	{
-		if (hidingPane == pane)
-			hidingPane = null;
 	}
 
 	Pane GetPane(PaneType type)

@@ -324,14 +324,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A field that points at a controller (a …Control, …Controller or …Manager, a pane, a window, or a
+		/// A field that points at a controller (a …Control, …Controller or …Manager, a pane, or a
 		/// class with a static instance of itself) refers to the one in the scene, which the builder wires.
 		/// </summary>
 		static bool IsController(Type type)
 		{
 			for (Type t = type; t != null; t = t.BaseType)
 			{
-				if (t.Name.EndsWith("Control") || t.Name.EndsWith("Controller") || t.Name.EndsWith("Manager") || t.Name == "Pane" || t.Name == "Window")
+				if (t.Name.EndsWith("Control") || t.Name.EndsWith("Controller") || t.Name.EndsWith("Manager") || t.Name == "Pane")
 				{
 					return true;
 				}
