@@ -25,6 +25,28 @@ public class MenuTests : EngineTest
 	}
 
 	[Fact]
+	public void APopupButtonRunsItsActionAndTheFreeRefillComesOnce()
+	{
+		SaveTutorialDone();
+		PlayerData.TryUsingFuel(PlayerData.Fuel);
+		SaveManager.Instance.ForceSave();
+
+		string[] first = Regex.Split(Game.Run(Application.persistentDataPath, Game.ToMainMenu + "screen\ntap popup_ok\nwait 1\nscreen\n"), "(?m)^InfoBar\n");
+		EngineLoop.Reset();
+		Global.Init();
+		PlayerData.TryUsingFuel(PlayerData.Fuel);
+		SaveManager.Instance.ForceSave();
+		string second = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "screen\n");
+
+		Assert.Contains("fuelDisplay: 0/10", first[1]);
+		Assert.Contains("body: Your tank is empty. This time the fuel is on us!", first[1]);
+		Assert.Contains("fuelDisplay: 10/10", first[2]);
+		Assert.DoesNotContain("popup_ok", first[2]);
+		Assert.Contains("fuelDisplay: 0/10", second);
+		Assert.DoesNotContain("This time the fuel is on us!", second);
+	}
+
+	[Fact]
 	public void EachPaneOpensFromTheMainMenuAndBackReturns()
 	{
 		SaveTutorialDone();
@@ -41,5 +63,25 @@ public class MenuTests : EngineTest
 			Assert.Contains("\n  " + panes[i] + "\n", screens[i + 1]);
 		Assert.Contains("\n  MainPane\n", screens[screens.Length - 1]);
 		Assert.DoesNotContain("Exception", string.Concat(screens));
+	}
+}
+
+public class StartToMenuTests
+{
+	[Fact]
+	public void TheLoaderAdvancesThePolicyIsAcceptedAndTheMenuShowsThePlayer()
+	{
+		string[] screens = Regex.Split(Game.Run(Game.NewSaveFolder(),
+			"screen\nwait 0.2\nscreen\ntap play\nwait 1\nscreen\ntap accept\nwait 8\nscreen\n"), "(?m)^(?=Loader\n|InfoBar\n)");
+
+		Assert.Contains("percentDisplay: 10%", screens[1]);
+		Assert.Contains("percentDisplay: 60%", screens[2]);
+		Assert.NotEqual(Regex.Match(screens[1], "waitLabel: .*").Value, Regex.Match(screens[2], "waitLabel: .*").Value);
+		Assert.Contains("accept: Accept", screens[2]);
+		Assert.DoesNotContain("MapPane", string.Concat(screens));
+		Assert.DoesNotContain("privacyPolicy", screens[screens.Length - 1]);
+		Assert.Contains("cashDisplay: 5,000", screens[screens.Length - 1]);
+		Assert.Contains("fuelDisplay: 10/10", screens[screens.Length - 1]);
+		Assert.Contains("carNameDisplay: Falcon GT", screens[screens.Length - 1]);
 	}
 }

@@ -39,17 +39,6 @@ public class ProgressTests : EngineTest
 	}
 
 	[Fact]
-	public void TheFreeFuelRefillIsGivenOnce()
-	{
-		Assert.False(PromotionManager.Instance.FreeFuelRefillUsed);
-
-		PromotionManager.Instance.MarkFreeFuelUsed();
-		PromotionManager.Load();
-
-		Assert.True(PromotionManager.Instance.FreeFuelRefillUsed);
-	}
-
-	[Fact]
 	public void AStarterPackIsAssignedAndLaterChanged()
 	{
 		PromotionManager.Instance.GetNewStarterPack(true, false);
