@@ -113,6 +113,11 @@ public static class Scenes
 
 		ResultsPane results = Pane<ResultsPane>(panes, PaneType.Results, "ResultsPane");
 		Buttons(results, "skip:SkipAction", "restart:RestartAction", "share:ShareAction", "next:NextAction");
+		ResultsCarAnim carAnim = EngineLoop.FillPlaceholders(EngineLoop.FillPlaceholders(results).carAnim);
+		carAnim.playerBox.AddComponent<Animation>();
+		carAnim.opponentBox.AddComponent<Animation>();
+		carAnim.playerWonVariants = new[] { CarsVariant("won") };
+		carAnim.opponentWonVariants = new[] { CarsVariant("lost") };
 
 		menu.panes = new Pane[] { menu.mainPane, menu.mapPane, menu.mechanicPane, customize, shop, menu.dailyPane, profile,
 			menu.optionsPane, menu.dealerPane, menu.bossCarPane, results };
@@ -228,6 +233,19 @@ public static class Scenes
 		button.methodToCall = method;
 		button.gameObject.AddComponent<TextMesh>().text = "[" + name + "]";
 		return button;
+	}
+
+	/// <summary>
+	/// One way the results animate the two cars, its clips blank.
+	/// </summary>
+	static ResultsCarAnim.ResultsCarsVariant CarsVariant(string name)
+	{
+		var variant = new ResultsCarAnim.ResultsCarsVariant();
+		variant.playerAnim = Resources.Load<AnimationClip>(name + "Player");
+		variant.opponentAnim = Resources.Load<AnimationClip>(name + "Opponent");
+		variant.playerBoxAnim = Resources.Load<AnimationClip>(name + "PlayerBox");
+		variant.opponentBoxAnim = Resources.Load<AnimationClip>(name + "OpponentBox");
+		return variant;
 	}
 
 	static T Pane<T>(Transform parent, PaneType type, string name) where T : Pane

@@ -240,7 +240,8 @@ namespace UnityEngine
 		/// <summary>
 		/// What a scene file or prefab would hold for the fields that no one set: Unity's serializer leaves no
 		/// array, list or string null, and each display field gets a blank child named after it (with that
-		/// component on it, filled the same way down to three levels) or blank art. Fields typed as a bare
+		/// component on it, filled the same way down to three levels) or blank art; an animation clip, which a
+		/// prefab sets only where its model animates, stays unset. Fields typed as a bare
 		/// MonoBehaviour, Behaviour or Component, or as a controller, are left alone. A child's Awake runs after
 		/// its fields are set.
 		/// </summary>
@@ -305,7 +306,7 @@ namespace UnityEngine
 					child.SetActive(true);
 					continue;
 				}
-				else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
+				else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(AnimationClip))
 				{
 					value = PlaceholderArt(type, field.Name);
 				}
