@@ -1,0 +1,104 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class RaceTests : EngineTest
+{
+	/// <summary>
+	/// A new player's first race (the boss race that the map picks) from the map to the results: the
+	/// throttle held through the countdown, a shift at each gear as the tutorial asks, nitro.
+	/// </summary>
+	const string FirstRace = "tap play\nwait 2\ntap race\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\ntap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 20\nscreen\n";
+
+	[Fact]
+	public void ARaceRunsFromTheMapToResultsThatPayTheReward()
+	{
+		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + FirstRace + "tap next\nwait 2\nscreen\n");
+		string[] screens = Regex.Split(shown, "(?m)^InfoBar\n");
+		string results = screens[1];
+
+		Assert.Contains("\n  ResultsPane\n", results);
+		Assert.Matches("playerDisplay\n(.*\n)*?      timeDisplay: \\d+\\.\\d\\d\n", results);
+		Assert.Matches("opponentDisplay\n(.*\n)*?      timeDisplay: \\d+\\.\\d\\d\n", results);
+		Assert.Single(Regex.Matches(results, "resultDisplay: Winner!"));
+		int total = int.Parse(Regex.Match(results, "totalDisplay: ([\\d,]+)").Groups[1].Value.Replace(",", ""));
+		Assert.Contains("cashDisplay: " + (PlayerData.StartCash + total).ToString("n0", FormatHelper.numberFormatter), results);
+		Assert.Contains("\n  MapPane\n", screens[2]);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
+	[Fact]
+	public void PauseAndQuitLeaveTheRaceForTheMap()
+	{
+		string[] screens = Regex.Split(Game.Run(Game.NewSaveFolder(), Game.ToMainMenu
+			+ "tap play\nwait 2\ntap race\nwait 3\nback\nwait 1\nscreen\ntap quit\nwait 3\nscreen\n"), "(?m)^(?=RaceUI\n|InfoBar\n)");
+
+		Assert.Contains("  pauseWindow\n    resume: [resume]\n    quit: [quit]\n", screens[1]);
+		Assert.Contains("\n  MapPane\n", screens[screens.Length - 1]);
+		Assert.Contains("fuelDisplay: 8/10", screens[screens.Length - 1]);
+	}
+
+	[Fact]
+	public void ARaceWithTooLittleFuelIsRefusedOnTheMap()
+	{
+		Global.Init();
+		PlayerData.TryUsingFuel(PlayerData.Fuel - 1);
+		PromotionManager.Instance.MarkFreeFuelUsed();
+		SaveManager.Instance.ForceSave();
+
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 2\ntap race\nwait 3\nscreen\n");
+
+		Assert.DoesNotContain("RaceUI", shown);
+		Assert.Contains("\n  MapPane\n", shown);
+		Assert.Contains("fuelDisplay: 1/10", shown);
+	}
+
+	[Fact]
+	public void TheDailyRaceRunsToItsResults()
+	{
+		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu
+			+ "tap play\nwait 2\ntap RaceDaily_1\nwait 1\ntap RaceDaily_1\nwait 2\ntap racedaily\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\ntap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 20\nscreen\n");
+
+		Assert.Contains("\n  ResultsPane\n", shown);
+		Assert.Contains("carNameDisplay: Police Interceptor", shown);
+		Assert.Single(Regex.Matches(shown, "resultDisplay: Winner!"));
+	}
+}
+
+public class CarTests : EngineTest
+{
+	/// <summary>
+	/// A quarter mile with a shift at each gear as soon as shiftNow allows it.
+	/// </summary>
+	static Race.Result Drive(System.Func<Car, bool> shiftNow)
+	{
+		GameData.LoadFromXML();
+		var car = new GameObject("car").AddComponent<Car>();
+		var carParams = new CarParams();
+		carParams.id = GameData.instance.cars[0].id;
+		car.Setup(carParams, 1f, Race.GetDistanceMeters(RaceDistance.Quarter));
+		car.DebugSetPerfectStartRPM();
+		car.Launch();
+		while (!car.Finished)
+		{
+			if (car.GearNum < car.MaxGear && shiftNow(car))
+				car.ShiftUp();
+			car.Step(EngineLoop.FrameStep);
+		}
+		return car.GetResult();
+	}
+
+	[Fact]
+	public void ShiftingEarlyAndShiftingPerfectlyGiveDifferentResults()
+	{
+		Race.Result early = Drive(car => car.CurrentPotentialShiftType == Car.ShiftType.VeryEarly);
+		Race.Result perfect = Drive(car => car.CurrentPotentialShiftType == Car.ShiftType.Perfect);
+
+		Assert.True(early.perfectStart && perfect.perfectStart);
+		Assert.Equal(0, early.perfectShifts);
+		Assert.True(early.earlyShifts > 0);
+		Assert.Equal(0, perfect.earlyShifts);
+		Assert.True(perfect.perfectShifts > 0);
+		Assert.True(perfect.timeMillis < early.timeMillis);
+	}
+}
