@@ -28,6 +28,19 @@ public class RaceTests : EngineTest
 	}
 
 	[Fact]
+	public void ShiftingTooEarlyAndPerfectlyShowDifferentShiftResults()
+	{
+		string toGo = Game.ToMainMenu + "tap play\nwait 2\ntap race\nwait 3\nhold throttle ";
+
+		string perfect = Game.Run(Game.NewSaveFolder(), toGo + "6\ntap shift\nwait 0.5\nscreen\n");
+		string early = Game.Run(Game.NewSaveFolder(), toGo + "4.3\ntap shift\nwait 0.5\nscreen\n");
+
+		Assert.Contains("shiftDisplay: Perfect shift", perfect);
+		Assert.Contains("shiftDisplay: Very early shift", early);
+		Assert.Contains("tooFastTap: [tooFastTap] Too early!", early);
+	}
+
+	[Fact]
 	public void PauseAndQuitLeaveTheRaceForTheMap()
 	{
 		string[] screens = Regex.Split(Game.Run(Game.NewSaveFolder(), Game.ToMainMenu
