@@ -87,7 +87,7 @@ public static class Scenes
 		menu.mechanicPane = Pane<MechanicPane>(panes, PaneType.Mechanic, "MechanicPane");
 		Buttons(menu.mechanicPane, "mechanic1:MechanicHelp1Action", "mechanic2:MechanicHelp2Action", "mechanic3:MechanicHelp3Action",
 			"refill:FullRefillAction", "tank:UpgradeTankAction", "unlimited:UnlimitedTankAction", "freefuel:FreeFuelAction",
-			"watch:WatchAction");
+			"watch:WatchAction", "follow:FollowOnTwitter", "tweet:Tweet");
 
 		CustomizeCarPane customize = Pane<CustomizeCarPane>(panes, PaneType.Customize, "CustomizePane");
 		Buttons(customize, "paint:PaintDecalsAction", "plate:ChoosePlateAction", "next:NextAction");

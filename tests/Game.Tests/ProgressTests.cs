@@ -57,6 +57,10 @@ public class ProgressTests : EngineTest
 	[Fact]
 	public void TheTutorialRestrictsTheMenuButtonsItNamesUntilItIsDone()
 	{
+		string newPlayer = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + "tap options\nwait 1\nscreen\n");
+		Assert.Contains("\n  MainPane\n", newPlayer);
+		Assert.DoesNotContain("OptionsPane", newPlayer);
+
 		TutorialManager tutorial = TutorialManager.Instance;
 		RaceTier tier = RaceManager.Instance.GetTierData(1);
 		Assert.True(tutorial.IsActionRestricted("dealer"));
@@ -95,13 +99,14 @@ public class ProgressTests : EngineTest
 	[Fact]
 	public void FollowingOnTwitterGivesItsFuelOnce()
 	{
-		PlayerData.TryUsingFuel(4);
-		SocialMedia.instance.FollowOnTwitter();
-		Assert.True(PlayerData.IsFuelFull());
+		const string raceAndQuit = "tap play\nwait 2\ntap race\nwait 3\nback\nwait 1\ntap quit\nwait 3\nback\nwait 1\n";
+		const string follow = "tap fuel\nwait 1\ntap freefuel\nwait 1\ntap follow\nwait 1\nscreen\nback\nwait 1\nback\nwait 1\n";
 
-		PlayerData.TryUsingFuel(4);
-		SocialMedia.instance.FollowOnTwitter();
+		string[] screens = Regex.Split(Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + raceAndQuit + follow + raceAndQuit + follow),
+			"(?m)^InfoBar\n");
 
-		Assert.Equal(PlayerData.MaxFuel - 4, PlayerData.Fuel);
+		Assert.Contains("fuelDisplay: 10/10", screens[1]);
+		Assert.Contains("fuelDisplay: 8/10", screens[2]);
+		Assert.Contains("\n  MechanicPane\n", screens[2]);
 	}
 }
