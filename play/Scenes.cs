@@ -97,7 +97,8 @@ public static class Scenes
 			"unlimitedfuel:UnlimitedFuelAction");
 
 		menu.dailyPane = Pane<DailyPane>(panes, PaneType.Daily, "DailyPane");
-		Buttons(menu.dailyPane, "racedaily:RaceAction");
+		menu.dailyPane.raceButtonGroup = Add<Transform>("raceButtonGroup", menu.dailyPane.transform);
+		menu.dailyPane.raceButton = Button<RaceButton>(menu.dailyPane.raceButtonGroup, "racedaily", menu.dailyPane, "RaceAction", "");
 
 		ProfilePane profile = Pane<ProfilePane>(panes, PaneType.Profile, "ProfilePane");
 		Buttons(profile, "name:NameAction");
@@ -269,7 +270,12 @@ public static class Scenes
 
 	static MenuButton Button(Transform parent, string name, MonoBehaviour control, string method, string actionName)
 	{
-		MenuButton button = Add<MenuButton>(name, parent);
+		return Button<MenuButton>(parent, name, control, method, actionName);
+	}
+
+	static T Button<T>(Transform parent, string name, MonoBehaviour control, string method, string actionName) where T : MenuButton
+	{
+		T button = Add<T>(name, parent);
 		button.control = control;
 		button.methodToCall = method;
 		button.actionName = actionName;

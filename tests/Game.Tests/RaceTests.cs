@@ -67,12 +67,15 @@ public class RaceTests : EngineTest
 	}
 
 	[Fact]
-	public void TheDailyRaceRunsToItsResults()
+	public void TheDailyRaceRunsToItsResultsOnceADay()
 	{
 		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu
-			+ "tap play\nwait 2\ntap RaceDaily_1\nwait 1\ntap RaceDaily_1\nwait 2\ntap racedaily\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\ntap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 20\nscreen\n");
+			+ "tap play\nwait 2\ntap RaceDaily_1\nwait 1\ntap RaceDaily_1\nwait 2\ntap racedaily\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\ntap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 20\nscreen\n"
+			+ "tap next\nwait 2\ntap racedaily\nwait 3\nscreen\n");
 
 		Assert.Contains("\n  ResultsPane\n", shown);
+		Assert.Contains("nothing named racedaily on screen", shown);
+		Assert.Contains("labelDisplay: You can race again in", shown);
 		Assert.Contains("carNameDisplay: Police Interceptor", shown);
 		Assert.Single(Regex.Matches(shown, "resultDisplay: Winner!"));
 	}
