@@ -57,7 +57,7 @@ public static class Scenes
 		Add<MenuAudio>("MenuAudio", null);
 		Add<MenuSprites>("MenuSprites", null);
 		Add<MenuTutorialItems>("MenuTutorialItems", null);
-		Add<SocialPromotion>("SocialPromotion", null);
+		SocialPromotion promotion = Add<SocialPromotion>("SocialPromotion", null);
 		MenuControl menu = Add<MenuControl>("MenuControl", null);
 
 		InfoBar infoBar = Add<InfoBar>("InfoBar", null);
@@ -71,7 +71,14 @@ public static class Scenes
 		Transform panes = Add<Transform>("Panes", null);
 		menu.mainPane = Pane<MainPane>(panes, PaneType.Main, "MainPane");
 		menu.mainPane.hasBackOnTopBar = false;
-		menu.mainPane.socialPromotionWindow = Add<SocialPromotionWindow>("SocialPromotionWindow", null);
+		SocialPromotionWindow social = menu.mainPane.socialPromotionWindow = Add<SocialPromotionWindow>("SocialPromotionWindow", null);
+		social.buttonOff = Button(social.transform, "socialpromo", menu.mainPane, "ToggleSocialPromoWindowAction", "").gameObject;
+		social.buttonOn = Button(social.transform, "socialpromoclose", menu.mainPane, "ToggleSocialPromoWindowAction", "").gameObject;
+		social.buttonOn.SetActive(false);
+		promotion.followReward = Add<TextMesh>("followReward", social.transform).gameObject;
+		promotion.followReward.GetComponent<TextMesh>().text = "Follow us: a full tank";
+		promotion.tweetReward = Add<TextMesh>("tweetReward", social.transform).gameObject;
+		promotion.tweetReward.GetComponent<TextMesh>().text = "Tweet: a full tank";
 		Buttons(menu.mainPane, "play:PlayAction", "dealer:DealerAction:dealer", "upgrades:UpgradesAction:upgrades",
 			"garage:GarageAction:garage", "customize:CustomizeAction:customize", "daily:DailyAction:daily",
 			"profile:ProfileAction:profile", "options:OptionsAction:options", "leaderboards:LeaderboardsAction:leaderboards",
@@ -84,17 +91,45 @@ public static class Scenes
 			menu.mapPane.tiers[i] = Add<MapTier>("Tier" + (i + 1), menu.mapPane.transform);
 		Buttons(menu.mapPane, "race:RaceAction");
 
-		menu.mechanicPane = Pane<MechanicPane>(panes, PaneType.Mechanic, "MechanicPane");
-		Buttons(menu.mechanicPane, "mechanic1:MechanicHelp1Action", "mechanic2:MechanicHelp2Action", "mechanic3:MechanicHelp3Action",
-			"refill:FullRefillAction", "tank:UpgradeTankAction", "unlimited:UnlimitedTankAction", "freefuel:FreeFuelAction",
-			"watch:WatchAction", "follow:FollowOnTwitter", "tweet:Tweet");
+		MechanicPane mechanic = menu.mechanicPane = Pane<MechanicPane>(panes, PaneType.Mechanic, "MechanicPane");
+		mechanic.mainGroup = Add<Transform>("mainGroup", mechanic.transform).gameObject;
+		mechanic.mechActiveGroup = Add<Transform>("mechActiveGroup", mechanic.mainGroup.transform).gameObject;
+		mechanic.racesLeftDisplay = Add<TextMesh>("racesLeftDisplay", mechanic.mechActiveGroup.transform);
+		mechanic.mechInactiveGroup = Add<Transform>("mechInactiveGroup", mechanic.mainGroup.transform).gameObject;
+		mechanic.buttons = new MechanicButton[3];
+		for (int i = 0; i < mechanic.buttons.Length; i++)
+		{
+			mechanic.buttons[i] = Button<MechanicButton>(mechanic.mechInactiveGroup.transform, "mechanic" + (i + 1), mechanic, "MechanicHelp" + (i + 1) + "Action", "");
+			mechanic.buttons[i].raceCountDisplay = Add<StringLabel>("raceCountDisplay", mechanic.buttons[i].transform);
+			mechanic.buttons[i].raceCountDisplay.stringId = "mechanic_race_count";
+		}
+		mechanic.fuelGroup = Add<Transform>("fuelGroup", mechanic.transform).gameObject;
+		mechanic.fullRefillButton = Button<DisableableMenuButton>(mechanic.fuelGroup.transform, "refill", mechanic, "FullRefillAction", "");
+		mechanic.refillCostDisplay = Add<TextMesh>("refillCostDisplay", mechanic.fullRefillButton.transform);
+		mechanic.upgradeTankButton = Button(mechanic.fuelGroup.transform, "tank", mechanic, "UpgradeTankAction", "").gameObject;
+		mechanic.tankUpgradePriceDisplay = Add<TextMesh>("tankUpgradePriceDisplay", mechanic.upgradeTankButton.transform);
+		mechanic.unlimitedTankButton = Button<DisableableMenuButton>(mechanic.fuelGroup.transform, "unlimited", mechanic, "UnlimitedTankAction", "");
+		mechanic.unlimitedFuelPriceDisplay = Add<TextMesh>("unlimitedFuelPriceDisplay", mechanic.unlimitedTankButton.transform);
+		mechanic.freeFuelButton = Button(mechanic.fuelGroup.transform, "freefuel", mechanic, "FreeFuelAction", "").gameObject;
+		mechanic.freeFuelGroup = Add<Transform>("freeFuelGroup", mechanic.transform).gameObject;
+		mechanic.freeFuelGroup.SetActive(false);
+		foreach (string button in new[] { "watch:WatchAction", "follow:FollowOnTwitter", "tweet:Tweet" })
+			Button(mechanic.freeFuelGroup.transform, button.Split(':')[0], mechanic, button.Split(':')[1], "");
 
 		CustomizeCarPane customize = Pane<CustomizeCarPane>(panes, PaneType.Customize, "CustomizePane");
 		Buttons(customize, "paint:PaintDecalsAction", "plate:ChoosePlateAction", "next:NextAction");
 
 		ShopPane shop = Pane<ShopPane>(panes, PaneType.Shop, "ShopPane");
-		Buttons(shop, "cashpacks:ShowCashAction", "premiumpacks:ShowPremiumAction", "freegold:FreeGoldAction",
-			"unlimitedfuel:UnlimitedFuelAction");
+		shop.mainWindow = Add<Transform>("mainWindow", shop.transform).gameObject;
+		Button(shop.mainWindow.transform, "cashpacks", shop, "ShowCashAction", "");
+		Button(shop.mainWindow.transform, "premiumpacks", shop, "ShowPremiumAction", "");
+		shop.freeGoldButton = Button(shop.mainWindow.transform, "freegold", shop, "FreeGoldAction", "").gameObject;
+		shop.unlimitedFuelButton = Button(shop.mainWindow.transform, "unlimitedfuel", shop, "UnlimitedFuelAction", "").gameObject;
+		shop.unlimitedFuelPriceDisplay = Add<TextMesh>("unlimitedFuelPriceDisplay", shop.unlimitedFuelButton.transform);
+		shop.cashWindow = Add<Transform>("cashWindow", shop.transform).gameObject;
+		shop.cashPage = Add<ShopPage>("cashPage", shop.cashWindow.transform);
+		shop.premiumWindow = Add<Transform>("premiumWindow", shop.transform).gameObject;
+		shop.premiumPage = Add<ShopPage>("premiumPage", shop.premiumWindow.transform);
 
 		menu.dailyPane = Pane<DailyPane>(panes, PaneType.Daily, "DailyPane");
 		menu.dailyPane.raceButtonGroup = Add<Transform>("raceButtonGroup", menu.dailyPane.transform);
@@ -102,19 +137,26 @@ public static class Scenes
 
 		ProfilePane profile = Pane<ProfilePane>(panes, PaneType.Profile, "ProfilePane");
 		Buttons(profile, "name:NameAction");
+		for (int i = 1; i <= ProfileData.tierBestTimes.Length; i++)
+			profile.tierItems.Add(Add<ProfileTierItem>("tier" + i, profile.transform));
 
 		menu.optionsPane = Pane<OptionsPane>(panes, PaneType.Options, "OptionsPane");
 		Buttons(menu.optionsPane, "music:MusicAction", "sound:SoundAction", "getfreefuel:GetFreeFuelAction",
-			"notifications:NotificationAction", "credits:CreditsAction", "restore:RestoreAction", "language:LanguageAction");
+			"notifications:NotificationAction", "credits:CreditsAction", "restore:RestoreAction");
+		menu.optionsPane.languageButton = Button(menu.optionsPane.transform, "language", menu.optionsPane, "LanguageAction", "").gameObject;
 
 		menu.dealerPane = Pane<DealerPane>(panes, PaneType.CarShop, "DealerPane");
 		Add<TextMesh>("title", menu.dealerPane.transform).text = "Car dealer";
 		menu.bossCarPane = Pane<BossCarPane>(panes, PaneType.BossCar, "BossCarPane");
 		Buttons(menu.bossCarPane, "buy:PurchaseAction", "close:CloseAction");
+		menu.bossCarPane.tierDisplay = Add<StringLabel>("tierDisplay", menu.bossCarPane.transform);
+		menu.bossCarPane.tierDisplay.stringId = "dealer_tier";
 
 		ResultsPane results = Pane<ResultsPane>(panes, PaneType.Results, "ResultsPane");
 		Buttons(results, "skip:SkipAction", "restart:RestartAction", "share:ShareAction", "next:NextAction");
 		ResultsCarAnim carAnim = EngineLoop.FillPlaceholders(EngineLoop.FillPlaceholders(results).carAnim);
+		results.buttons.middleButton.control = results;
+		results.buttons.middleButton.gameObject.AddComponent<TextMesh>().text = "[middleButton]";
 		carAnim.playerBox.AddComponent<Animation>();
 		carAnim.opponentBox.AddComponent<Animation>();
 		carAnim.playerWonVariants = new[] { CarsVariant("won") };
@@ -125,17 +167,33 @@ public static class Scenes
 
 		menu.starterPackWindow = Add<StarterPackWindow>("StarterPackWindow", null);
 		Buttons(menu.starterPackWindow, "buypack:BuyAction", "closepack:HideAction");
+		menu.starterPackWindow.unlimitedFuelPack = Add<TextMesh>("unlimitedFuelPack", menu.starterPackWindow.transform).gameObject;
+		menu.starterPackWindow.unlimitedFuelPack.GetComponent<TextMesh>().text = "Unlimited fuel";
 		menu.notifPromptWindow = Add<NotificationPromptWindow>("NotificationPromptWindow", null);
 		Buttons(menu.notifPromptWindow, "yes:YesAction", "no:NoAction");
 		menu.creditsWindow = Add<CreditsWindow>("CreditsWindow", null);
 		Buttons(menu.creditsWindow, "close:CloseAction");
-		menu.rankingWindow = Add<RankingWindow>("RankingWindow", null);
-		Buttons(menu.rankingWindow, "ranking:ButtonAction");
-		menu.rankingWindowMultiplayer = Add<RankingWindow>("RankingWindowMultiplayer", null);
-		Buttons(menu.rankingWindowMultiplayer, "rankingmp:ButtonAction");
+		menu.rankingWindow = Ranking("RankingWindow", "ranking");
+		menu.rankingWindowMultiplayer = Ranking("RankingWindowMultiplayer", "rankingmp");
 		foreach (Window window in new Window[] { menu.starterPackWindow, menu.notifPromptWindow, menu.creditsWindow,
 			menu.rankingWindow, menu.rankingWindowMultiplayer, menu.mainPane.socialPromotionWindow })
 			roots.Remove(window.gameObject);
+	}
+
+	/// <summary>
+	/// A ranking window's five rows, the best place on top, one below the other.
+	/// </summary>
+	static RankingWindow Ranking(string name, string button)
+	{
+		RankingWindow window = EngineLoop.FillPlaceholders(Add<RankingWindow>(name, null));
+		Buttons(window, button + ":ButtonAction");
+		window.items = new RankingWindowItem[5];
+		for (int i = 0; i < window.items.Length; i++)
+		{
+			window.items[i] = Add<RankingWindowItem>("row" + (i + 1), window.itemParent);
+			window.items[i].transform.localPosition = new Vector3(0f, -40f * i, 0f);
+		}
+		return window;
 	}
 
 	/// <summary>

@@ -28,6 +28,9 @@ public static class FileManager
 	{
 		TextAsset asset = Resources.Load<TextAsset>(resourcePath);
 		var strings = new Dictionary<string, string>();
+		// A language without its file has no strings, as StringManager keeps when its first load fails.
+		if (asset == null)
+			return strings;
 		foreach (XElement element in XDocument.Parse(asset.text).Root.Elements("string"))
 		{
 			strings[(string)element.Attribute("id")] = element.Value;

@@ -41,6 +41,7 @@ public class MainPane : Pane
 	protected override void WillShow()
 	{
 		base.WillShow();
+		CheckSocialPromoStatus();
 		PlayerCar car = CarManager.Instance.CurrentPlayerCar;
 		if (car != null) {
 			bool hasCarForCurrentTier = CarManager.Instance.GetPlayerCarCountForTier(RaceManager.Instance.ClampedUnlockedTier) > 0;
@@ -215,7 +216,7 @@ public class MainPane : Pane
 			
 			// The level and race counts shown come from the pending save's "Main" section. If that
 			// section is missing or is not a dictionary, no popup opens.
-			var json = JsonMapper.ToObject<Dictionary<string,object>>(DistributedPrefs.pendingSave);
+			var json = JsonMapper.ToObject<Dictionary<string,Dictionary<string,object>>>(DistributedPrefs.pendingSave);
 			if(json.ContainsKey("Main")) {
 				var mainData = json["Main"] as Dictionary<string,object>;
 				if(mainData != null) {

@@ -134,9 +134,9 @@ public class ResultsPane : Pane {
 		this.Invoke(new MonoBehExtensions.Task(RollOutPopups), delayBeforeBottomBarAppears);
 		this.Invoke(new MonoBehExtensions.Task(RefreshTopBarVals), delayBeforeBottomBarAppears);
 
-		// Only career and boss races are reported. ReportResultToAnalytics also reads
+		// Only ranking and boss races are reported. ReportResultToAnalytics also reads
 		// opponentResult, so it needs an opponent.
-		if (race.RaceVariant == RaceVariant.Career || race.RaceVariant == RaceVariant.Boss) {
+		if (race.RaceVariant == RaceVariant.Influence || race.RaceVariant == RaceVariant.Boss) {
 			ReportResultToAnalytics();
 		}
 		shownResults = true;
@@ -186,7 +186,7 @@ public class ResultsPane : Pane {
 			if (race.HasPlayerWon()) {
 				MenuControl.instance.dailyPane.SetForAnimation();
 			}
-		} else if (!shownRankingWindow && race.RaceVariant == RaceVariant.Career && race.HasPlayerWon()) {
+		} else if (!shownRankingWindow && race.RaceVariant == RaceVariant.Influence && race.HasPlayerWon()) {
 			RankingWindow rWindow = MenuControl.instance.rankingWindow;
 			if (MultiplayerController.CanUseMultiplayer(Race.current.raceData.Variant))
 				rWindow = MenuControl.instance.rankingWindowMultiplayer;
@@ -534,7 +534,7 @@ public class ResultsPane : Pane {
 	private void ReportResultToAnalytics() {
 		RaceData raceData = race.raceData;
 		string raceId = null;
-		if (raceData.Variant == RaceVariant.Career) {
+		if (raceData.Variant == RaceVariant.Influence) {
 			var careerRaceData = raceData as ProgressableRaceData;
 			// The step is shown 1-based, so step 0 of tier 2 becomes "ranking_2_1".
 			raceId = "ranking_" + careerRaceData.Tier + "_" + (careerRaceData.step + 1);

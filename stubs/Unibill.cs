@@ -53,6 +53,18 @@ namespace Unibill
 	{
 		static bool payForTests;
 
+		// A restart of the engine is a new process: the store's listeners are gone.
+		static Unibiller()
+		{
+			UnityEngine.EngineLoop.ResetDone += () =>
+			{
+				onBillerReady = null;
+				onPurchaseComplete = null;
+				onPurchaseFailed = null;
+				onTransactionsRestored = null;
+			};
+		}
+
 		public static event Action<UnibillState> onBillerReady;
 		public static event Action<PurchasableItem> onPurchaseComplete;
 		public static event Action<PurchaseFailedEvent> onPurchaseFailed;

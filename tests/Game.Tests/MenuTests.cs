@@ -4,30 +4,10 @@ using Xunit;
 
 public class MenuTests : EngineTest
 {
-	/// <summary>
-	/// The save of a player who has finished the tutorial, written where the start will read it.
-	/// </summary>
-	static void SaveTutorialDone()
-	{
-		Global.Init();
-		RaceTier tier = RaceManager.Instance.GetTierData(1);
-		RaceData[] races = { tier.zoneRaceGroup.GetCurrentRace(), tier.zoneRaceGroup.GetCurrentRace(),
-			tier.zoneRaceGroup.GetCurrentRace(), tier.influenceRaceGroup.GetCurrentRace(),
-			tier.zoneRaceGroup.GetCurrentRace(), tier.bossRaceGroup.GetCurrentRace() };
-		foreach (RaceData race in races)
-		{
-			Race.current = new Race(race);
-			Race.current.Finish(new Race.Result { timeMillis = 10000 }, new Race.Result { timeMillis = 20000 });
-			TutorialStep seen = TutorialManager.Instance.Step;
-		}
-		Race.current = null;
-		SaveManager.Instance.ForceSave();
-	}
-
 	[Fact]
 	public void APopupButtonRunsItsActionAndTheFreeRefillComesOnce()
 	{
-		SaveTutorialDone();
+		Game.FinishTutorial();
 		PlayerData.TryUsingFuel(PlayerData.Fuel);
 		SaveManager.Instance.ForceSave();
 
@@ -49,7 +29,7 @@ public class MenuTests : EngineTest
 	[Fact]
 	public void EachPaneOpensFromTheMainMenuAndBackReturns()
 	{
-		SaveTutorialDone();
+		Game.FinishTutorial();
 		string[] buttons = { "play", "fuel", "customize", "cash", "daily", "profile", "options", "dealer" };
 		string[] panes = { "MapPane", "MechanicPane", "CustomizePane", "ShopPane", "DailyPane", "ProfilePane", "OptionsPane", "DealerPane" };
 		string commands = Game.ToMainMenu;

@@ -8,16 +8,6 @@ public class ProgressTests : EngineTest
 		Global.Init();
 	}
 
-	/// <summary>
-	/// A race run to its result; the menu then looks at the tutorial's step, as it does on return.
-	/// </summary>
-	static void Complete(RaceData raceData, bool won)
-	{
-		Race.current = new Race(raceData);
-		Race.current.Finish(new Race.Result { timeMillis = won ? 10000 : 30000 }, new Race.Result { timeMillis = 20000 });
-		TutorialStep seen = TutorialManager.Instance.Step;
-	}
-
 	[Fact]
 	public void ADailyRaceIsRacedOncePerDayAndTheNextOpensAfterItsCooldown()
 	{
@@ -25,8 +15,8 @@ public class ProgressTests : EngineTest
 		DailyRaceData first = daily.GetCurrentRace();
 		Assert.True(daily.CanRace());
 
-		Complete(first, true);
-		Complete(first, true);
+		Game.Complete(first, true);
+		Game.Complete(first, true);
 
 		Assert.False(daily.CanRace());
 		Assert.True(daily.CooldownSeconds > 0);
@@ -66,17 +56,17 @@ public class ProgressTests : EngineTest
 		Assert.True(tutorial.IsActionRestricted("dealer"));
 		Assert.False(tutorial.IsActionRestricted(""));
 
-		Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
+		Game.Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
 		Assert.Equal(TutorialStep.InitialOpponentRace, tutorial.Step);
-		Complete(tier.zoneRaceGroup.GetCurrentRace(), false);
+		Game.Complete(tier.zoneRaceGroup.GetCurrentRace(), false);
 		Assert.Equal(TutorialStep.InitialOpponentRaceLost, tutorial.Step);
-		Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
-		Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
-		Complete(tier.influenceRaceGroup.GetCurrentRace(), true);
-		Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
+		Game.Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
+		Game.Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
+		Game.Complete(tier.influenceRaceGroup.GetCurrentRace(), true);
+		Game.Complete(tier.zoneRaceGroup.GetCurrentRace(), true);
 		Assert.Equal(TutorialStep.BossRace, tutorial.Step);
 		Assert.True(tutorial.IsActionRestricted("customize"));
-		Complete(tier.bossRaceGroup.GetCurrentRace(), true);
+		Game.Complete(tier.bossRaceGroup.GetCurrentRace(), true);
 
 		Assert.True(tutorial.IsDone());
 		Assert.False(tutorial.IsActionRestricted("dealer"));
@@ -85,7 +75,7 @@ public class ProgressTests : EngineTest
 	[Fact]
 	public void AnAchievementCountedInTheProfileIsSavedAndLeftUnreportedWhileSignedOut()
 	{
-		ProfileData.AddCash(999999);
+		ProfileData.AddCash((int)(999999 - ProfileData.TotalCash));
 		Assert.False(AchievementManager.Instance.achievements[AchievID.Millionare].unlocked);
 
 		ProfileData.AddCash(1);

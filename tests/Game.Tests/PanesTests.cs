@@ -1,0 +1,85 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class PanesTests : EngineTest
+{
+	const string WinRankingRace = "tap play\nwait 2\ntap RaceInfluence_1\nwait 1\ntap race\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\n"
+		+ "tap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 6\ntap skip\nscreen\nwait 3\nscreen\ntap ranking\nwait 1\ntap popup_no_thanks\nwait 1\n";
+
+	/// <summary>
+	/// The save of a player past the tutorial, the car upgraded to win
+	/// the ranking race.
+	/// </summary>
+	static string SaveTutorialDone()
+	{
+		Game.FinishTutorial();
+		CarManager.Instance.CurrentPlayerCar.upgrades = UpgradeVals.GetMax();
+		CarManager.Instance.Save();
+		PlayerData.TryUsingFuel(5);
+		SaveManager.Instance.ForceSave();
+		return Application.persistentDataPath;
+	}
+
+	static string[] Screens(string shown)
+	{
+		return Regex.Split(shown, "(?m)^(?=InfoBar\n)");
+	}
+
+	[Fact]
+	public void AWonRankingRaceClimbsOnePlaceAndTheProfileCountsIt()
+	{
+		string folder = SaveTutorialDone();
+		string totals = "totalDistanceDisplay: " + (ProfileData.TotalDistance + 0.25f).ToString("f2", FormatHelper.numberFormatter)
+			+ "\n    totalCashDisplay: " + (ProfileData.TotalCash + 900).ToString("n0", FormatHelper.numberFormatter);
+		string[] screens = Screens(Game.Run(folder, Game.ToMainMenu + WinRankingRace
+			+ "tap next\nwait 3\ntap notnow\nwait 1\nback\nwait 1\ntap profile\nwait 1\nscreen\n"));
+		string time = Regex.Match(screens[1], "timeDisplay: (.*)").Groups[1].Value;
+
+		Assert.Contains("positionDisplay: 5th\n      nameDisplay: Player", screens[1]);
+		Assert.Contains("positionDisplay: 4th\n      nameDisplay: Ranked12", screens[1]);
+		Assert.Contains("percentDisplay: 20%", screens[1]);
+		Assert.Contains("positionDisplay: 4th\n      nameDisplay: Player", screens[2]);
+		Assert.Contains("positionDisplay: 5th\n      nameDisplay: Ranked12", screens[2]);
+		Assert.Contains("percentDisplay: 40%", screens[2]);
+		Assert.Contains("quarterTimeDisplay: " + time + "\n    halfTimeDisplay: --.--\n    " + totals, screens[3]);
+		Assert.Contains("tier1\n      quarterTimeDisplay: " + time + "\n      halfTimeDisplay: --.--\n    tier2\n      quarterTimeDisplay: --.--", screens[3]);
+		Assert.Contains("bestTimeDisplay: Best 1/4 mile: " + time, screens[3]);
+		Assert.DoesNotContain("Exception", string.Concat(screens));
+	}
+
+	[Fact]
+	public void OptionsSwitchSoundAndLanguageAndShowTheCredits()
+	{
+		string folder = SaveTutorialDone();
+		var german = new System.Collections.Generic.Dictionary<string, string> { { "UNITY_SYSTEM_LANGUAGE", "German" } };
+		string[] screens = Screens(Game.Run(folder, Game.ToMainMenu + "tap options\nwait 1\nscreen\ntap language\nwait 2\ntap options\nwait 1\n"
+			+ "tap sound\nwait 1\nscreen\ntap credits\nwait 1\nscreen\ntap close\nwait 1\ntap language\nwait 2\ntap options\nwait 1\nscreen\n", null, german));
+		string english = Game.Run(folder, Game.ToMainMenu + "tap options\nwait 1\nscreen\n");
+
+		Assert.Contains("soundLabel\n      display: #ARGH\n    languageLabel: English", screens[1]);
+		Assert.Contains("soundLabel\n      display: Sound: Off\n    languageLabel: German", screens[2]);
+		Assert.Contains("creditsDisplay: Drag Racing | Programming", screens[3]);
+		Assert.Contains("soundLabel\n      display: #ARGH\n    languageLabel: English", screens[4]);
+		Assert.Contains("display: Sound: Off", english);
+		Assert.DoesNotContain("language: [language]", english);
+		Assert.DoesNotContain("Exception", string.Concat(screens));
+	}
+
+	[Fact]
+	public void TheSocialPromotionSlidesInOffersTheFollowRewardAndSlidesOut()
+	{
+		string[] screens = Regex.Split(Game.Run(SaveTutorialDone(), Game.ToMainMenu + "screen\ntap socialpromo\nwait 1\nscreen\ntap popup_sure\nwait 1\n"
+			+ "tap socialpromoclose\nwait 1\nscreen\ntap socialpromo\nwait 1\nscreen\n"), "(?m)^(?=SocialPromotionWindow\n)");
+
+		Assert.Contains("socialpromo: [socialpromo]\n  followReward: Follow us: a full tank\n  tweetReward", screens[1]);
+		Assert.Contains("fuelDisplay: 5/10", screens[1]);
+		Assert.Contains("socialpromoclose: [socialpromoclose]", screens[2]);
+		Assert.Contains("body: Follow us and never miss news and offers!", screens[2]);
+		Assert.Contains("socialpromo: [socialpromo]\n  followReward", screens[3]);
+		Assert.Contains("fuelDisplay: 10/10", screens[3]);
+		Assert.Contains("socialpromoclose: [socialpromoclose]\n  tweetReward", screens[4]);
+		Assert.DoesNotContain("popup_sure", screens[4]);
+	}
+}
