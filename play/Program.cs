@@ -55,6 +55,14 @@ public static class Program
 				return "usage: hold NAME SECONDS\n";
 			string name = rest.Substring(0, last);
 			return EngineLoop.Hold(name, seconds) ? string.Empty : "nothing named " + name + " on screen\n";
+		case "drag":
+			string[] args = rest.Split(' ');
+			float dx, length;
+			if (args.Length < 3 || !float.TryParse(args[args.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+				|| !float.TryParse(args[args.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out length))
+				return "usage: drag NAME DX SECONDS\n";
+			string dragged = string.Join(" ", args, 0, args.Length - 2);
+			return EngineLoop.Drag(dragged, dx, length) ? string.Empty : "nothing named " + dragged + " on screen\n";
 		case "wait":
 			float time;
 			if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out time))
@@ -69,7 +77,7 @@ public static class Program
 			string shown = EngineLoop.Describe().TrimEnd('\n');
 			return shown.Length == 0 ? "(nothing on screen)\n" : shown + "\n";
 		default:
-			return "commands: tap NAME, hold NAME SECONDS, wait SECONDS, back, screen, quit\n";
+			return "commands: tap NAME, hold NAME SECONDS, drag NAME DX SECONDS, wait SECONDS, back, screen, quit\n";
 		}
 	}
 }

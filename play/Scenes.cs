@@ -118,6 +118,12 @@ public static class Scenes
 
 		CustomizeCarPane customize = Pane<CustomizeCarPane>(panes, PaneType.Customize, "CustomizePane");
 		Buttons(customize, "paint:PaintDecalsAction", "plate:ChoosePlateAction", "next:NextAction");
+		customize.decalsBar = Add<Transform>("decalsBar", customize.transform).gameObject;
+		customize.paintAndDecalsWindow = Add<CustomizeDecalsWindow>("paintAndDecalsWindow", customize.decalsBar.transform);
+		ColorPicker picker = EngineLoop.FillPlaceholders(customize.paintAndDecalsWindow).paintPicker;
+		RollerControl colors = Add<RollerControl>("colors", picker.transform);
+		colors.roller = picker.scrollList;
+		colors.gameObject.AddComponent<TextMesh>().text = "[colors]";
 
 		ShopPane shop = Pane<ShopPane>(panes, PaneType.Shop, "ShopPane");
 		shop.mainWindow = Add<Transform>("mainWindow", shop.transform).gameObject;
@@ -197,13 +203,18 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A car showcase sleeps until a pane shows it; each of its camera pivots holds a camera.
+	/// A car showcase sleeps until a pane shows it; each of its camera pivots holds a camera, the second
+	/// one off until a pane sets it up, and a touch area spins it.
 	/// </summary>
 	static CarShowcase Showcase(string name)
 	{
 		CarShowcase showcase = EngineLoop.FillPlaceholders(Add<CarShowcase>(name, null));
 		Add<Camera>("camera", showcase.cameraPivot);
 		Add<Camera>("camera", showcase.cameraPivot2);
+		showcase.cameraPivot2.gameObject.SetActive(false);
+		CarShowcaseDragger dragger = Add<CarShowcaseDragger>("spin", showcase.transform);
+		dragger.carShowcase = showcase;
+		dragger.gameObject.AddComponent<TextMesh>().text = "[spin]";
 		roots.Remove(showcase.gameObject);
 		return showcase;
 	}

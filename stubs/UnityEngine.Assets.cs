@@ -503,6 +503,20 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
+
+		/// <summary>In place of the picture, the angle it is seen from: its parents' turn about y, in whole degrees.</summary>
+		public override string ScreenText
+		{
+			get
+			{
+				float turn = 0f;
+				for (Transform t = transform; t != null; t = t.parent)
+				{
+					turn += t.localEulerAngles.y;
+				}
+				return enabled ? "[view turned " + (int)Math.Round(Mathf.Repeat(turn, 360f)) % 360 + "°]" : null;
+			}
+		}
 	}
 
 	public class Collider : Component

@@ -187,19 +187,8 @@ namespace UnityEngine
 		/// </summary>
 		public static bool Hold(string name, float seconds)
 		{
-			GameObject go = Find(name);
-			if (!ReferenceEquals(go, null))
+			if (Drag(name, 0f, seconds))
 			{
-				Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-				SendToObject(go, "OnMouseDown");
-				for (int i = FramesFor(seconds); i > 0; i--)
-				{
-					Frame();
-					SendToObject(go, "OnMouseDrag");
-				}
-				SendToObject(go, "OnMouseUp");
-				SendToObject(go, "OnMouseUpAsButton");
-				Frame();
 				return true;
 			}
 			if (GUI.lastButtons.Contains(name))
@@ -211,6 +200,33 @@ namespace UnityEngine
 				return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// Presses on the active object of that name at the screen's centre, moves the finger dx screen pixels along x
+		/// at an even pace over that much game time (OnMouseDrag each frame), releases. False when there is none.
+		/// </summary>
+		public static bool Drag(string name, float dx, float seconds)
+		{
+			GameObject go = Find(name);
+			if (ReferenceEquals(go, null))
+			{
+				return false;
+			}
+			Vector3 from = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+			Input.mousePosition = from;
+			SendToObject(go, "OnMouseDown");
+			int frames = FramesFor(seconds);
+			for (int i = 1; i <= frames; i++)
+			{
+				Frame();
+				Input.mousePosition = from + new Vector3(dx * i / frames, 0f, 0f);
+				SendToObject(go, "OnMouseDrag");
+			}
+			SendToObject(go, "OnMouseUp");
+			SendToObject(go, "OnMouseUpAsButton");
+			Frame();
+			return true;
 		}
 
 		/// <summary>Input.GetKeyDown(key) is true during the next frame only.</summary>

@@ -15,6 +15,12 @@ public static class Game
 	/// </summary>
 	public const string ToMainMenu = "wait 1\ntap accept\nwait 8\ntap closepack\nwait 1\n";
 
+	/// <summary>
+	/// A race on the start line to its finish: the throttle held through the countdown, a shift at each
+	/// gear as the tutorial asks, nitro.
+	/// </summary>
+	public const string Drive = "wait 3\nhold throttle 6\ntap shift\nwait 2.75\ntap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 20\n";
+
 	public static string NewSaveFolder()
 	{
 		return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));

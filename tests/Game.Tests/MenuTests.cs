@@ -44,6 +44,19 @@ public class MenuTests : EngineTest
 		Assert.Contains("\n  MainPane\n", screens[screens.Length - 1]);
 		Assert.DoesNotContain("Exception", string.Concat(screens));
 	}
+
+	[Fact]
+	public void DraggingTheColourPickerPaintsTheCarAndThePaintIsKept()
+	{
+		Game.FinishTutorial();
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap customize\nwait 2\ndrag colors -250 0.5\nwait 2\nback\nwait 1\n");
+		EngineLoop.Reset();
+		Global.Init();
+
+		PlayerCar car = CarManager.Instance.CurrentPlayerCar;
+		Assert.Equal(car.Data.colorIds[1], car.currentColorId);
+		Assert.DoesNotContain("Exception", shown);
+	}
 }
 
 public class StartToMenuTests

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,18 @@ public class PanesTests : EngineTest
 		Assert.Contains("tier1\n      quarterTimeDisplay: " + time + "\n      halfTimeDisplay: --.--\n    tier2\n      quarterTimeDisplay: --.--", screens[3]);
 		Assert.Contains("bestTimeDisplay: Best 1/4 mile: " + time, screens[3]);
 		Assert.DoesNotContain("Exception", string.Concat(screens));
+	}
+
+	[Fact]
+	public void DraggingTheShowcaseSpinsTheCarThatSlowsBackToItsIdleSpin()
+	{
+		string shown = Game.Run(SaveTutorialDone(), Game.ToMainMenu + "tap customize\nwait 2\nscreen\ndrag spin 1000 0.1\nwait 1\nscreen\nwait 1\nscreen\nwait 30\nscreen\nwait 1\nscreen\n");
+		int[] turns = Regex.Matches(shown, @"view turned (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+
+		Assert.Equal(5, turns.Length);
+		Assert.InRange(turns[1] - turns[0], 30, 90);
+		Assert.InRange(turns[2] - turns[1], 10, turns[1] - turns[0] - 1);
+		Assert.InRange(turns[4] - turns[3], 4, 6);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 public class ProgressTests : EngineTest
@@ -9,39 +10,22 @@ public class ProgressTests : EngineTest
 	}
 
 	[Fact]
-	public void ADailyRaceIsRacedOncePerDayAndTheNextOpensAfterItsCooldown()
-	{
-		DailyManager daily = DailyManager.Instance;
-		DailyRaceData first = daily.GetCurrentRace();
-		Assert.True(daily.CanRace());
-
-		Game.Complete(first, true);
-		Game.Complete(first, true);
-
-		Assert.False(daily.CanRace());
-		Assert.True(daily.CooldownSeconds > 0);
-		Assert.Equal(0, daily.ClearedDay);
-		string save = SaveManager.Instance.GetString("DailyManager");
-		SaveManager.Instance.SetString("DailyManager", Regex.Replace(save, "next=\\d+", "next=0"));
-		DailyManager.Load();
-		Assert.True(DailyManager.Instance.CanRace());
-		Assert.Equal(first.day + 1, DailyManager.Instance.GetCurrentRace().day);
-	}
-
-	[Fact]
 	public void AStarterPackIsAssignedAndLaterChanged()
 	{
-		PromotionManager.Instance.GetNewStarterPack(true, false);
-		string first = PromotionManager.Instance.currentStarterPackId;
-		Assert.NotNull(first);
-
+		string first = Game.Run(Application.persistentDataPath, "wait 1\ntap accept\nwait 8\nscreen\n");
+		EngineLoop.Reset();
+		Global.Init();
 		foreach (BossRaceData boss in RaceManager.Instance.GetTierData(1).bossRaceGroup.races)
 			RaceManager.Instance.RaceCompleted(boss, true);
 		ProfileData.AddCarCashSpent(1000000);
-		PromotionManager.Load();
+		SaveManager.Instance.ForceSave();
+		string changed = Game.Run(Application.persistentDataPath, "wait 9\nscreen\ntap popup_ok\nwait 1\nscreen\n");
 
-		Assert.NotEqual(first, PromotionManager.Instance.currentStarterPackId);
-		Assert.True(PromotionManager.Instance.HasNewStarterPackPending());
+		Assert.Contains("unlimitedFuelPack: Unlimited fuel", first);
+		Assert.Contains("priceDisplay: 4.99 USD", first);
+		Assert.Contains("body: A new starter pack is waiting for you in the shop!", changed);
+		Assert.Contains("  carNameDisplay: Viper X\n", changed);
+		Assert.Contains("priceDisplay: 9.99 USD", changed);
 	}
 
 	[Fact]
@@ -76,12 +60,15 @@ public class ProgressTests : EngineTest
 	public void AnAchievementCountedInTheProfileIsSavedAndLeftUnreportedWhileSignedOut()
 	{
 		ProfileData.AddCash((int)(999999 - ProfileData.TotalCash));
+		SaveManager.Instance.ForceSave();
 		Assert.False(AchievementManager.Instance.achievements[AchievID.Millionare].unlocked);
 
-		ProfileData.AddCash(1);
-		AchievementManager.Load();
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + RaceTests.FirstRace + "tap next\nwait 2\n");
+		EngineLoop.Reset();
+		Global.Init();
 
 		AchievementManager.Achievement millionaire = AchievementManager.Instance.achievements[AchievID.Millionare];
+		Assert.DoesNotContain("Exception", shown);
 		Assert.True(millionaire.unlocked);
 		Assert.False(millionaire.reportedToServices);
 	}

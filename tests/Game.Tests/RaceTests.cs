@@ -5,10 +5,9 @@ using Xunit;
 public class RaceTests : EngineTest
 {
 	/// <summary>
-	/// A new player's first race (the boss race that the map picks) from the map to the results: the
-	/// throttle held through the countdown, a shift at each gear as the tutorial asks, nitro.
+	/// A new player's first race (the boss race that the map picks) from the map to the results.
 	/// </summary>
-	const string FirstRace = "tap play\nwait 2\ntap race\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\ntap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 20\nscreen\n";
+	internal const string FirstRace = "tap play\nwait 2\ntap race\n" + Game.Drive + "screen\n";
 
 	[Fact]
 	public void ARaceRunsFromTheMapToResultsThatPayTheReward()
@@ -66,18 +65,33 @@ public class RaceTests : EngineTest
 		Assert.Contains("fuelDisplay: 1/10", shown);
 	}
 
+	/// <summary>
+	/// A player past the tutorial, the car upgraded to win the daily race, races it once; a day later
+	/// (the device's clock is real, so the saved opening time is moved back) the next day opens.
+	/// </summary>
 	[Fact]
-	public void TheDailyRaceRunsToItsResultsOnceADay()
+	public void TheDailyRaceRunsToItsResultsOnceADayAndTheNextDayOpensAfterItsCooldown()
 	{
-		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu
-			+ "tap play\nwait 2\ntap RaceDaily_1\nwait 1\ntap RaceDaily_1\nwait 2\ntap racedaily\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\ntap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 20\nscreen\n"
+		Game.FinishTutorial();
+		CarManager.Instance.CurrentPlayerCar.upgrades = UpgradeVals.GetMax();
+		CarManager.Instance.Save();
+		SaveManager.Instance.ForceSave();
+		const string daily = "tap play\nwait 2\ntap RaceDaily_1\nwait 1\ntap RaceDaily_1\nwait 2\n";
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + daily + "tap racedaily\n" + Game.Drive + "screen\n"
 			+ "tap next\nwait 2\ntap racedaily\nwait 3\nscreen\n");
+		EngineLoop.Reset();
+		Global.Init();
+		SaveManager.Instance.SetString("DailyManager", Regex.Replace(SaveManager.Instance.GetString("DailyManager"), "next=\\d+", "next=0"));
+		SaveManager.Instance.ForceSave();
+		string nextDay = Game.Run(Application.persistentDataPath, Game.ToMainMenu + daily + "screen\n");
 
 		Assert.Contains("\n  ResultsPane\n", shown);
 		Assert.Contains("nothing named racedaily on screen", shown);
-		Assert.Contains("labelDisplay: You can race again in", shown);
+		Assert.Contains("labelDisplay: Next daily race in", shown);
 		Assert.Contains("carNameDisplay: Police Interceptor", shown);
 		Assert.Single(Regex.Matches(shown, "resultDisplay: Winner!"));
+		Assert.Matches("rewardAmountDisplay: 4,000(?:(?!DailyListItem)[\\s\\S])*racedaily: \\[racedaily\\]", nextDay);
+		Assert.DoesNotContain("Next daily race in", nextDay);
 	}
 }
 

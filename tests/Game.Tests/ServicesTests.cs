@@ -9,8 +9,6 @@ public class ServicesTests : EngineTest
 {
 	static readonly Dictionary<string, string> Offline = new Dictionary<string, string> { { "UNITY_OFFLINE", "1" } };
 
-	const string Race = "tap play\nwait 2\ntap race\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\ntap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 20\nscreen\n";
-
 	/// <summary>
 	/// The menu scene in this process, for a player past the tutorial (MenuTests' save).
 	/// </summary>
@@ -35,7 +33,7 @@ public class ServicesTests : EngineTest
 		PlayerPrefs.SetString("Tier_1_BestTimeHalfMile", board);
 		PlayerPrefs.Save();
 
-		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + Race, null, Offline);
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + RaceTests.FirstRace, null, Offline);
 		EngineLoop.Reset();
 
 		Assert.Contains("\n  ResultsPane\n", shown);
