@@ -121,9 +121,7 @@ public static class Scenes
 		customize.decalsBar = Add<Transform>("decalsBar", customize.transform).gameObject;
 		customize.paintAndDecalsWindow = Add<CustomizeDecalsWindow>("paintAndDecalsWindow", customize.decalsBar.transform);
 		ColorPicker picker = EngineLoop.FillPlaceholders(customize.paintAndDecalsWindow).paintPicker;
-		RollerControl colors = Add<RollerControl>("colors", picker.transform);
-		colors.roller = picker.scrollList;
-		colors.gameObject.AddComponent<TextMesh>().text = "[colors]";
+		TouchArea<RollerControl>("colors", picker.transform).roller = picker.scrollList;
 
 		ShopPane shop = Pane<ShopPane>(panes, PaneType.Shop, "ShopPane");
 		shop.mainWindow = Add<Transform>("mainWindow", shop.transform).gameObject;
@@ -212,9 +210,7 @@ public static class Scenes
 		Add<Camera>("camera", showcase.cameraPivot);
 		Add<Camera>("camera", showcase.cameraPivot2);
 		showcase.cameraPivot2.gameObject.SetActive(false);
-		CarShowcaseDragger dragger = Add<CarShowcaseDragger>("spin", showcase.transform);
-		dragger.carShowcase = showcase;
-		dragger.gameObject.AddComponent<TextMesh>().text = "[spin]";
+		TouchArea<CarShowcaseDragger>("spin", showcase.transform).carShowcase = showcase;
 		roots.Remove(showcase.gameObject);
 		return showcase;
 	}
@@ -271,9 +267,8 @@ public static class Scenes
 		tutorial.tooFastTap.SetActive(false);
 		tutorial.tutorialRestartPopup = Notice(tutorial, "tutorialRestartPopup", null);
 		tutorial.tutorialPopupText = Add<StringLabel>("tutorialPopupText", tutorial.tutorialRestartPopup.transform);
-		tutorial.tutorialPopupButton = Add<Button>("retry", tutorial.tutorialRestartPopup.transform);
+		tutorial.tutorialPopupButton = TouchArea<Button>("retry", tutorial.tutorialRestartPopup.transform);
 		tutorial.tutorialPopupButton.control = ui;
-		tutorial.tutorialPopupButton.gameObject.AddComponent<TextMesh>().text = "[retry]";
 	}
 
 	static GameObject Notice(RaceTutorialElements tutorial, string name, string text)
@@ -298,10 +293,9 @@ public static class Scenes
 
 	static T RaceButton<T>(RaceUI ui, string name, string method) where T : MultiTouchButton
 	{
-		T button = Add<T>(name, ui.transform);
+		T button = TouchArea<T>(name, ui.transform);
 		button.control = ui;
 		button.methodToCall = method;
-		button.gameObject.AddComponent<TextMesh>().text = "[" + name + "]";
 		return button;
 	}
 
@@ -344,12 +338,21 @@ public static class Scenes
 
 	static T Button<T>(Transform parent, string name, MonoBehaviour control, string method, string actionName) where T : MenuButton
 	{
-		T button = Add<T>(name, parent);
+		T button = TouchArea<T>(name, parent);
 		button.control = control;
 		button.methodToCall = method;
 		button.actionName = actionName;
-		button.gameObject.AddComponent<TextMesh>().text = "[" + name + "]";
 		return button;
+	}
+
+	/// <summary>
+	/// A new object that takes taps, shown on screen as [name] so that it can be named.
+	/// </summary>
+	static T TouchArea<T>(string name, Transform parent) where T : Component
+	{
+		T touchable = Add<T>(name, parent);
+		touchable.gameObject.AddComponent<TextMesh>().text = "[" + name + "]";
+		return touchable;
 	}
 
 	/// <summary>

@@ -509,12 +509,16 @@ namespace UnityEngine
 		{
 			get
 			{
+				if (!enabled)
+				{
+					return null;
+				}
 				float turn = 0f;
 				for (Transform t = transform; t != null; t = t.parent)
 				{
 					turn += t.localEulerAngles.y;
 				}
-				return enabled ? "[view turned " + (int)Math.Round(Mathf.Repeat(turn, 360f)) % 360 + "°]" : null;
+				return "[view turned " + (int)Math.Round(Mathf.Repeat(turn, 360f)) % 360 + "°]";
 			}
 		}
 	}

@@ -11,9 +11,9 @@ public class PanesTests : EngineTest
 
 	/// <summary>
 	/// The save of a player past the tutorial, the car upgraded to win
-	/// the ranking race.
+	/// the ranking and daily races.
 	/// </summary>
-	static string SaveTutorialDone()
+	internal static string SaveTutorialDone()
 	{
 		Game.FinishTutorial();
 		CarManager.Instance.CurrentPlayerCar.upgrades = UpgradeVals.GetMax();

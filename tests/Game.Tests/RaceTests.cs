@@ -72,18 +72,15 @@ public class RaceTests : EngineTest
 	[Fact]
 	public void TheDailyRaceRunsToItsResultsOnceADayAndTheNextDayOpensAfterItsCooldown()
 	{
-		Game.FinishTutorial();
-		CarManager.Instance.CurrentPlayerCar.upgrades = UpgradeVals.GetMax();
-		CarManager.Instance.Save();
-		SaveManager.Instance.ForceSave();
+		string folder = PanesTests.SaveTutorialDone();
 		const string daily = "tap play\nwait 2\ntap RaceDaily_1\nwait 1\ntap RaceDaily_1\nwait 2\n";
-		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + daily + "tap racedaily\n" + Game.Drive + "screen\n"
+		string shown = Game.Run(folder, Game.ToMainMenu + daily + "tap racedaily\n" + Game.Drive + "screen\n"
 			+ "tap next\nwait 2\ntap racedaily\nwait 3\nscreen\n");
 		EngineLoop.Reset();
 		Global.Init();
 		SaveManager.Instance.SetString("DailyManager", Regex.Replace(SaveManager.Instance.GetString("DailyManager"), "next=\\d+", "next=0"));
 		SaveManager.Instance.ForceSave();
-		string nextDay = Game.Run(Application.persistentDataPath, Game.ToMainMenu + daily + "screen\n");
+		string nextDay = Game.Run(folder, Game.ToMainMenu + daily + "screen\n");
 
 		Assert.Contains("\n  ResultsPane\n", shown);
 		Assert.Contains("nothing named racedaily on screen", shown);
