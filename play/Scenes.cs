@@ -71,7 +71,10 @@ public static class Scenes
 		Transform panes = Add<Transform>("Panes", null);
 		menu.mainPane = Pane<MainPane>(panes, PaneType.Main, "MainPane");
 		menu.mainPane.hasBackOnTopBar = false;
-		SocialPromotionWindow social = menu.mainPane.socialPromotionWindow = Add<SocialPromotionWindow>("SocialPromotionWindow", null);
+		SocialPromotionWindow social = menu.mainPane.socialPromotionWindow = Add<SocialPromotionWindow>("SocialPromotionWindow", menu.mainPane.transform);
+		social.gameObject.SetActive(false);
+		social.lockCol = Add<BoxCollider>("lockCol", social.transform);
+		social.lockCol.enabled = false;
 		social.buttonOff = Button(social.transform, "socialpromo", menu.mainPane, "ToggleSocialPromoWindowAction", "").gameObject;
 		social.buttonOn = Button(social.transform, "socialpromoclose", menu.mainPane, "ToggleSocialPromoWindowAction", "").gameObject;
 		social.buttonOn.SetActive(false);
@@ -83,13 +86,32 @@ public static class Scenes
 			"garage:GarageAction:garage", "customize:CustomizeAction:customize", "daily:DailyAction:daily",
 			"profile:ProfileAction:profile", "options:OptionsAction:options", "leaderboards:LeaderboardsAction:leaderboards",
 			"achievements:AchievementsAction:achievements", "social:SocialRewardsAction:social");
+		menu.mainPane.customizeMark = Mark("customizeMark", menu.mainPane);
+		menu.mainPane.upgradesMark = Mark("upgradesMark", menu.mainPane);
+		menu.mainPane.dealerMark = Mark("dealerMark", menu.mainPane);
+		menu.mainPane.dailyMark = Mark("dailyMark", menu.mainPane);
 
 		menu.mapPane = Pane<MapPane>(panes, PaneType.Map, "MapPane");
+		RaceInfoBar raceInfo = menu.mapPane.raceInfoBar = Add<RaceInfoBar>("raceInfoBar", menu.mapPane.transform);
+		Transform unlocked = (raceInfo.unlockedGroup = Add<Transform>("unlockedGroup", raceInfo.transform).gameObject).transform;
+		raceInfo.lockedGroup = Add<Transform>("lockedGroup", raceInfo.transform).gameObject;
+		raceInfo.bossPic = Add<SpriteRenderer>("bossPic", raceInfo.lockedGroup.transform);
+		raceInfo.nameDisplay = Add<TextMesh>("nameDisplay", unlocked);
+		raceInfo.descriptionDisplay = Add<TextMesh>("descriptionDisplay", unlocked);
+		raceInfo.rewardDisplay = Add<TextMesh>("rewardDisplay", unlocked);
+		raceInfo.fuelDisplay = Add<TextMesh>("fuelDisplay", unlocked);
+		Button(unlocked, "race", menu.mapPane, "RaceAction", "");
+		foreach (ZoneRaceData.Rank rank in Enum.GetValues(typeof(ZoneRaceData.Rank)))
+		{
+			ZoneRankButton rankButton = Button<ZoneRankButton>(unlocked, rank.ToString().ToLowerInvariant(), null, "ChooseAction", "");
+			rankButton.control = rankButton;
+			rankButton.rank = rank;
+			rankButton.mapPane = menu.mapPane;
+		}
 		EngineLoop.FillPlaceholders(menu.mapPane).list.mapPane = menu.mapPane;
 		menu.mapPane.tiers = new MapTier[2];
 		for (int i = 0; i < menu.mapPane.tiers.Length; i++)
 			menu.mapPane.tiers[i] = Add<MapTier>("Tier" + (i + 1), menu.mapPane.transform);
-		Buttons(menu.mapPane, "race:RaceAction");
 
 		MechanicPane mechanic = menu.mechanicPane = Pane<MechanicPane>(panes, PaneType.Mechanic, "MechanicPane");
 		mechanic.mainGroup = Add<Transform>("mainGroup", mechanic.transform).gameObject;
@@ -121,7 +143,7 @@ public static class Scenes
 		customize.decalsBar = Add<Transform>("decalsBar", customize.transform).gameObject;
 		customize.paintAndDecalsWindow = Add<CustomizeDecalsWindow>("paintAndDecalsWindow", customize.decalsBar.transform);
 		ColorPicker picker = EngineLoop.FillPlaceholders(customize.paintAndDecalsWindow).paintPicker;
-		TouchArea<RollerControl>("colors", picker.transform).roller = picker.scrollList;
+		TouchArea<MenuRollerControl>("colors", picker.transform).roller = picker.scrollList;
 
 		ShopPane shop = Pane<ShopPane>(panes, PaneType.Shop, "ShopPane");
 		shop.mainWindow = Add<Transform>("mainWindow", shop.transform).gameObject;
@@ -180,8 +202,18 @@ public static class Scenes
 		menu.rankingWindow = Ranking("RankingWindow", "ranking");
 		menu.rankingWindowMultiplayer = Ranking("RankingWindowMultiplayer", "rankingmp");
 		foreach (Window window in new Window[] { menu.starterPackWindow, menu.notifPromptWindow, menu.creditsWindow,
-			menu.rankingWindow, menu.rankingWindowMultiplayer, menu.mainPane.socialPromotionWindow })
+			menu.rankingWindow, menu.rankingWindowMultiplayer })
 			roots.Remove(window.gameObject);
+	}
+
+	/// <summary>
+	/// A mark on the main menu that asks the player to look at something new.
+	/// </summary>
+	static GameObject Mark(string name, Pane pane)
+	{
+		SpriteRenderer mark = Add<SpriteRenderer>(name, pane.transform);
+		mark.sprite = Resources.Load<Sprite>("mark");
+		return mark.gameObject;
 	}
 
 	/// <summary>
@@ -226,7 +258,7 @@ public static class Scenes
 		control.ui = ui;
 		ui.control = control;
 		ui.input = Add<MTouchSCamController>("input", ui.transform);
-		ui.throttle = Add<RaceUIBoolButton>("throttle", ui.transform);
+		ui.throttle = TouchArea<RaceUIBoolButton>("throttle", ui.transform);
 		ui.gearUp = RaceButton<ShiftButton>(ui, "shift", "GearUpAction");
 		ui.nitroButton = RaceButton<NitroButton>(ui, "nitro", "NitroAction");
 		ui.pauseButton = RaceButton<RaceUIButton>(ui, "pause", "PauseAction").gameObject;

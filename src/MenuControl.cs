@@ -64,8 +64,10 @@ public class MenuControl : MonoBehaviour
 
 		if (panesBeforeRace != null && Race.current != null)
 		{
+			// A race restarted from the results comes back to the results, not on top of them.
 			foreach (PaneType type in panesBeforeRace)
-				stack.Push(GetPane(type));
+				if (type != PaneType.Results)
+					stack.Push(GetPane(type));
 			panesBeforeRace = null;
 			if (Race.current.forfeited)
 			{
@@ -89,6 +91,20 @@ public class MenuControl : MonoBehaviour
 	/// </summary>
 	public void GoRace(RaceData raceData)
 	{
+		// The tutorial's first races are its own: the solo one has no opponent, the next one meets the
+		// opponent of the race chosen.
+		TutorialStep step = TutorialManager.Instance.Step;
+		if (step < TutorialStep.ZoneRace)
+		{
+			var tutorialRace = new TutorialRaceData();
+			tutorialRace.targetTime = raceData.targetTime;
+			tutorialRace.distance = raceData.distance;
+			tutorialRace.fuelCost = raceData.fuelCost;
+			tutorialRace.winReward = raceData.winReward;
+			tutorialRace.Tier = raceData.Tier;
+			tutorialRace.opponent = step == TutorialStep.SoloRace ? null : raceData.GetOpponent();
+			raceData = tutorialRace;
+		}
 		var types = new PaneType[stack.Count];
 		for (int i = 0; i < stack.Count; i++)
 			types[i] = stack[i].type;

@@ -26,6 +26,8 @@ public class Popup : MonoBehaviour, IEscapeBackable
 			body = AddPart("body", Vector3.zero).AddComponent<TextMesh>();
 		if (buttonsAnchor == null)
 			buttonsAnchor = AddPart("buttons", new Vector3(0f, -150f, 0f)).transform;
+		// The background covers the screen and takes the touches meant for what is behind.
+		AddPart("background", Vector3.zero).AddComponent<BoxCollider>();
 
 		EscapeButtonHandler.Register(this);
 	}

@@ -157,7 +157,8 @@ public class RaceManager
 	}
 
 	/// <summary>
-	/// Counts a completed race; a won race moves its group on to the next race, and the last boss
+	/// Counts a completed race; a won race moves its group on to the next race (the street race
+	/// stays at the rank the player chose on the map), and the last boss
 	/// of the highest unlocked tier unlocks the next tier.
 	/// </summary>
 	public void RaceCompleted(RaceData race, bool won)
@@ -174,11 +175,6 @@ public class RaceManager
 			RaceTier tier = GetTierData(race.Tier);
 			switch (race.Variant)
 			{
-			case RaceVariant.Zone:
-				ZoneRaceData zone = (ZoneRaceData)race;
-				if (zone.rank == tier.zoneRaceGroup.Rank && zone.rank < ZoneRaceData.Rank.Pro)
-					tier.zoneRaceGroup.SetRank(zone.rank + 1);
-				break;
 			case RaceVariant.Influence:
 				Advance(tier.influenceRaceGroup, race);
 				break;

@@ -165,6 +165,7 @@ namespace UnityEngine
 			GameObject go = Find(name);
 			if (!ReferenceEquals(go, null))
 			{
+				go = InFront(go);
 				Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 				SendToObject(go, "OnMouseDown");
 				Frame();
@@ -213,6 +214,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
+			go = InFront(go);
 			Vector3 from = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 			Input.mousePosition = from;
 			SendToObject(go, "OnMouseDown");
@@ -375,6 +377,29 @@ namespace UnityEngine
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The object touched, unless the last made of the active, enabled colliders (a popup's background, a
+		/// window's lock) covers the screen in front of it: then that collider takes the touch, and only what
+		/// stands under the collider's parent is reached. What is kept across loads (a loading screen) is drawn
+		/// over the scene.
+		/// </summary>
+		static GameObject InFront(GameObject go)
+		{
+			GameObject front = objects.LastOrDefault(o => o.activeInHierarchy && o.components.OfType<Collider>().Any(c => c.enabled));
+			if (ReferenceEquals(front, null) || ReferenceEquals(front.transform.parent, null) || go.transform.root.gameObject.keepOnLoad)
+			{
+				return go;
+			}
+			for (Transform t = go.transform; !ReferenceEquals(t, null); t = t.parent)
+			{
+				if (ReferenceEquals(t, front.transform.parent))
+				{
+					return go;
+				}
+			}
+			return front;
 		}
 
 		static GameObject Find(GameObject go, string name)

@@ -84,15 +84,15 @@ public class PanesTests : EngineTest
 	public void TheSocialPromotionSlidesInOffersTheFollowRewardAndSlidesOut()
 	{
 		string[] screens = Regex.Split(Game.Run(SaveTutorialDone(), Game.ToMainMenu + "screen\ntap socialpromo\nwait 1\nscreen\ntap popup_sure\nwait 1\n"
-			+ "tap socialpromoclose\nwait 1\nscreen\ntap socialpromo\nwait 1\nscreen\n"), "(?m)^(?=SocialPromotionWindow\n)");
+			+ "tap socialpromoclose\nwait 1\nscreen\ntap socialpromo\nwait 1\nscreen\n"), "(?m)^(?=InfoBar\n)");
 
-		Assert.Contains("socialpromo: [socialpromo]\n  followReward: Follow us: a full tank\n  tweetReward", screens[1]);
+		Assert.Contains("socialpromo: [socialpromo]\n      followReward: Follow us: a full tank\n      tweetReward", screens[1]);
 		Assert.Contains("fuelDisplay: 5/10", screens[1]);
 		Assert.Contains("socialpromoclose: [socialpromoclose]", screens[2]);
 		Assert.Contains("body: Follow us and never miss news and offers!", screens[2]);
-		Assert.Contains("socialpromo: [socialpromo]\n  followReward", screens[3]);
+		Assert.Contains("socialpromo: [socialpromo]\n      followReward", screens[3]);
 		Assert.Contains("fuelDisplay: 10/10", screens[3]);
-		Assert.Contains("socialpromoclose: [socialpromoclose]\n  tweetReward", screens[4]);
+		Assert.Contains("socialpromoclose: [socialpromoclose]\n      tweetReward", screens[4]);
 		Assert.DoesNotContain("popup_sure", screens[4]);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -5,24 +6,71 @@ using Xunit;
 public class RaceTests : EngineTest
 {
 	/// <summary>
-	/// A new player's first race (the boss race that the map picks) from the map to the results.
+	/// A new player's first race: the tutorial's solo race that the map starts.
 	/// </summary>
 	internal const string FirstRace = "tap play\nwait 2\ntap race\n" + Game.Drive + "screen\n";
 
 	[Fact]
-	public void ARaceRunsFromTheMapToResultsThatPayTheReward()
+	public void TheTutorialsSoloRaceRunsWithoutOpponentOrPauseToResultsThatPayTheReward()
 	{
-		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + FirstRace + "tap next\nwait 2\nscreen\n");
-		string[] screens = Regex.Split(shown, "(?m)^InfoBar\n");
-		string results = screens[1];
+		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + "tap play\nwait 2\ntap race\nwait 1\nscreen\n"
+			+ Game.Drive.Substring("wait 3\n".Length) + "screen\ntap next\nwait 2\nscreen\n");
+		string[] screens = Regex.Split(shown, "(?m)^(?=RaceUI\n|InfoBar\n)");
+		string results = screens[2];
 
+		Assert.Contains("rev: Hold the throttle", screens[1]);
+		Assert.DoesNotContain("[pause]", screens[1]);
 		Assert.Contains("\n  ResultsPane\n", results);
 		Assert.Matches("playerDisplay\n(.*\n)*?      timeDisplay: \\d+\\.\\d\\d\n", results);
-		Assert.Matches("opponentDisplay\n(.*\n)*?      timeDisplay: \\d+\\.\\d\\d\n", results);
+		Assert.DoesNotContain("opponentDisplay", results);
 		Assert.Single(Regex.Matches(results, "resultDisplay: Winner!"));
 		int total = int.Parse(Regex.Match(results, "totalDisplay: ([\\d,]+)").Groups[1].Value.Replace(",", ""));
 		Assert.Contains("cashDisplay: " + (PlayerData.StartCash + total).ToString("n0", FormatHelper.numberFormatter), results);
-		Assert.Contains("\n  MapPane\n", screens[2]);
+		Assert.Contains("\n  MapPane\n", screens[3]);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
+	/// <summary>
+	/// The street race's rank is the player's choice on the map, and a win leaves it there: the tutorial's
+	/// street race, won at Rookie, moves the tutorial on to the ranking race.
+	/// </summary>
+	[Fact]
+	public void TheStreetRaceIsRacedAtTheRankChosenOnTheMap()
+	{
+		Global.Init();
+		for (int i = 0; i < 2; i++)
+			Game.Complete(new TutorialRaceData { Tier = 1 }, true);
+		SaveManager.Instance.ForceSave();
+
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 2\ntap pro\nscreen\ntap rookie\nscreen\ntap race\n"
+			+ Game.Drive + "screen\ntap next\nwait 2\nscreen\n");
+		EngineLoop.Reset();
+		Global.Init();
+		string[] screens = Regex.Split(shown, "(?m)^(?=InfoBar\n)");
+
+		Assert.Contains("nameDisplay: Street race\n", screens[1]);
+		Assert.Contains("rewardDisplay: " + RaceManager.Instance.GetTierData(1).zoneRaceGroup.GetRace(ZoneRaceData.Rank.Pro).winReward.Cash.ToString("n0", FormatHelper.numberFormatter), screens[1]);
+		Assert.Contains("rewardDisplay: 500\n", screens[2]);
+		Assert.Contains("resultDisplay: Winner!\n      timeDisplay", screens[3]);
+		Assert.Contains("rewardDisplay: 500\n", screens[4]);
+		Assert.Equal(TutorialStep.InfluenceRace, TutorialManager.Instance.Step);
+		Assert.Equal(ZoneRaceData.Rank.Rookie, RaceManager.Instance.GetTierData(1).zoneRaceGroup.Rank);
+	}
+
+	/// <summary>
+	/// Restart on the results runs the race again, and its results show and pay like the first.
+	/// </summary>
+	[Fact]
+	public void ARaceRestartedFromTheResultsShowsAndPaysItsOwnResults()
+	{
+		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + FirstRace + "tap restart\n" + Game.Drive + "screen\nback\nwait 2\nscreen\n");
+		string[] screens = Regex.Split(shown, "(?m)^(?=InfoBar\n)");
+		int[] totals = Regex.Matches(shown, "totalDisplay: ([\\d,]+)").Select(m => int.Parse(m.Groups[1].Value.Replace(",", ""))).ToArray();
+
+		Assert.Equal(2, totals.Length);
+		Assert.Contains("\n  ResultsPane\n", screens[2]);
+		Assert.Contains("cashDisplay: " + (PlayerData.StartCash + totals[0] + totals[1]).ToString("n0", FormatHelper.numberFormatter), screens[2]);
+		Assert.Contains("\n  MapPane\n", screens[3]);
 		Assert.DoesNotContain("Exception", shown);
 	}
 

@@ -85,7 +85,7 @@ public class StoreTests : EngineTest
 		SaveManager.Instance.ForceSave();
 
 		string[] screens = Screens(Game.Run(Application.persistentDataPath, "wait 1\ntap accept\nwait 8\ntap play\nwait 2\n"
-			+ "tap race\nwait 2\ntap race\nwait 2\ntap popup_ok\nwait 2\n" + LostRace
+			+ "wait 6\ntap popup_ok\nwait 1\ntap popup_ok\nwait 1\n" + LostRace
 			+ "tap popup_sure\nwait 2\ntap buy\nwait 1\nscreen\ntap close\nwait 1\nscreen\ntap popup_yes\nwait 2\nscreen\n"));
 
 		Assert.Contains("  BossCarPane\n", screens[1]);
