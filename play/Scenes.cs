@@ -166,8 +166,21 @@ public static class Scenes
 		carAnim.playerWonVariants = new[] { CarsVariant("won") };
 		carAnim.opponentWonVariants = new[] { CarsVariant("lost") };
 
+		DealerPane dealer = menu.dealerPane;
+		dealer.buyButton = Button(dealer.transform, "buy", dealer, "BuyAction", "").gameObject;
+		dealer.ownedMark = Text("ownedMark", dealer.transform, "Owned");
+		dealer.lockedMark = Text("lockedMark", dealer.transform, "Locked: beat the tier below");
+		dealer.specialPromoGroup = Text("specialPromoGroup", dealer.transform, "Special offer");
+		Button(dealer.specialPromoGroup.transform, "bosscar", dealer, "SpecialPromoAction", "");
+		UpgradesPane upgrades = Pane<UpgradesPane>(panes, PaneType.Upgrades, "UpgradesPane");
+		GaragePane garage = Pane<GaragePane>(panes, PaneType.Garage, "GaragePane");
+		SocialRewardsPane socialRewards = Pane<SocialRewardsPane>(panes, PaneType.SocialRewards, "SocialRewardsPane");
+		Buttons(socialRewards, "follow:FollowAction", "tweet:TweetAction");
+		socialRewards.followReward = Text("followReward", socialRewards.transform, "Follow us: a full tank");
+		socialRewards.tweetReward = Text("tweetReward", socialRewards.transform, "Tweet: a full tank");
+
 		menu.panes = new Pane[] { menu.mainPane, menu.mapPane, menu.mechanicPane, customize, shop, menu.dailyPane, profile,
-			menu.optionsPane, menu.dealerPane, menu.bossCarPane, results };
+			menu.optionsPane, menu.dealerPane, menu.bossCarPane, results, upgrades, garage, socialRewards };
 
 		menu.starterPackWindow = Add<StarterPackWindow>("StarterPackWindow", null);
 		Buttons(menu.starterPackWindow, "buypack:BuyAction", "closepack:HideAction");
@@ -182,6 +195,16 @@ public static class Scenes
 		foreach (Window window in new Window[] { menu.starterPackWindow, menu.notifPromptWindow, menu.creditsWindow,
 			menu.rankingWindow, menu.rankingWindowMultiplayer, menu.mainPane.socialPromotionWindow })
 			roots.Remove(window.gameObject);
+	}
+
+	/// <summary>
+	/// An object that shows a fixed text, as a mark or a group's title.
+	/// </summary>
+	static GameObject Text(string name, Transform parent, string text)
+	{
+		TextMesh mesh = Add<TextMesh>(name, parent);
+		mesh.text = text;
+		return mesh.gameObject;
 	}
 
 	/// <summary>

@@ -58,6 +58,19 @@ public class ButtonListItem : MonoBehaviour
     }
 
     /// <summary>
+    /// Sets what the item stands for; its button, named name, presses it and the action gets the press.
+    /// </summary>
+    public void Set(Type type, string itemId, string name, Action<Type,string> onPressAction)
+    {
+        this.type = type;
+        this.itemId = itemId;
+        button.control = this;
+        button.methodToCall = "PressedAction";
+        button.name = name;
+        SetAction(onPressAction);
+    }
+
+    /// <summary>
     /// Does nothing until SetAction has been called.
     /// </summary>
     void PressedAction()

@@ -28,6 +28,20 @@ public static class FormatHelper
 		return hundredths ? string.Format("{0}.{1:00}", text, millis % 1000 / 10) : text;
 	}
 
+	/// <summary>
+	/// A price as its cash and its premium currency, each part shown only when there is some, e.g.
+	/// "2,000 cash + 5 gold"; the free label when it has neither.
+	/// </summary>
+	public static string FormatPrice(Price price)
+	{
+		var parts = new System.Collections.Generic.List<string>();
+		if (price.HasCashPrice())
+			parts.Add(price.Cash.ToString("n0", numberFormatter) + " cash");
+		if (price.HasPremiumPrice())
+			parts.Add(price.PremiumCurrency.ToString("n0", numberFormatter) + " gold");
+		return parts.Count > 0 ? string.Join(" + ", parts) : StringManager.Get("upgrades_free");
+	}
+
 	public static string IntToOrdinal(this int number)
 	{
 		if (number % 100 >= 11 && number % 100 <= 13)

@@ -94,6 +94,19 @@ public static class PlayerData
 	}
 
 	/// <summary>
+	/// Spends both parts of the price, or nothing and returns false when either is more than the
+	/// player has.
+	/// </summary>
+	public static bool TrySpending(Price price)
+	{
+		if (!CanSpendCash(price.Cash) || !CanSpendPremium(price.PremiumCurrency))
+			return false;
+		TrySpendingCash(price.Cash);
+		TrySpendingPremium(price.PremiumCurrency);
+		return true;
+	}
+
+	/// <summary>
 	/// Credits the cash, premium currency and xp of the reward; each level that the xp passes is
 	/// left pending until it is awarded. With refresh the fuel is counted at once too.
 	/// </summary>

@@ -78,6 +78,14 @@ public static class PopupManager
 	}
 
 	/// <summary>
+	/// For a price the player cannot pay: the cash when that is short, else the premium currency.
+	/// </summary>
+	public static void CreateInsufficientFundsPopup(Price price)
+	{
+		CreateInsufficientFundsPopup(PlayerData.CanSpendCash(price.Cash) ? CurrencyType.Premium : CurrencyType.Cash);
+	}
+
+	/// <summary>
 	/// The body is the string id given; declining runs noAction (null runs nothing), the other
 	/// button opens the shop's premium window.
 	/// </summary>

@@ -242,12 +242,28 @@ public class PromotionManager
 	/// </summary>
 	public bool HasAnySpecialPromotion()
 	{
-		for (int tier = 1; tier <= bossCarShownTier; tier++)
+		return SpecialPromotionTier != null;
+	}
+
+	/// <summary>
+	/// The first beaten tier whose boss car has been offered and is not the player's; null when none.
+	/// </summary>
+	public int? SpecialPromotionTier
+	{
+		get
 		{
-			if (IsBossCarForSale(tier))
-				return true;
+			for (int tier = 1; tier <= bossCarShownTier; tier++)
+			{
+				if (IsBossCarForSale(tier))
+					return tier;
+			}
+			return null;
 		}
-		return false;
+	}
+
+	public static string GetBossCarId(int tier)
+	{
+		return BossCarIds[tier - 1];
 	}
 
 	/// <summary>
@@ -275,7 +291,7 @@ public class PromotionManager
 
 	static bool IsBossCarForSale(int tier)
 	{
-		string carId = BossCarIds[tier - 1];
+		string carId = GetBossCarId(tier);
 		return CarManager.Instance.GetCar(carId) != null && CarManager.Instance.GetPlayerCar(carId) == null;
 	}
 

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// The cars the player owns; choosing one shows it and makes it the current car.
+/// </summary>
+public class GaragePane : Pane
+{
+	public HorizontalScrollList carList;
+
+	CarShowcase Showcase
+	{
+		get
+		{
+			return MenuControl.instance.mainShowcase;
+		}
+	}
+
+	protected override void WillShow()
+	{
+		base.WillShow();
+		carList.Init();
+		carList.Clear();
+		foreach (PlayerCar car in CarManager.Instance.GetPlayerCars())
+		{
+			ButtonListItem item = ButtonListItem.Create();
+			item.Set(ButtonListItem.Type.GarageCar, car.carId, car.Data.displayName, CarPressed);
+			item.nameDisplay.display.text = car.Data.displayName;
+			item.SetRoller(carList);
+			carList.AddElement(item.transform);
+		}
+		carList.RefreshEnd();
+
+		Showcase.SetForDealer();
+		Showcase.ShowCurrentPlayerCar();
+		Showcase.SetActive("garage", true);
+	}
+
+	protected override void WillHide()
+	{
+		base.WillHide();
+		Showcase.SetActive("garage", false);
+	}
+
+	void CarPressed(ButtonListItem.Type type, string carId)
+	{
+		CarManager.Instance.CurrentPlayerCarId = carId;
+		Showcase.ShowCurrentPlayerCar();
+	}
+}
