@@ -178,6 +178,7 @@ public static class Scenes
 		Buttons(socialRewards, "follow:FollowAction", "tweet:TweetAction");
 		socialRewards.followReward = Text("followReward", socialRewards.transform, "Follow us: a full tank");
 		socialRewards.tweetReward = Text("tweetReward", socialRewards.transform, "Tweet: a full tank");
+		menu.mainPane.notifIcon = Text("notifIcon", menu.mainPane.transform, "New social rewards");
 
 		menu.panes = new Pane[] { menu.mainPane, menu.mapPane, menu.mechanicPane, customize, shop, menu.dailyPane, profile,
 			menu.optionsPane, menu.dealerPane, menu.bossCarPane, results, upgrades, garage, socialRewards };
