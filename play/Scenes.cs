@@ -171,6 +171,7 @@ public static class Scenes
 		dealer.ownedMark = Text("ownedMark", dealer.transform, "Owned");
 		dealer.lockedMark = Text("lockedMark", dealer.transform, "Locked: beat the tier below");
 		dealer.specialPromoGroup = Text("specialPromoGroup", dealer.transform, "Special offer");
+		dealer.specialPromoCarDisplay = Add<TextMesh>("specialPromoCarDisplay", dealer.specialPromoGroup.transform);
 		Button(dealer.specialPromoGroup.transform, "bosscar", dealer, "SpecialPromoAction", "");
 		UpgradesPane upgrades = Pane<UpgradesPane>(panes, PaneType.Upgrades, "UpgradesPane");
 		GaragePane garage = Pane<GaragePane>(panes, PaneType.Garage, "GaragePane");

@@ -23,7 +23,7 @@ public class PanesTests : EngineTest
 		return Application.persistentDataPath;
 	}
 
-	static string[] Screens(string shown)
+	internal static string[] Screens(string shown)
 	{
 		return Regex.Split(shown, "(?m)^(?=InfoBar\n)");
 	}

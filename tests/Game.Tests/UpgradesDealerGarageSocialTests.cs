@@ -1,14 +1,8 @@
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class UpgradesDealerGarageSocialTests : EngineTest
 {
-	static string[] Screens(string shown)
-	{
-		return Regex.Split(shown, "(?m)^(?=InfoBar\n)");
-	}
-
 	[Fact]
 	public void AnEngineUpgradeIsBoughtWithCashKeptAfterARestartAndRefusedForWantOfCash()
 	{
@@ -16,7 +10,7 @@ public class UpgradesDealerGarageSocialTests : EngineTest
 		PlayerData.TrySpendingCash(4100);
 		SaveManager.Instance.ForceSave();
 		string folder = Application.persistentDataPath;
-		string[] screens = Screens(Game.Run(folder, Game.ToMainMenu + "tap upgrades\nwait 1\nscreen\ntap Engine\nwait 1\nscreen\ntap Engine\nwait 1\nscreen\n"));
+		string[] screens = PanesTests.Screens(Game.Run(folder, Game.ToMainMenu + "tap upgrades\nwait 1\nscreen\ntap Engine\nwait 1\nscreen\ntap Engine\nwait 1\nscreen\n"));
 		string restarted = Game.Run(folder, Game.ToMainMenu + "tap upgrades\nwait 1\nscreen\n");
 
 		Assert.Contains("cashDisplay: 900", screens[1]);
@@ -51,7 +45,7 @@ public class UpgradesDealerGarageSocialTests : EngineTest
 		Race.current = null;
 		PlayerData.AddReward(new Reward(20000, 0, 0));
 		SaveManager.Instance.ForceSave();
-		string[] screens = Screens(Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap dealer\nwait 1\ntap Tier 2\ntap buy\nwait 1\nscreen\n"
+		string[] screens = PanesTests.Screens(Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap dealer\nwait 1\ntap Tier 2\ntap buy\nwait 1\nscreen\n"
 			+ "tap popup_no_thanks\nwait 1\ntap Tier 1\ntap Kestrel\nwait 1\nscreen\ntap buy\nwait 1\nscreen\n"));
 
 		Assert.Contains("nameDisplay: Viper X\n    ratingDisplay: 260\n    priceDisplay: 45,000 cash", screens[1]);
@@ -70,7 +64,7 @@ public class UpgradesDealerGarageSocialTests : EngineTest
 		Game.FinishTutorial();
 		CarManager.Instance.BuyCar("2", true, 4, false);
 		SaveManager.Instance.ForceSave();
-		string[] screens = Screens(Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap garage\nwait 1\ntap Comet RS\nwait 1\nscreen\n"
+		string[] screens = PanesTests.Screens(Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap garage\nwait 1\ntap Comet RS\nwait 1\nscreen\n"
 			+ "tap Falcon GT\nwait 1\nscreen\ntap Comet RS\nwait 1\nback\nwait 1\ntap play\nwait 2\ntap RaceInfluence_1\nwait 1\ntap race\n"
 			+ Game.Drive + "tap skip\nscreen\n"));
 
@@ -82,7 +76,7 @@ public class UpgradesDealerGarageSocialTests : EngineTest
 	[Fact]
 	public void TheSocialRewardsPaneIsSeenAndGivesTheFollowRewardOnce()
 	{
-		string[] screens = Screens(Game.Run(PanesTests.SaveTutorialDone(), Game.ToMainMenu + "wait 1\nscreen\ntap social\nwait 1\nscreen\n"
+		string[] screens = PanesTests.Screens(Game.Run(PanesTests.SaveTutorialDone(), Game.ToMainMenu + "wait 1\nscreen\ntap social\nwait 1\nscreen\n"
 			+ "tap follow\nwait 1\nscreen\nback\nwait 2\nscreen\n"));
 
 		Assert.Contains("notifIcon: New social rewards", screens[1]);
