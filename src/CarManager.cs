@@ -105,8 +105,7 @@ public class CarManager
 	{
 		foreach (CarData car in GameData.instance.cars)
 		{
-			if (car.tier <= RaceManager.Instance.UnlockedTier && GetPlayerCar(car.id) == null
-				&& PlayerData.CanSpendCash(car.price.Cash) && PlayerData.CanSpendPremium(car.price.PremiumCurrency))
+			if (car.tier <= RaceManager.Instance.UnlockedTier && GetPlayerCar(car.id) == null && PlayerData.CanSpend(car.price))
 				return true;
 		}
 		return false;

@@ -93,8 +93,7 @@ public class PlayerCar
 		{
 			if (upgrades[type] >= CarData.MaxUpgradeLevel)
 				continue;
-			Price price = Data.GetUpgradePrice(type, upgrades[type] + 1);
-			if (price.HasCashPrice() ? PlayerData.CanSpendCash(price.Cash) : PlayerData.CanSpendPremium(price.PremiumCurrency))
+			if (PlayerData.CanSpend(Data.GetUpgradePrice(type, upgrades[type] + 1)))
 				return true;
 		}
 		return false;

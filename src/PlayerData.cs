@@ -93,13 +93,18 @@ public static class PlayerData
 		return true;
 	}
 
+	public static bool CanSpend(Price price)
+	{
+		return CanSpendCash(price.Cash) && CanSpendPremium(price.PremiumCurrency);
+	}
+
 	/// <summary>
 	/// Spends both parts of the price, or nothing and returns false when either is more than the
 	/// player has.
 	/// </summary>
 	public static bool TrySpending(Price price)
 	{
-		if (!CanSpendCash(price.Cash) || !CanSpendPremium(price.PremiumCurrency))
+		if (!CanSpend(price))
 			return false;
 		TrySpendingCash(price.Cash);
 		TrySpendingPremium(price.PremiumCurrency);

@@ -59,6 +59,19 @@ public class UpgradesDealerGarageSocialTests : EngineTest
 	}
 
 	[Fact]
+	public void ACarAboveTheUnlockedTierCannotBeBought()
+	{
+		Game.FinishTutorial();
+		PlayerData.AddReward(new Reward(50000, 0, 0));
+		SaveManager.Instance.ForceSave();
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap dealer\nwait 1\ntap Tier 2\ntap buy\nwait 1\nscreen\n");
+
+		Assert.Contains("lockedMark: Locked", shown);
+		Assert.Contains("nothing named buy on screen", shown);
+		Assert.Contains("cashDisplay: 55,000", shown);
+	}
+
+	[Fact]
 	public void TheCarChosenInTheGarageIsTheOneRaced()
 	{
 		Game.FinishTutorial();
