@@ -86,10 +86,10 @@ public static class Scenes
 			"garage:GarageAction:garage", "customize:CustomizeAction:customize", "daily:DailyAction:daily",
 			"profile:ProfileAction:profile", "options:OptionsAction:options", "leaderboards:LeaderboardsAction:leaderboards",
 			"achievements:AchievementsAction:achievements", "social:SocialRewardsAction:social");
-		menu.mainPane.customizeMark = Mark("customizeMark", menu.mainPane);
-		menu.mainPane.upgradesMark = Mark("upgradesMark", menu.mainPane);
-		menu.mainPane.dealerMark = Mark("dealerMark", menu.mainPane);
-		menu.mainPane.dailyMark = Mark("dailyMark", menu.mainPane);
+		menu.mainPane.customizeMark = Text("customizeMark", menu.mainPane.transform, "!");
+		menu.mainPane.upgradesMark = Text("upgradesMark", menu.mainPane.transform, "!");
+		menu.mainPane.dealerMark = Text("dealerMark", menu.mainPane.transform, "!");
+		menu.mainPane.dailyMark = Text("dailyMark", menu.mainPane.transform, "!");
 
 		menu.mapPane = Pane<MapPane>(panes, PaneType.Map, "MapPane");
 		RaceInfoBar raceInfo = menu.mapPane.raceInfoBar = Add<RaceInfoBar>("raceInfoBar", menu.mapPane.transform);
@@ -188,8 +188,23 @@ public static class Scenes
 		carAnim.playerWonVariants = new[] { CarsVariant("won") };
 		carAnim.opponentWonVariants = new[] { CarsVariant("lost") };
 
+		DealerPane dealer = menu.dealerPane;
+		dealer.buyButton = Button(dealer.transform, "buy", dealer, "BuyAction", "").gameObject;
+		dealer.ownedMark = Text("ownedMark", dealer.transform, "Owned");
+		dealer.lockedMark = Text("lockedMark", dealer.transform, "Locked: beat the tier below");
+		dealer.specialPromoGroup = Text("specialPromoGroup", dealer.transform, "Special offer");
+		dealer.specialPromoCarDisplay = Add<TextMesh>("specialPromoCarDisplay", dealer.specialPromoGroup.transform);
+		Button(dealer.specialPromoGroup.transform, "bosscar", dealer, "SpecialPromoAction", "");
+		UpgradesPane upgrades = Pane<UpgradesPane>(panes, PaneType.Upgrades, "UpgradesPane");
+		GaragePane garage = Pane<GaragePane>(panes, PaneType.Garage, "GaragePane");
+		SocialRewardsPane socialRewards = Pane<SocialRewardsPane>(panes, PaneType.SocialRewards, "SocialRewardsPane");
+		Buttons(socialRewards, "follow:FollowAction", "tweet:TweetAction");
+		socialRewards.followReward = Text("followReward", socialRewards.transform, "Follow us: a full tank");
+		socialRewards.tweetReward = Text("tweetReward", socialRewards.transform, "Tweet: a full tank");
+		menu.mainPane.notifIcon = Text("notifIcon", menu.mainPane.transform, "New social rewards");
+
 		menu.panes = new Pane[] { menu.mainPane, menu.mapPane, menu.mechanicPane, customize, shop, menu.dailyPane, profile,
-			menu.optionsPane, menu.dealerPane, menu.bossCarPane, results };
+			menu.optionsPane, menu.dealerPane, menu.bossCarPane, results, upgrades, garage, socialRewards };
 
 		menu.starterPackWindow = Add<StarterPackWindow>("StarterPackWindow", null);
 		Buttons(menu.starterPackWindow, "buypack:BuyAction", "closepack:HideAction");
@@ -207,13 +222,13 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A mark on the main menu that asks the player to look at something new.
+	/// An object that shows a fixed text, as a mark or a group's title.
 	/// </summary>
-	static GameObject Mark(string name, Pane pane)
+	static GameObject Text(string name, Transform parent, string text)
 	{
-		SpriteRenderer mark = Add<SpriteRenderer>(name, pane.transform);
-		mark.sprite = Resources.Load<Sprite>("mark");
-		return mark.gameObject;
+		TextMesh mesh = Add<TextMesh>(name, parent);
+		mesh.text = text;
+		return mesh.gameObject;
 	}
 
 	/// <summary>

@@ -85,10 +85,8 @@ public class CarManager
 		if (!free)
 		{
 			Price price = GetCar(carId).price;
-			if (!PlayerData.CanSpendCash(price.Cash) || !PlayerData.CanSpendPremium(price.PremiumCurrency))
+			if (!PlayerData.TrySpending(price))
 				return false;
-			PlayerData.TrySpendingCash(price.Cash);
-			PlayerData.TrySpendingPremium(price.PremiumCurrency);
 			ProfileData.AddCarCashSpent(price.Cash);
 			ProfileData.AddCarPremiumSpent(price.PremiumCurrency);
 		}
@@ -107,8 +105,7 @@ public class CarManager
 	{
 		foreach (CarData car in GameData.instance.cars)
 		{
-			if (car.tier <= RaceManager.Instance.UnlockedTier && GetPlayerCar(car.id) == null
-				&& PlayerData.CanSpendCash(car.price.Cash) && PlayerData.CanSpendPremium(car.price.PremiumCurrency))
+			if (car.tier <= RaceManager.Instance.UnlockedTier && GetPlayerCar(car.id) == null && PlayerData.CanSpend(car.price))
 				return true;
 		}
 		return false;
