@@ -73,11 +73,13 @@ public static class Program
 			EngineLoop.PressKey(KeyCode.Escape);
 			EngineLoop.Frame();
 			return string.Empty;
+		case "type":
+			return EngineLoop.TypeText(rest) ? string.Empty : "no keyboard open\n";
 		case "screen":
 			string shown = EngineLoop.Describe().TrimEnd('\n');
 			return shown.Length == 0 ? "(nothing on screen)\n" : shown + "\n";
 		default:
-			return "commands: tap NAME, hold NAME SECONDS, drag NAME DX SECONDS, wait SECONDS, back, screen, quit\n";
+			return "commands: tap NAME, hold NAME SECONDS, drag NAME DX SECONDS, wait SECONDS, back, type TEXT, screen, quit\n";
 		}
 	}
 }

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A text field shown on the TextMesh of its object. ToggleKeyboard opens the field for typing and
-/// closes it; while it is open a caret follows the text.
+/// A text field shown on the TextMesh of its object. ToggleKeyboard opens the device's keyboard on the
+/// field's text and closes it; while it is open the field takes the keyboard's text and a caret follows
+/// it. When the keyboard closes, the field closes and tells onClosed whether it was done.
 /// </summary>
 public class OnScreenKeyboardField : MonoBehaviour
 {
@@ -12,7 +13,9 @@ public class OnScreenKeyboardField : MonoBehaviour
 
 	public string text { get; private set; }
 
-	bool keyboardOpen;
+	public System.Action<bool> onClosed;
+
+	TouchScreenKeyboard keyboard;
 
 	void Awake()
 	{
@@ -30,8 +33,32 @@ public class OnScreenKeyboardField : MonoBehaviour
 
 	public void ToggleKeyboard(bool open)
 	{
-		keyboardOpen = open;
+		if (keyboard != null)
+		{
+			keyboard.active = false;
+		}
+		keyboard = open ? TouchScreenKeyboard.Open(text) : null;
 		Refresh();
+	}
+
+	void Update()
+	{
+		if (keyboard == null)
+		{
+			return;
+		}
+		bool done = keyboard.done;
+		bool closed = done || !keyboard.active;
+		text = keyboard.text;
+		if (closed)
+		{
+			keyboard = null;
+		}
+		Refresh();
+		if (closed && onClosed != null)
+		{
+			onClosed(done);
+		}
 	}
 
 	void Refresh()
@@ -45,6 +72,6 @@ public class OnScreenKeyboardField : MonoBehaviour
 			}
 		}
 
-		display.text = keyboardOpen ? text + Caret : text;
+		display.text = keyboard != null ? text + Caret : text;
 	}
 }

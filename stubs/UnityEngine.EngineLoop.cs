@@ -145,6 +145,7 @@ namespace UnityEngine
 			Input.mousePosition = Vector3.zero;
 			Input.keysDown.Clear();
 			Input.pendingKeys.Clear();
+			TouchScreenKeyboard.open = null;
 			GUI.Clear();
 			Application.loadedLevelName = "";
 			Application.lastOpenedURL = null;
@@ -229,10 +230,32 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>Input.GetKeyDown(key) is true during the next frame only.</summary>
+		/// <summary>Input.GetKeyDown(key) is true during the next frame only; the back key closes an open keyboard instead.</summary>
 		public static void PressKey(KeyCode key)
 		{
+			if (key == KeyCode.Escape && TouchScreenKeyboard.open != null)
+			{
+				TouchScreenKeyboard.open.active = false;
+				return;
+			}
 			Input.pendingKeys.Add(key);
+		}
+
+		/// <summary>
+		/// Types the text into the open keyboard and presses done, then runs a frame. False when no keyboard is open.
+		/// </summary>
+		public static bool TypeText(string text)
+		{
+			TouchScreenKeyboard keyboard = TouchScreenKeyboard.open;
+			if (keyboard == null)
+			{
+				return false;
+			}
+			keyboard.text = text;
+			keyboard.done = true;
+			keyboard.active = false;
+			Frame();
+			return true;
 		}
 
 		/// <summary>

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): Application, PlayerPrefs, Time, Screen, Input, GUI, Debug, WWW, Physics,
-// AndroidJavaClass and the engine's enums.
+// Stand-in for the Unity engine (UnityEngine): Application, PlayerPrefs, Time, Screen, Input, TouchScreenKeyboard, GUI, Debug,
+// WWW, Physics, AndroidJavaClass and the engine's enums.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -255,6 +255,30 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return keysDown.Contains(key);
+		}
+	}
+
+	/// <summary>
+	/// The device's keyboard: Open shows it over the screen with a text; EngineLoop.TypeText types into the open one and
+	/// presses done, which closes it; the back key closes it with its text unchanged.
+	/// </summary>
+	public class TouchScreenKeyboard
+	{
+		internal static TouchScreenKeyboard open;
+
+		public string text { get; set; }
+		public bool done { get; internal set; }
+
+		public bool active
+		{
+			get { return open == this; }
+			set { if (!value && open == this) open = null; }
+		}
+
+		public static TouchScreenKeyboard Open(string text)
+		{
+			open = new TouchScreenKeyboard { text = text };
+			return open;
 		}
 	}
 
