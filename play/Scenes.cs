@@ -182,6 +182,14 @@ public static class Scenes
 		foreach (Window window in new Window[] { menu.starterPackWindow, menu.notifPromptWindow, menu.creditsWindow,
 			menu.rankingWindow, menu.rankingWindowMultiplayer, menu.mainPane.socialPromotionWindow })
 			roots.Remove(window.gameObject);
+		RaterWindow rater = menu.raterWindow = Add<RaterWindow>("RaterWindow", null);
+		rater.mainGroup = Add<Transform>("mainGroup", rater.transform).gameObject;
+		Add<TextMesh>("question", rater.mainGroup.transform).text = "Do you like the game?";
+		foreach (string button in new[] { "notnow:NoAction", "low:LowAction", "high:HighAction" })
+			Button(rater.mainGroup.transform, button.Split(':')[0], rater, button.Split(':')[1], "");
+		rater.thanksGroup = Add<Transform>("thanksGroup", rater.transform).gameObject;
+		Button(rater.thanksGroup.transform, "thanks", rater, "ThanksAction", "");
+		roots.Remove(rater.gameObject);
 	}
 
 	/// <summary>

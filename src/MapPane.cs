@@ -78,9 +78,10 @@ public class MapPane : Pane
 					"popup_ok" )
 			);
 		}
-		else if(TBE.Rater.Standard.StandardRaterBase<TBE.Rater.Example.StandardRater>.Instance.CanShow("show_apprater_1") && 
+		else if(Rater.CanAsk() && 
 			!PopupManager.HasActivePopups() && GameSessionInfo.IsLastRaceWon()) {
-			TBE.Rater.Standard.StandardRaterBase<TBE.Rater.Example.StandardRater>.Instance.Show("show_apprater_1");
+			Rater.MarkAsked();
+			MenuControl.instance.raterWindow.Show();
 		}
 	}
 

@@ -36,6 +36,7 @@ public class MenuControl : MonoBehaviour
 	public CreditsWindow creditsWindow;
 	public RankingWindow rankingWindow;
 	public RankingWindow rankingWindowMultiplayer;
+	public RaterWindow raterWindow;
 
 	/// <summary>
 	/// Where the next GoBack leads instead of the pane below, as to the daily pane after a daily race.
