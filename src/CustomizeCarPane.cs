@@ -9,6 +9,7 @@ public class CustomizeCarPane : Pane
 	public GameObject customizeBar;
 	public GameObject decalsBar;
 	public CustomizeDecalsWindow paintAndDecalsWindow;
+	public OnScreenKeyboardField plateField;
 
 	private State currentState = State.Main;
 
@@ -24,6 +25,7 @@ public class CustomizeCarPane : Pane
 	{
 		base.Init ();
 		paintAndDecalsWindow.Init();
+		plateField.onClosed = PlateKeyboardClosed;
 	}
 
 	protected override void WillShow ()
@@ -83,6 +85,8 @@ public class CustomizeCarPane : Pane
 		case State.Plate:
 		
 			decalsBar.SetActive(false);
+			plateField.SetText(CarManager.Instance.CurrentPlayerCar.customPlateText);
+			plateField.ToggleKeyboard(true);
 			break;
 		}
 	}
@@ -106,6 +110,21 @@ public class CustomizeCarPane : Pane
 		SetForState(State.Main);
 	}
 	
+	/// <summary>
+	/// The plate field's keyboard stores its text when done; closed unchanged, it stores nothing.
+	/// </summary>
+	void PlateKeyboardClosed(bool done)
+	{
+		if (done)
+		{
+			GoBackFromPlate(plateField.text);
+		}
+		else
+		{
+			GoBackFromPlate();
+		}
+	}
+
 	void PaintDecalsAction()
 	{
 		SetForState(State.PaintDecals);
