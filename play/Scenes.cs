@@ -122,6 +122,8 @@ public static class Scenes
 		customize.paintAndDecalsWindow = Add<CustomizeDecalsWindow>("paintAndDecalsWindow", customize.decalsBar.transform);
 		ColorPicker picker = EngineLoop.FillPlaceholders(customize.paintAndDecalsWindow).paintPicker;
 		TouchArea<RollerControl>("colors", picker.transform).roller = picker.scrollList;
+		customize.paintAndDecalsWindow.decalList.itemPrefab = Resources.Load<GameObject>("decal");
+		Buttons(customize.paintAndDecalsWindow, "apply:ApplyAction");
 
 		ShopPane shop = Pane<ShopPane>(panes, PaneType.Shop, "ShopPane");
 		shop.mainWindow = Add<Transform>("mainWindow", shop.transform).gameObject;

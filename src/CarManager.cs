@@ -85,10 +85,8 @@ public class CarManager
 		if (!free)
 		{
 			Price price = GetCar(carId).price;
-			if (!PlayerData.CanSpendCash(price.Cash) || !PlayerData.CanSpendPremium(price.PremiumCurrency))
+			if (!PlayerData.TrySpending(price))
 				return false;
-			PlayerData.TrySpendingCash(price.Cash);
-			PlayerData.TrySpendingPremium(price.PremiumCurrency);
 			ProfileData.AddCarCashSpent(price.Cash);
 			ProfileData.AddCarPremiumSpent(price.PremiumCurrency);
 		}

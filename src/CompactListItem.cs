@@ -9,10 +9,19 @@ public class CompactListItem : MonoBehaviour
 
     public float width = 50f;
 
+    /// <summary>
+    /// The item is named after its prefab and id (decal2 for id 2) and pressed through its button,
+    /// shown as [decal2], as the prefab holds it.
+    /// </summary>
     public void Setup( CompactList control, string itemId )
     {
         this.control = control;
         this.itemId = itemId;
+        name += itemId;
+        MenuButton button = gameObject.AddComponent<MenuButton>();
+        button.control = this;
+        button.methodToCall = "PressedAction";
+        gameObject.AddComponent<TextMesh>().text = "[" + name + "]";
     }
 
     public void Toggle( bool itemEnabled )

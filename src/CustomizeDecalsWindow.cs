@@ -1,19 +1,24 @@
 using UnityEngine;
 
 /// <summary>
-/// The paint window of the customize pane: a colour picker with the current car's paints. The paint
-/// the picker settles on goes on the car in the showcase and on the player's car, which is saved.
+/// The paint and decals window of the customize pane: a colour picker with the current car's paints
+/// and a row of its decals. The paint the picker settles on goes on the car in the showcase and on the
+/// player's car, which is saved. A tapped decal shows on the showcase in its default colour; ApplyAction
+/// puts it on the player's car for its price.
 /// </summary>
 public class CustomizeDecalsWindow : Window
 {
 	public ColorPicker paintPicker;
+	public CompactList decalList;
 
 	PlayerCar car;
 	int shownColorIndex = -1;
+	CarDecalData shownDecal;
 
 	public void Init()
 	{
 		paintPicker.Init();
+		decalList.SetItemPressedAction(ShowDecal);
 	}
 
 	public void LoadCurrentPlayerCar()
@@ -29,6 +34,39 @@ public class CustomizeDecalsWindow : Window
 
 		shownColorIndex = Mathf.Max(0, System.Array.IndexOf(colorIds, car.currentColorId));
 		paintPicker.LoadColors(colors, shownColorIndex);
+
+		shownDecal = null;
+		decalList.Create(System.Array.ConvertAll(car.Data.decals, decal => decal.decalId));
+		decalList.SetItemActive(car.currentDecalId);
+	}
+
+	void ShowDecal(string decalId)
+	{
+		shownDecal = System.Array.Find(car.Data.decals, decal => decal.decalId == decalId);
+		decalList.SetItemActive(decalId);
+		MenuControl.instance.mainShowcase.SetCurrentCarDecal(decalId);
+		MenuControl.instance.mainShowcase.SetCurrentCarDecalColorId(shownDecal.defaultColorId);
+	}
+
+	/// <summary>
+	/// A decal other than the one the car wears is paid for and saved on the car; with too little
+	/// money the insufficient-funds popup opens and nothing changes.
+	/// </summary>
+	void ApplyAction()
+	{
+		if (shownDecal == null || shownDecal.decalId == car.currentDecalId)
+		{
+			return;
+		}
+		Price price = CarManager.Instance.GetDecal(shownDecal.decalId).price;
+		if (!PlayerData.TrySpending(price))
+		{
+			PopupManager.CreateInsufficientFundsPopup(PlayerData.CanSpendCash(price.Cash) ? CurrencyType.Premium : CurrencyType.Cash);
+			return;
+		}
+		car.currentDecalId = shownDecal.decalId;
+		car.currentDecalColorId = shownDecal.defaultColorId;
+		CarManager.Instance.Save();
 	}
 
 	void Update()
