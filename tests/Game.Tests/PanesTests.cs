@@ -6,7 +6,7 @@ using Xunit;
 
 public class PanesTests : EngineTest
 {
-	const string WinRankingRace = "tap play\nwait 2\ntap RaceInfluence_1\nwait 1\ntap race\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\n"
+	internal const string WinRankingRace = "tap play\nwait 2\ntap RaceInfluence_1\nwait 1\ntap race\nwait 3\nhold throttle 6\ntap shift\nwait 2.75\n"
 		+ "tap shift\nwait 0.5\ntap nitro\nwait 6\ntap shift\nwait 6\ntap skip\nscreen\nwait 3\nscreen\ntap ranking\nwait 1\ntap popup_no_thanks\nwait 1\n";
 
 	/// <summary>
