@@ -120,10 +120,11 @@ public static class Scenes
 		Buttons(customize, "paint:PaintDecalsAction", "plate:ChoosePlateAction", "next:NextAction");
 		customize.decalsBar = Add<Transform>("decalsBar", customize.transform).gameObject;
 		customize.paintAndDecalsWindow = Add<CustomizeDecalsWindow>("paintAndDecalsWindow", customize.decalsBar.transform);
+		CompactList decals = customize.paintAndDecalsWindow.decalList = Add<CompactList>("decalList", customize.paintAndDecalsWindow.transform);
+		decals.itemPrefab = Resources.Load<GameObject>("decal");
+		Buttons(customize.paintAndDecalsWindow, "apply:ApplyAction");
 		ColorPicker picker = EngineLoop.FillPlaceholders(customize.paintAndDecalsWindow).paintPicker;
 		TouchArea<RollerControl>("colors", picker.transform).roller = picker.scrollList;
-		customize.paintAndDecalsWindow.decalList.itemPrefab = Resources.Load<GameObject>("decal");
-		Buttons(customize.paintAndDecalsWindow, "apply:ApplyAction");
 
 		ShopPane shop = Pane<ShopPane>(panes, PaneType.Shop, "ShopPane");
 		shop.mainWindow = Add<Transform>("mainWindow", shop.transform).gameObject;
@@ -179,11 +180,6 @@ public static class Scenes
 		Buttons(menu.notifPromptWindow, "yes:YesAction", "no:NoAction");
 		menu.creditsWindow = Add<CreditsWindow>("CreditsWindow", null);
 		Buttons(menu.creditsWindow, "close:CloseAction");
-		menu.rankingWindow = Ranking("RankingWindow", "ranking");
-		menu.rankingWindowMultiplayer = Ranking("RankingWindowMultiplayer", "rankingmp");
-		foreach (Window window in new Window[] { menu.starterPackWindow, menu.notifPromptWindow, menu.creditsWindow,
-			menu.rankingWindow, menu.rankingWindowMultiplayer, menu.mainPane.socialPromotionWindow })
-			roots.Remove(window.gameObject);
 		RaterWindow rater = menu.raterWindow = Add<RaterWindow>("RaterWindow", null);
 		rater.mainGroup = Add<Transform>("mainGroup", rater.transform).gameObject;
 		Add<TextMesh>("question", rater.mainGroup.transform).text = "Do you like the game?";
@@ -192,6 +188,11 @@ public static class Scenes
 		rater.thanksGroup = Add<Transform>("thanksGroup", rater.transform).gameObject;
 		Button(rater.thanksGroup.transform, "thanks", rater, "ThanksAction", "");
 		roots.Remove(rater.gameObject);
+		menu.rankingWindow = Ranking("RankingWindow", "ranking");
+		menu.rankingWindowMultiplayer = Ranking("RankingWindowMultiplayer", "rankingmp");
+		foreach (Window window in new Window[] { menu.starterPackWindow, menu.notifPromptWindow, menu.creditsWindow,
+			menu.rankingWindow, menu.rankingWindowMultiplayer, menu.mainPane.socialPromotionWindow })
+			roots.Remove(window.gameObject);
 	}
 
 	/// <summary>
