@@ -49,11 +49,12 @@ public class ProfilePane : Pane
 
 
 	/// <summary>
-	/// The name is saved only on hide, and only when it has changed.
+	/// The keyboard closes; the name is saved only on hide, and only when it has changed.
 	/// </summary>
 	protected override void WillHide()
 	{
 		base.WillHide();
+		playerNameField.ToggleKeyboard(false);
 		// Update name if different
 		if (playerNameField.text != PlayerData.Name)
 		{
