@@ -142,6 +142,9 @@ public static class Scenes
 		Buttons(customize, "paint:PaintDecalsAction", "plate:ChoosePlateAction", "next:NextAction");
 		customize.decalsBar = Add<Transform>("decalsBar", customize.transform).gameObject;
 		customize.paintAndDecalsWindow = Add<CustomizeDecalsWindow>("paintAndDecalsWindow", customize.decalsBar.transform);
+		CompactList decals = customize.paintAndDecalsWindow.decalList = Add<CompactList>("decalList", customize.paintAndDecalsWindow.transform);
+		decals.itemPrefab = Resources.Load<GameObject>("decal");
+		Buttons(customize.paintAndDecalsWindow, "apply:ApplyAction");
 		ColorPicker picker = EngineLoop.FillPlaceholders(customize.paintAndDecalsWindow).paintPicker;
 		TouchArea<MenuRollerControl>("colors", picker.transform).roller = picker.scrollList;
 
@@ -214,6 +217,14 @@ public static class Scenes
 		Buttons(menu.notifPromptWindow, "yes:YesAction", "no:NoAction");
 		menu.creditsWindow = Add<CreditsWindow>("CreditsWindow", null);
 		Buttons(menu.creditsWindow, "close:CloseAction");
+		RaterWindow rater = menu.raterWindow = Add<RaterWindow>("RaterWindow", null);
+		rater.mainGroup = Add<Transform>("mainGroup", rater.transform).gameObject;
+		Add<TextMesh>("question", rater.mainGroup.transform).text = "Do you like the game?";
+		foreach (string button in new[] { "notnow:NoAction", "low:LowAction", "high:HighAction" })
+			Button(rater.mainGroup.transform, button.Split(':')[0], rater, button.Split(':')[1], "");
+		rater.thanksGroup = Add<Transform>("thanksGroup", rater.transform).gameObject;
+		Button(rater.thanksGroup.transform, "thanks", rater, "ThanksAction", "");
+		roots.Remove(rater.gameObject);
 		menu.rankingWindow = Ranking("RankingWindow", "ranking");
 		menu.rankingWindowMultiplayer = Ranking("RankingWindowMultiplayer", "rankingmp");
 		foreach (Window window in new Window[] { menu.starterPackWindow, menu.notifPromptWindow, menu.creditsWindow,
