@@ -112,19 +112,6 @@ public static class PlayerData
 	}
 
 	/// <summary>
-	/// Spends both parts of the price, or nothing and returns false when the player has less of either.
-	/// </summary>
-	public static bool TrySpending(Price price)
-	{
-		if (!CanSpendCash(price.Cash) || !CanSpendPremium(price.PremiumCurrency))
-			return false;
-		Cash -= price.Cash;
-		PremiumCurrency -= price.PremiumCurrency;
-		Save();
-		return true;
-	}
-
-	/// <summary>
 	/// Credits the cash, premium currency and xp of the reward; each level that the xp passes is
 	/// left pending until it is awarded. With refresh the fuel is counted at once too.
 	/// </summary>
