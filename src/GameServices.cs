@@ -623,6 +623,11 @@ public static class GameServices {
 		TryReportSavedScores();
 
 		isAuthenticating = false;
+
+		if( afterSignInEvent != null ) {
+			afterSignInEvent();
+			afterSignInEvent = null;
+		}
 	}
 
 	/// <summary>

@@ -12,6 +12,7 @@ public class ImprovedAudioSource : MonoBehaviour
 	float volume = 1f;
 	bool playing;
 	bool initialized = false;
+	AudioSource source;
 
 	void Awake()
 	{
@@ -25,6 +26,7 @@ public class ImprovedAudioSource : MonoBehaviour
 			return;
 		}
 
+		source = gameObject.AddComponent<AudioSource>();
 		volume = 1f;
 		initialized = true;
 	}
@@ -38,7 +40,11 @@ public class ImprovedAudioSource : MonoBehaviour
 	public float Volume
 	{
 		get { return volume; }
-		set { volume = Mathf.Clamp01(value); }
+		set
+		{
+			Init();
+			volume = source.volume = Mathf.Clamp01(value);
+		}
 	}
 
 	/// <summary>
@@ -58,10 +64,15 @@ public class ImprovedAudioSource : MonoBehaviour
 	{
 		Init();
 		playing = true;
+		source.clip = clip;
+		source.mute = !IsEnabledInOptions;
+		source.Play();
 	}
 
 	public void Stop()
 	{
+		Init();
 		playing = false;
+		source.Stop();
 	}
 }

@@ -272,7 +272,7 @@ public class MainPane : Pane
 	/// </summary>
 	void OverwriteCurrentSave()
 	{
-		SaveManager.Instance.ForceLoadFromString(DistributedPrefs.pendingSave);
+		SaveManager.Instance.ForceLoadFromString(JsonMapper.ToJson(JsonMapper.ToObject(DistributedPrefs.pendingSave)["Main"]));
 		DistributedPrefs.ClearSaveConflict();
 		Global.ForceReload(false);
 		PopupManager.ClearAll();

@@ -249,6 +249,8 @@ public static class PlayerData
 		dict.Add("pendingLevels", PendingLevels.ToString());
 		dict.Add("name", Name.Replace(SaveSeparator, ' '));
 		SaveManager.Instance.SetString(PrefsKey, Helper.DictionaryToString(dict, SaveSeparator));
+		// The level as the cloud save's conflict window reads it.
+		SaveManager.Instance.SetString("playerlevel", Level.ToString());
 	}
 
 	static long Now()

@@ -71,6 +71,10 @@ public class RaceManager
 				tiers[i].modifiedGroup.CurrentStep, tiers[i].bossRaceGroup.CurrentStep));
 		}
 		SaveManager.Instance.SetString(PrefsKey, Helper.DictionaryToString(dict, SaveSeparator));
+		// The race count as the cloud snapshot and its conflict window read it, and the local count it is weighed against.
+		string races = (TotalStreetRacesCompleted + TotalModifiedRacesCompleted).ToString();
+		SaveManager.Instance.SetString("totalraces", races);
+		PlayerPrefs.SetString("TMP_PROGRESS", races);
 	}
 
 	public int TierCount

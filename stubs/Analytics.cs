@@ -1,4 +1,4 @@
-// Stand-in for the analytics plug-ins (Google Analytics v4, Google AdWords, Tapjoy, UnityEngine.Cloud.Analytics): each records what it was given in its public static Recorded list and sends nothing.
+// Stand-in for the analytics plug-ins (Google Analytics v4, Google AdWords, Tapjoy, UnityEngine.Cloud.Analytics): each records what it was given in its public static Recorded list and the game's log, and sends nothing.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,22 +17,22 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 
 	public void StartSession()
 	{
-		Recorded.Add("StartSession()");
+		AnalyticsLog.Record(Recorded, "GoogleAnalyticsV4", "StartSession()");
 	}
 
 	public void LogScreen(string title)
 	{
-		Recorded.Add("LogScreen(" + title + ")");
+		AnalyticsLog.Record(Recorded, "GoogleAnalyticsV4", "LogScreen(" + title + ")");
 	}
 
 	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
 	{
-		Recorded.Add(string.Format(CultureInfo.InvariantCulture, "LogEvent({0}, {1}, {2}, {3})", eventCategory, eventAction, eventLabel, value));
+		AnalyticsLog.Record(Recorded, "GoogleAnalyticsV4", string.Format(CultureInfo.InvariantCulture, "LogEvent({0}, {1}, {2}, {3})", eventCategory, eventAction, eventLabel, value));
 	}
 
 	public void LogItem(string transID, string name, string sku, string category, double price, long quantity, string currencyCode)
 	{
-		Recorded.Add(string.Format(CultureInfo.InvariantCulture, "LogItem({0}, {1}, {2}, {3}, {4}, {5}, {6})", transID, name, sku, category, price, quantity, currencyCode));
+		AnalyticsLog.Record(Recorded, "GoogleAnalyticsV4", string.Format(CultureInfo.InvariantCulture, "LogItem({0}, {1}, {2}, {3}, {4}, {5}, {6})", transID, name, sku, category, price, quantity, currencyCode));
 	}
 }
 
@@ -42,12 +42,12 @@ public static class GoogleAdWordsPlugin
 
 	public static void Init()
 	{
-		Recorded.Add("Init()");
+		AnalyticsLog.Record(Recorded, "GoogleAdWordsPlugin", "Init()");
 	}
 
 	public static void ReportEvent(string eventName)
 	{
-		Recorded.Add("ReportEvent(" + eventName + ")");
+		AnalyticsLog.Record(Recorded, "GoogleAdWordsPlugin", "ReportEvent(" + eventName + ")");
 	}
 }
 
@@ -62,7 +62,7 @@ public static class TapjoyManager
 
 	public static void ShowOffers()
 	{
-		Recorded.Add("ShowOffers()");
+		AnalyticsLog.Record(Recorded, "TapjoyManager", "ShowOffers()");
 	}
 }
 
@@ -79,7 +79,7 @@ namespace UnityEngine.Cloud.Analytics
 
 		public static AnalyticsResult StartSDK(string appId)
 		{
-			Recorded.Add("StartSDK(" + appId + ")");
+			AnalyticsLog.Record(Recorded, "UnityAnalytics", "StartSDK(" + appId + ")");
 			return AnalyticsResult.Ok;
 		}
 
@@ -87,14 +87,24 @@ namespace UnityEngine.Cloud.Analytics
 		{
 			string data = eventData == null ? string.Empty
 				: string.Join(", ", eventData.Select(kv => kv.Key + ": " + Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
-			Recorded.Add("CustomEvent(" + customEventName + ", {" + data + "})");
+			AnalyticsLog.Record(Recorded, "UnityAnalytics", "CustomEvent(" + customEventName + ", {" + data + "})");
 			return AnalyticsResult.Ok;
 		}
 
 		public static AnalyticsResult Transaction(string productId, decimal amount, string currency, string receiptPurchaseData, string signature)
 		{
-			Recorded.Add(string.Format(CultureInfo.InvariantCulture, "Transaction({0}, {1}, {2}, {3}, {4})", productId, amount, currency, receiptPurchaseData, signature));
+			AnalyticsLog.Record(Recorded, "UnityAnalytics", string.Format(CultureInfo.InvariantCulture, "Transaction({0}, {1}, {2}, {3}, {4})", productId, amount, currency, receiptPurchaseData, signature));
 			return AnalyticsResult.Ok;
 		}
+	}
+}
+
+static class AnalyticsLog
+{
+	/// <summary>Records the call and writes it to the game's log, one line.</summary>
+	internal static void Record(List<string> recorded, string plugin, string call)
+	{
+		recorded.Add(call);
+		Debug.Log(plugin + "." + call);
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Resources, and the art (textures, sprites, materials, renderers, text meshes,
-// animations, particles) as blank placeholders that keep the values set on them.
+// animations, particles, sound sources) as blank placeholders that keep the values set on them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -109,6 +109,37 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
+	}
+
+	/// <summary>Plays nothing: `screen` shows it while it plays and is not muted, with its clip and volume.</summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool mute { get; set; }
+		public bool isPlaying { get; private set; }
+
+		public void Play()
+		{
+			isPlaying = true;
+		}
+
+		public void Stop()
+		{
+			isPlaying = false;
+		}
+
+		public override string ScreenText
+		{
+			get
+			{
+				if (!isPlaying || mute)
+				{
+					return null;
+				}
+				return "[sound " + (ReferenceEquals(clip, null) ? "" : clip.name) + " volume " + volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "]";
+			}
+		}
 	}
 
 	public class Shader : Object

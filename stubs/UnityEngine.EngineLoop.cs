@@ -44,6 +44,9 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> All { get { return objects.ToArray(); } }
 
+		/// <summary>Another app's screen over the game (a plug-in's own view): `screen` shows it, the back key closes it.</summary>
+		public static string Overlay;
+
 		public static void RegisterScene(string name, Action builder)
 		{
 			scenes[name] = builder;
@@ -148,6 +151,7 @@ namespace UnityEngine
 			GUI.Clear();
 			Application.loadedLevelName = "";
 			Application.lastOpenedURL = null;
+			Overlay = null;
 			PlayerPrefs.Drop();
 			Resources.Clear();
 			if (ResetDone != null)
@@ -232,6 +236,11 @@ namespace UnityEngine
 		/// <summary>Input.GetKeyDown(key) is true during the next frame only.</summary>
 		public static void PressKey(KeyCode key)
 		{
+			if (Overlay != null && key == KeyCode.Escape)
+			{
+				Overlay = null;
+				return;
+			}
 			Input.pendingKeys.Add(key);
 		}
 
@@ -241,6 +250,10 @@ namespace UnityEngine
 		/// </summary>
 		public static string Describe()
 		{
+			if (Overlay != null)
+			{
+				return Overlay;
+			}
 			List<string> lines = new List<string>();
 			foreach (GameObject root in Roots())
 			{

@@ -347,7 +347,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A real HTTP GET on a background task (10 s timeout); offline (UNITY_OFFLINE=1) it fails at once.
+	/// A real HTTP GET on a background task (10 s timeout); offline (UNITY_OFFLINE=1) it fails at once. With
+	/// UNITY_WWW_FOLDER set, that folder is the web: the URL's host and path are a file under it, or a missing page.
 	/// </summary>
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
@@ -362,6 +363,18 @@ namespace UnityEngine
 			if (Application.Offline)
 			{
 				failure = "Could not resolve host: the device is offline";
+				done = true;
+				return;
+			}
+			string web = Environment.GetEnvironmentVariable("UNITY_WWW_FOLDER");
+			if (!string.IsNullOrEmpty(web))
+			{
+				Uri uri = new Uri(url);
+				string file = Path.Combine(web, uri.Host, uri.AbsolutePath.TrimStart('/'));
+				if (File.Exists(file))
+					data = File.ReadAllBytes(file);
+				else
+					failure = "404 Not Found";
 				done = true;
 				return;
 			}
@@ -423,15 +436,22 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>There is no Java VM: calls do nothing.</summary>
+	/// <summary>There is no Java VM: calls do nothing, but those to the Play Games expansion plug-in, which its stand-in answers.</summary>
 	public class AndroidJavaClass
 	{
+		readonly string className;
+
 		public AndroidJavaClass(string className)
 		{
+			this.className = className;
 		}
 
 		public void CallStatic(string methodName, params object[] args)
 		{
+			if (className == "com.syrivex.gpsexpansion.UnityPlugin")
+			{
+				Prime31.PlayGameServices.CallExpansion(methodName, args);
+			}
 		}
 
 		public T CallStatic<T>(string methodName, params object[] args)
