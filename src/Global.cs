@@ -22,13 +22,14 @@ public static class Global
 	}
 
 	/// <summary>
-	/// Reads every manager's state again from the save; fromSnapshot first takes the cloud
-	/// snapshot that GameServices loaded as the save.
+	/// Reads every manager's state again from the save; fromSnapshot first reads the save again,
+	/// which DistributedPrefs takes from the cloud snapshot that GameServices loaded when that is
+	/// not behind the local one.
 	/// </summary>
 	public static void ForceReload(bool fromSnapshot)
 	{
 		if (fromSnapshot)
-			SaveManager.Instance.ForceLoadFromString(DistributedPrefs.loadedAndSnapshot);
+			SaveManager.Instance.Load();
 		LoadPlayerState();
 	}
 

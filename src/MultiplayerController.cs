@@ -698,6 +698,7 @@ public class MultiplayerController : MonoBehaviour {
 		_raceData.opponent.carParams.colorId = -1;
 		instance.opponentAvatarTex = null;
 		
+		IsInMultiplayerRace = true;
 		MenuControl.instance.GoRace(_raceData);
 	}
 

@@ -62,50 +62,60 @@ namespace Prime31
 		public static event Action<GPGScore> loadCurrentPlayerLeaderboardScoreSucceeded;
 		public static event Action<string, string> loadCurrentPlayerLeaderboardScoreFailed;
 
-		// The plug-in answers on a later frame, through this object.
-		internal static readonly Queue<Action> pending = new Queue<Action>();
-
-		void Update()
-		{
-			for (int i = pending.Count; i > 0; i--)
-			{
-				pending.Dequeue()();
-			}
-		}
-
 		internal static void AuthenticationSucceeded(string playerId)
 		{
-			pending.Enqueue(() => { if (authenticationSucceeded != null) authenticationSucceeded(playerId); });
+			if (authenticationSucceeded != null)
+			{
+				authenticationSucceeded(playerId);
+			}
 		}
 
 		internal static void LoadSnapshotSucceeded(GPGSnapshot snapshot)
 		{
-			pending.Enqueue(() => { if (loadSnapshotSucceeded != null) loadSnapshotSucceeded(snapshot); });
+			if (loadSnapshotSucceeded != null)
+			{
+				loadSnapshotSucceeded(snapshot);
+			}
 		}
 
 		internal static void SaveSnapshotSucceeded()
 		{
-			pending.Enqueue(() => { if (saveSnapshotSucceeded != null) saveSnapshotSucceeded(); });
+			if (saveSnapshotSucceeded != null)
+			{
+				saveSnapshotSucceeded();
+			}
 		}
 
 		internal static void SubmitScoreSucceeded(string leaderboardId, Dictionary<string, object> report)
 		{
-			pending.Enqueue(() => { if (submitScoreSucceeded != null) submitScoreSucceeded(leaderboardId, report); });
+			if (submitScoreSucceeded != null)
+			{
+				submitScoreSucceeded(leaderboardId, report);
+			}
 		}
 
 		internal static void UnlockAchievementSucceeded(string achievementId, bool newlyUnlocked)
 		{
-			pending.Enqueue(() => { if (unlockAchievementSucceeded != null) unlockAchievementSucceeded(achievementId, newlyUnlocked); });
+			if (unlockAchievementSucceeded != null)
+			{
+				unlockAchievementSucceeded(achievementId, newlyUnlocked);
+			}
 		}
 
 		internal static void LoadScoresSucceeded(List<GPGScore> scores)
 		{
-			pending.Enqueue(() => { if (loadScoresSucceeded != null) loadScoresSucceeded(scores); });
+			if (loadScoresSucceeded != null)
+			{
+				loadScoresSucceeded(scores);
+			}
 		}
 
 		internal static void LoadCurrentPlayerLeaderboardScoreSucceeded(GPGScore score)
 		{
-			pending.Enqueue(() => { if (loadCurrentPlayerLeaderboardScoreSucceeded != null) loadCurrentPlayerLeaderboardScoreSucceeded(score); });
+			if (loadCurrentPlayerLeaderboardScoreSucceeded != null)
+			{
+				loadCurrentPlayerLeaderboardScoreSucceeded(score);
+			}
 		}
 
 		internal static void AuthenticationFailed(string error)
@@ -196,14 +206,10 @@ namespace Prime31
 		};
 		static bool signedIn;
 
-		// A restart of the engine is a new process: signed out, no answer pending.
+		// A restart of the engine is a new process: signed out.
 		static PlayGameServices()
 		{
-			EngineLoop.ResetDone += () =>
-			{
-				signedIn = false;
-				GooglePlayServicesEventListener.pending.Clear();
-			};
+			EngineLoop.ResetDone += () => signedIn = false;
 		}
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayGames.json"); } }

@@ -16,6 +16,8 @@ public class MenuTests : EngineTest
 		Global.Init();
 		PlayerData.TryUsingFuel(PlayerData.Fuel);
 		SaveManager.Instance.ForceSave();
+		// No cloud snapshot of the first run to weigh against this edit, made within the same second.
+		System.IO.File.Delete(System.IO.Path.Combine(Application.persistentDataPath, "PlayGames.json"));
 		string second = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "screen\n");
 
 		Assert.Contains("fuelDisplay: 0/10", first[1]);

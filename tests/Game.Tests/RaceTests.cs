@@ -80,6 +80,8 @@ public class RaceTests : EngineTest
 		Global.Init();
 		SaveManager.Instance.SetString("DailyManager", Regex.Replace(SaveManager.Instance.GetString("DailyManager"), "next=\\d+", "next=0"));
 		SaveManager.Instance.ForceSave();
+		// No cloud snapshot of the first run to weigh against this edit, made within the same second.
+		System.IO.File.Delete(System.IO.Path.Combine(folder, "PlayGames.json"));
 		string nextDay = Game.Run(folder, Game.ToMainMenu + daily + "screen\n");
 
 		Assert.Contains("\n  ResultsPane\n", shown);
