@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Play Games, the cloud saves and multiplayer from the start, on a service state written in the save folder
+/// as the service would hold it.
+/// </summary>
+public class PlayGamesTests : EngineTest
+{
+	const string StreetRace = "tap play\nwait 2\ntap RaceZone_1\nwait 1\ntap race\n";
+
+	static void WriteService(string folder, object leaderboards, object snapshots = null)
+	{
+		File.WriteAllText(Path.Combine(folder, "PlayGames.json"), JsonSerializer.Serialize(new
+		{
+			player = new { playerId = "me", name = "Me" }, leaderboards = leaderboards ?? new { }, snapshots = snapshots ?? new { }
+		}));
+	}
+
+	/// <summary>The local save's entries, with the player's cash changed and more races counted.</summary>
+	static Dictionary<string, string> SaveWith(int cash, int moreRaces)
+	{
+		var save = JsonMapper.ToObject<Dictionary<string, string>>(PlayerPrefs.GetString("Main"));
+		save["PlayerData"] = save["PlayerData"].Replace("cash=" + PlayerData.Cash, "cash=" + cash);
+		save["totalraces"] = (int.Parse(save["totalraces"]) + moreRaces).ToString();
+		return save;
+	}
+
+	[Fact]
+	public void TheBoardsShowTheSubmittedBestTimeAmongTheOthersAndTheAchievementItsCashEarned()
+	{
+		string folder = PanesTests.SaveTutorialDone();
+		ProfileData.AddCash(999999);
+		SaveManager.Instance.ForceSave();
+		WriteService(folder, new Dictionary<string, object> { { "LEADERBOARD_ID_TIER_1_HALF_MILE", new { smallerIsBetter = true,
+			scores = new[] { new { playerId = "a", name = "Ann", score = 15000 }, new { playerId = "b", name = "Bob", score = 40000 } } } } });
+
+		string shown = Game.Run(folder, Game.ToMainMenu + StreetRace + Game.Drive + "tap skip\nwait 3\ntap popup_no_thanks\nwait 1\ntap next\nwait 3\nback\nwait 1\n"
+			+ "tap leaderboards\nwait 1\nscreen\nback\ntap achievements\nwait 1\nscreen\nback\nscreen\n");
+
+		Assert.Matches(@"LEADERBOARD_ID_TIER_1_HALF_MILE\n    1\. Ann: 15000\n    2\. Me: \d+\n    3\. Bob: 40000", shown);
+		Assert.Contains("ACHIEVEMENT_ID_MILLIONARE: unlocked", shown);
+		Assert.Contains("\n  MainPane\n", shown);
+	}
+
+	[Fact]
+	public void LeaderboardsTappedOnceTheDeviceIsOnlineSignInAndShowTheBoards()
+	{
+		PanesTests.SaveTutorialDone();
+		Environment.SetEnvironmentVariable("UNITY_OFFLINE", "1");
+		try
+		{
+			Scenes.Register();
+			EngineLoop.LoadScene(Program.FirstScene);
+			foreach (string command in Game.ToMainMenu.Split('\n', StringSplitOptions.RemoveEmptyEntries))
+				Program.Command(command);
+			string offline = Program.Command("tap leaderboards") + Program.Command("screen");
+			Environment.SetEnvironmentVariable("UNITY_OFFLINE", null);
+			Program.Command("tap leaderboards");
+
+			Assert.Contains("\n  MainPane\n", offline);
+			Assert.StartsWith("Leaderboards\n", Program.Command("screen"));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("UNITY_OFFLINE", null);
+		}
+	}
+
+	[Fact]
+	public void ASnapshotWithMoreRacesIsLoadedAtTheStart()
+	{
+		string folder = PanesTests.SaveTutorialDone();
+		WriteService(folder, null, new { Main = JsonMapper.ToJson(SaveWith(123456, 1)) });
+
+		string shown = Game.Run(folder, Game.ToMainMenu + "screen\n");
+
+		Assert.Contains("cashDisplay: 123,456", shown);
+	}
+
+	[Fact]
+	public void TheOtherDevicesSaveIsLoadedWhenItsConflictIsAnsweredYes()
+	{
+		string folder = PanesTests.SaveTutorialDone();
+		Dictionary<string, string> save = SaveWith(77777, 12);
+		save["playerlevel"] = "3";
+		int races = RaceManager.Instance.TotalStreetRacesCompleted + 12;
+		File.WriteAllText(Path.Combine(folder, "iCloud.json"), JsonMapper.ToJson(new Dictionary<string, object> { { "Main", save } }));
+
+		string shown = Game.Run(folder, Game.ToMainMenu + "screen\ntap popup_yes\nwait 2\nscreen\n");
+
+		Assert.Contains("body: We have detected a stored level 3 save with " + races + " races.", shown);
+		Assert.Contains("cashDisplay: 77,777", shown);
+		Assert.DoesNotContain("Exception", shown);
+	}
+
+	[Fact]
+	public void ARankingRaceRunsAgainstTheLeaderboardsPlayersToTheMultiplayerRankingWindow()
+	{
+		string folder = PanesTests.SaveTutorialDone(), web = Path.Combine(folder, "web");
+		var scores = new { smallerIsBetter = true, scores = Enumerable.Range(0, 30).Select(i => new { playerId = "p" + i, name = "Racer" + i, score = 11000 + 100 * i }) };
+		WriteService(folder, new Dictionary<string, object> { { "LEADERBOARD_ID_TIER_1_QUARTER_MILE", scores }, { "LEADERBOARD_ID_TIER_1_HALF_MILE", scores } });
+		Directory.CreateDirectory(Path.Combine(web, "content.example/racer/balance/and/config"));
+		File.WriteAllText(Path.Combine(web, "content.example/racer/balance/and/config/MultiplayerJson.txt"), "{\"multiplayer_enabled\":\"true\"}");
+
+		string shown = Game.Run(folder, Game.ToMainMenu + "tap play\nwait 2\ntap RaceInfluence_1\nwait 1\ntap race\n" + Game.Drive + "wait 20\ntap skip\nwait 3\nscreen\n",
+			null, new Dictionary<string, string> { { "UNITY_WWW_FOLDER", web } });
+
+		Assert.Contains("playerNameDisplay: Me\n", shown);
+		Assert.Matches(@"\nRankingWindowMultiplayer\n(.*\n)+?      nameDisplay: Racer\d+\n", shown);
+		Assert.DoesNotContain("Exception", shown);
+	}
+}
