@@ -172,27 +172,27 @@ namespace Prime31
 		const string SignedOut = "not signed in";
 		const int PageSize = 25;
 
-		public class Score
+		internal class Score
 		{
 			public string playerId { get; set; }
 			public string name { get; set; }
 			public long score { get; set; }
 		}
 
-		public class Leaderboard
+		internal class Leaderboard
 		{
 			public bool smallerIsBetter { get; set; }
 			public List<Score> scores { get; set; } = new List<Score>();
 		}
 
-		public class Achievement
+		internal class Achievement
 		{
 			public bool unlocked { get; set; }
 			public int steps { get; set; }
 		}
 
 		/// <summary>The service side, as PlayGames.json holds it.</summary>
-		public class Service
+		internal class Service
 		{
 			public GPGPlayerInfo player { get; set; }
 			public Dictionary<string, Leaderboard> leaderboards { get; set; } = new Dictionary<string, Leaderboard>();
