@@ -52,14 +52,10 @@ public class PlayGamesTests : EngineTest
 	[Fact]
 	public void LeaderboardsTappedOnceTheDeviceIsOnlineSignInAndShowTheBoards()
 	{
-		PanesTests.SaveTutorialDone();
 		Environment.SetEnvironmentVariable("UNITY_OFFLINE", "1");
 		try
 		{
-			Scenes.Register();
-			EngineLoop.LoadScene(Program.FirstScene);
-			foreach (string command in Game.ToMainMenu.Split('\n', StringSplitOptions.RemoveEmptyEntries))
-				Program.Command(command);
+			ServicesTests.InProcessMenu();
 			string offline = Program.Command("tap leaderboards") + Program.Command("screen");
 			Environment.SetEnvironmentVariable("UNITY_OFFLINE", null);
 			Program.Command("tap leaderboards");

@@ -12,7 +12,7 @@ public class ServicesTests : EngineTest
 	/// <summary>
 	/// The menu scene in this process, for a player past the tutorial (MenuTests' save).
 	/// </summary>
-	static void InProcessMenu()
+	internal static void InProcessMenu()
 	{
 		Game.FinishTutorial();
 		Scenes.Register();
