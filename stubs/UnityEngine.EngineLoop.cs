@@ -73,6 +73,10 @@ namespace UnityEngine
 			clock += Time.deltaTime;
 			Input.keysDown = Input.pendingKeys;
 			Input.pendingKeys = new HashSet<KeyCode>();
+			if (Overlay != null && Input.keysDown.Remove(KeyCode.Escape))
+			{
+				Overlay = null;
+			}
 
 			LoadPendingScene();
 			foreach (Behaviour b in LiveBehaviours())
@@ -236,11 +240,6 @@ namespace UnityEngine
 		/// <summary>Input.GetKeyDown(key) is true during the next frame only.</summary>
 		public static void PressKey(KeyCode key)
 		{
-			if (Overlay != null && key == KeyCode.Escape)
-			{
-				Overlay = null;
-				return;
-			}
 			Input.pendingKeys.Add(key);
 		}
 
