@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public class PlayGamesTests : EngineTest
 {
-	const string StreetRace = "tap play\nwait 2\ntap RaceZone_1\nwait 1\ntap race\n";
+	const string RankingRace = "tap play\nwait 2\ntap RaceInfluence_1\nwait 1\ntap race\n";
 
 	static void WriteService(string folder, object leaderboards, object snapshots = null)
 	{
@@ -38,13 +38,13 @@ public class PlayGamesTests : EngineTest
 		string folder = PanesTests.SaveTutorialDone();
 		ProfileData.AddCash(999999);
 		SaveManager.Instance.ForceSave();
-		WriteService(folder, new Dictionary<string, object> { { "LEADERBOARD_ID_TIER_1_HALF_MILE", new { smallerIsBetter = true,
-			scores = new[] { new { playerId = "a", name = "Ann", score = 15000 }, new { playerId = "b", name = "Bob", score = 40000 } } } } });
+		var others = new { smallerIsBetter = true, scores = new[] { new { playerId = "a", name = "Ann", score = 9000 }, new { playerId = "b", name = "Bob", score = 40000 } } };
+		WriteService(folder, new Dictionary<string, object> { { "LEADERBOARD_ID_TIER_1_QUARTER_MILE", others }, { "LEADERBOARD_ID_TIER_1_HALF_MILE", others } });
 
-		string shown = Game.Run(folder, Game.ToMainMenu + StreetRace + Game.Drive + "tap skip\nwait 3\ntap popup_no_thanks\nwait 1\ntap next\nwait 3\nback\nwait 1\n"
-			+ "tap leaderboards\nwait 1\nscreen\nback\ntap achievements\nwait 1\nscreen\nback\nscreen\n");
+		Game.Run(folder, Game.ToMainMenu + RankingRace + Game.Drive + "wait 3\n");
+		string shown = Game.Run(folder, Game.ToMainMenu + "tap leaderboards\nwait 1\nscreen\nback\ntap achievements\nwait 1\nscreen\nback\nscreen\n");
 
-		Assert.Matches(@"LEADERBOARD_ID_TIER_1_HALF_MILE\n    1\. Ann: 15000\n    2\. Me: \d+\n    3\. Bob: 40000", shown);
+		Assert.Matches(@"LEADERBOARD_ID_TIER_1_\w+_MILE\n    1\. Ann: 9000\n    2\. Me: \d+\n    3\. Bob: 40000", shown);
 		Assert.Contains("ACHIEVEMENT_ID_MILLIONARE: unlocked", shown);
 		Assert.Contains("\n  MainPane\n", shown);
 	}
@@ -105,7 +105,7 @@ public class PlayGamesTests : EngineTest
 		Directory.CreateDirectory(Path.Combine(web, "content.example/racer/balance/and/config"));
 		File.WriteAllText(Path.Combine(web, "content.example/racer/balance/and/config/MultiplayerJson.txt"), "{\"multiplayer_enabled\":\"true\"}");
 
-		string shown = Game.Run(folder, Game.ToMainMenu + "tap play\nwait 2\ntap RaceInfluence_1\nwait 1\ntap race\n" + Game.Drive + "wait 20\ntap skip\nwait 3\nscreen\n",
+		string shown = Game.Run(folder, Game.ToMainMenu + RankingRace + Game.Drive + "wait 20\ntap skip\nwait 3\nscreen\n",
 			null, new Dictionary<string, string> { { "UNITY_WWW_FOLDER", web } });
 
 		Assert.Contains("playerNameDisplay: Me\n", shown);
