@@ -36,7 +36,7 @@ public class PlayGamesTests : EngineTest
 	public void TheBoardsShowTheSubmittedBestTimeAmongTheOthersAndTheAchievementItsCashEarned()
 	{
 		string folder = PanesTests.SaveTutorialDone();
-		ProfileData.AddCash(999999);
+		ProfileData.AddCash((int)(999999 - ProfileData.TotalCash));
 		SaveManager.Instance.ForceSave();
 		var others = new { smallerIsBetter = true, scores = new[] { new { playerId = "a", name = "Ann", score = 9000 }, new { playerId = "b", name = "Bob", score = 40000 } } };
 		WriteService(folder, new Dictionary<string, object> { { "LEADERBOARD_ID_TIER_1_QUARTER_MILE", others }, { "LEADERBOARD_ID_TIER_1_HALF_MILE", others } });
