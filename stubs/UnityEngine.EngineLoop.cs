@@ -44,6 +44,9 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> All { get { return objects.ToArray(); } }
 
+		/// <summary>Another app's screen over the game (a plug-in's own view): `screen` shows it, the back key closes it.</summary>
+		public static string Overlay;
+
 		public static void RegisterScene(string name, Action builder)
 		{
 			scenes[name] = builder;
@@ -70,6 +73,10 @@ namespace UnityEngine
 			clock += Time.deltaTime;
 			Input.keysDown = Input.pendingKeys;
 			Input.pendingKeys = new HashSet<KeyCode>();
+			if (Overlay != null && Input.keysDown.Remove(KeyCode.Escape))
+			{
+				Overlay = null;
+			}
 
 			LoadPendingScene();
 			foreach (Behaviour b in LiveBehaviours())
@@ -149,6 +156,7 @@ namespace UnityEngine
 			GUI.Clear();
 			Application.loadedLevelName = "";
 			Application.lastOpenedURL = null;
+			Overlay = null;
 			PlayerPrefs.Drop();
 			Resources.Clear();
 			if (ResetDone != null)
@@ -266,6 +274,10 @@ namespace UnityEngine
 		/// </summary>
 		public static string Describe()
 		{
+			if (Overlay != null)
+			{
+				return Overlay;
+			}
 			List<string> lines = new List<string>();
 			foreach (GameObject root in Roots())
 			{
