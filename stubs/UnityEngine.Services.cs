@@ -3,11 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -371,14 +369,12 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A real HTTP GET on a background task (10 s timeout); offline (UNITY_OFFLINE=1) it fails at once. With
-	/// UNITY_WWW_FOLDER set, that folder is the web: the URL's host and path are a file under it, or a missing page.
+	/// The web that UNITY_WWW_FOLDER names: the URL's host and path are a file under that folder, or a missing
+	/// page. Offline (UNITY_OFFLINE=1), or without the setting, the server is not here and the request fails at once.
 	/// </summary>
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-
-		volatile bool done;
+		bool done;
 		string failure;
 		byte[] data;
 
@@ -402,29 +398,8 @@ namespace UnityEngine
 				done = true;
 				return;
 			}
-			Task.Run(async () =>
-			{
-				try
-				{
-					HttpResponseMessage response = await client.GetAsync(url);
-					if (response.IsSuccessStatusCode)
-					{
-						data = await response.Content.ReadAsByteArrayAsync();
-					}
-					else
-					{
-						failure = (int)response.StatusCode + " " + response.ReasonPhrase;
-					}
-				}
-				catch (Exception e)
-				{
-					failure = string.IsNullOrEmpty(e.Message) ? e.GetType().Name : e.Message;
-				}
-				finally
-				{
-					done = true;
-				}
-			});
+			failure = "Could not resolve host: " + new Uri(url).Host;
+			done = true;
 		}
 
 		public bool isDone { get { return done; } }

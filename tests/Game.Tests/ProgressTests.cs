@@ -63,7 +63,7 @@ public class ProgressTests : EngineTest
 		SaveManager.Instance.ForceSave();
 		Assert.False(AchievementManager.Instance.achievements[AchievID.Millionare].unlocked);
 
-		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + RaceTests.FirstRace + "tap next\nwait 2\n");
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + RaceTests.FirstRace + "tap next\nwait 2\n", null, ServicesTests.Offline);
 		EngineLoop.Reset();
 		Global.Init();
 

@@ -7,7 +7,7 @@ using Xunit;
 
 public class ServicesTests : EngineTest
 {
-	static readonly Dictionary<string, string> Offline = new Dictionary<string, string> { { "UNITY_OFFLINE", "1" } };
+	internal static readonly Dictionary<string, string> Offline = new Dictionary<string, string> { { "UNITY_OFFLINE", "1" } };
 
 	/// <summary>
 	/// The menu scene in this process, for a player past the tutorial (MenuTests' save).
