@@ -58,16 +58,20 @@ public class ButtonListItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets what the item stands for; its button, named name, presses it and the action gets the press.
+    /// Sets what the item stands for and adds it to the list, which its button then rolls; the item shows
+    /// name, its button, named name, presses it and the action gets the press.
     /// </summary>
-    public void Set(Type type, string itemId, string name, Action<Type,string> onPressAction)
+    public void Set(Type type, string itemId, string name, Action<Type,string> onPressAction, HorizontalScrollList list)
     {
         this.type = type;
         this.itemId = itemId;
+        nameDisplay.display.text = name;
         button.control = this;
         button.methodToCall = "PressedAction";
         button.name = name;
         SetAction(onPressAction);
+        SetRoller(list);
+        list.AddElement(transform);
     }
 
     /// <summary>

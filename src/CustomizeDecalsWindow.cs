@@ -61,7 +61,7 @@ public class CustomizeDecalsWindow : Window
 		Price price = CarManager.Instance.GetDecal(shownDecal.decalId).price;
 		if (!PlayerData.TrySpending(price))
 		{
-			PopupManager.CreateInsufficientFundsPopup(PlayerData.CanSpendCash(price.Cash) ? CurrencyType.Premium : CurrencyType.Cash);
+			PopupManager.CreateInsufficientFundsPopup(price);
 			return;
 		}
 		car.currentDecalId = shownDecal.decalId;

@@ -49,8 +49,7 @@ public class DealerPane : Pane
 		{
 			ButtonListItem item = ButtonListItem.CreateFilter();
 			item.SetTier(tier.ToString());
-			item.Set(ButtonListItem.Type.FilterTier, item.itemId, item.nameDisplay.display.text, FilterPressed);
-			AddItem(tierList, item);
+			item.Set(ButtonListItem.Type.FilterTier, item.itemId, item.nameDisplay.display.text, FilterPressed, tierList);
 		}
 		tierList.RefreshEnd();
 	}
@@ -88,10 +87,7 @@ public class DealerPane : Pane
 		manufacturerList.Clear();
 		foreach (string manufacturer in GameData.instance.cars.Where(car => car.tier == tier).Select(car => car.manufacturer).Distinct())
 		{
-			ButtonListItem item = ButtonListItem.CreateFilter();
-			item.Set(ButtonListItem.Type.FilterManufacturer, manufacturer, manufacturer, FilterPressed);
-			item.nameDisplay.display.text = manufacturer;
-			AddItem(manufacturerList, item);
+			ButtonListItem.CreateFilter().Set(ButtonListItem.Type.FilterManufacturer, manufacturer, manufacturer, FilterPressed, manufacturerList);
 		}
 		manufacturerList.RefreshEnd();
 		RefreshCars();
@@ -108,20 +104,11 @@ public class DealerPane : Pane
 		{
 			if (car.tier != currentTier || (currentManufacturer != null && car.manufacturer != currentManufacturer))
 				continue;
-			ButtonListItem item = ButtonListItem.Create();
-			item.Set(ButtonListItem.Type.Car, car.id, car.displayName, CarPressed);
-			item.nameDisplay.display.text = car.displayName;
-			AddItem(carList, item);
+			ButtonListItem.Create().Set(ButtonListItem.Type.Car, car.id, car.displayName, CarPressed, carList);
 		}
 		carList.RefreshEnd();
 		if (carList.elements.Count > 0)
 			ShowCar(carList.elements[0].GetComponent<ButtonListItem>().itemId);
-	}
-
-	void AddItem(HorizontalScrollList list, ButtonListItem item)
-	{
-		item.SetRoller(list);
-		list.AddElement(item.transform);
 	}
 
 	void ShowCar(string carId)

@@ -22,11 +22,7 @@ public class GaragePane : Pane
 		carList.Clear();
 		foreach (PlayerCar car in CarManager.Instance.GetPlayerCars())
 		{
-			ButtonListItem item = ButtonListItem.Create();
-			item.Set(ButtonListItem.Type.GarageCar, car.carId, car.Data.displayName, CarPressed);
-			item.nameDisplay.display.text = car.Data.displayName;
-			item.SetRoller(carList);
-			carList.AddElement(item.transform);
+			ButtonListItem.Create().Set(ButtonListItem.Type.GarageCar, car.carId, car.Data.displayName, CarPressed, carList);
 		}
 		carList.RefreshEnd();
 

@@ -19,9 +19,7 @@ public class UpgradesPane : Pane
 		foreach (UpgradeType type in Enum.GetValues(typeof(UpgradeType)))
 		{
 			ButtonListItem slot = ButtonListItem.Create();
-			slot.Set(ButtonListItem.Type.Upgrade, type.ToString(), type.ToString(), SlotPressed);
-			slot.SetRoller(slotList);
-			slotList.AddElement(slot.transform);
+			slot.Set(ButtonListItem.Type.Upgrade, type.ToString(), type.ToString(), SlotPressed, slotList);
 			slots.Add(slot);
 		}
 		slotList.RefreshEnd();
