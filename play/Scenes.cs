@@ -54,7 +54,7 @@ public static class Scenes
 	/// </summary>
 	static void BuildMenu()
 	{
-		Add<MenuAudio>("MenuAudio", null);
+		EngineLoop.FillPlaceholders(Add<MenuAudio>("MenuAudio", null)).musicSource.isMusic = true;
 		Add<MenuSprites>("MenuSprites", null);
 		Add<MenuTutorialItems>("MenuTutorialItems", null);
 		SocialPromotion promotion = Add<SocialPromotion>("SocialPromotion", null);

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Lists the game's credits, one line each.
 /// </summary>
-public class CreditsWindow : Window
+public class CreditsWindow : Window, IEscapeBackable
 {
 	public TextMesh creditsDisplay;
 
@@ -11,9 +11,21 @@ public class CreditsWindow : Window
 	{
 		creditsDisplay.text = string.Join("\n", GameData.instance.credits.ToArray());
 		base.Show();
+		EscapeButtonHandler.Register(this);
+	}
+
+	public override void Hide()
+	{
+		EscapeButtonHandler.Deregister(this);
+		base.Hide();
 	}
 
 	void CloseAction()
+	{
+		Hide();
+	}
+
+	public void EscapeButtonAction()
 	{
 		Hide();
 	}

@@ -56,8 +56,8 @@ public class CustomizeCarPane : Pane
 	protected override void HideFinished ()
 	{
 		base.HideFinished();
-		// The boss dealer setup is turned off only once the hide animation has finished.
-		Showcase.SetActive("bossdealer", false);
+		// The customize setup is turned off only once the hide animation has finished.
+		Showcase.SetActive("customize", false);
 	}
 
 	void SetForState (State state)

@@ -43,6 +43,7 @@ public class GameSessionInfo
 	}
 	
 	public static void RaceCompleted( RaceData raceData, bool playerWon ) {
+		totalGameCount++;
 		if( playerWon ) {
 			RaceWon( raceData );
 		} else {

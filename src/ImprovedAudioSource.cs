@@ -69,6 +69,15 @@ public class ImprovedAudioSource : MonoBehaviour
 		source.Play();
 	}
 
+	/// <summary>
+	/// A switch in the options reaches a sound that is already playing.
+	/// </summary>
+	void Update()
+	{
+		if (playing)
+			source.mute = !IsEnabledInOptions;
+	}
+
 	public void Stop()
 	{
 		Init();

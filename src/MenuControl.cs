@@ -167,9 +167,9 @@ public class MenuControl : MonoBehaviour
 				current.PrepareToHide();
 				return;
 			}
-			current.Hide();
 			if (replaceCurrent)
 				stack.Pop();
+			current.Hide();
 		}
 		stack.RemoveFromEnd(pane);
 		stack.Push(pane);
@@ -224,7 +224,7 @@ public class MenuControl : MonoBehaviour
 	public void RemovePane(PaneType type)
 	{
 		Pane pane = GetPane(type);
-		if (pane != null && CurrentPane != pane)
+		if (pane != null)
 			stack.RemoveFromEnd(pane);
 	}
 

@@ -25,6 +25,12 @@ public class RaceData
 	[XmlIgnore]
 	public int Tier { get; set; }
 
+	/// <summary>
+	/// The race of the game data that this one is a copy of, or null for that race itself.
+	/// </summary>
+	[XmlIgnore]
+	public RaceData original;
+
 	public virtual RaceVariant Variant
 	{
 		get { return RaceVariant.Career; }
@@ -46,6 +52,7 @@ public class RaceData
 	public RaceData Clone()
 	{
 		RaceData clone = (RaceData)MemberwiseClone();
+		clone.original = original ?? this;
 		if (opponent != null)
 		{
 			clone.opponent = opponent.Clone();

@@ -206,7 +206,7 @@ public class RaceManager
 
 	static bool Advance<T>(RaceGroup<T> group, RaceData race) where T : RaceData
 	{
-		if (!group.CanRace() || group.GetCurrentRace() != race)
+		if (!group.CanRace() || group.GetCurrentRace() != (race.original ?? race))
 			return false;
 		group.CurrentStep++;
 		return true;

@@ -79,12 +79,12 @@ public class TutorialManager
 	}
 
 	/// <summary>
-	/// True once the tutorial has gone past step (or is over).
+	/// True once the tutorial has reached step (or is over).
 	/// </summary>
 	public bool StepIsDone(TutorialStep step)
 	{
 		CheckCompletedRaces();
-		return done || this.step > step;
+		return done || this.step >= step;
 	}
 
 	public bool IsActionRestricted(string actionName)

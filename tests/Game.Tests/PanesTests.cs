@@ -68,7 +68,7 @@ public class PanesTests : EngineTest
 		string folder = SaveTutorialDone();
 		var german = new System.Collections.Generic.Dictionary<string, string> { { "UNITY_SYSTEM_LANGUAGE", "German" } };
 		string[] screens = Screens(Game.Run(folder, Game.ToMainMenu + "tap options\nwait 1\nscreen\ntap language\nwait 2\ntap options\nwait 1\n"
-			+ "tap sound\nwait 1\nscreen\ntap credits\nwait 1\nscreen\ntap close\nwait 1\ntap language\nwait 2\ntap options\nwait 1\nscreen\n", null, german));
+			+ "tap sound\nwait 1\nscreen\ntap credits\nwait 1\nscreen\nback\nwait 1\ntap language\nwait 2\ntap options\nwait 1\nscreen\n", null, german));
 		string english = Game.Run(folder, Game.ToMainMenu + "tap options\nwait 1\nscreen\n");
 
 		Assert.Contains("soundLabel\n      display: #ARGH\n    languageLabel: English", screens[1]);
@@ -78,6 +78,23 @@ public class PanesTests : EngineTest
 		Assert.Contains("display: Sound: Off", english);
 		Assert.DoesNotContain("language: [language]", english);
 		Assert.DoesNotContain("Exception", string.Concat(screens));
+	}
+
+	/// <summary>
+	/// Music and Sound reach what is already playing. The menu's sounds are listed before the top bar, so each
+	/// screen's sounds end the part before its top bar.
+	/// </summary>
+	[Fact]
+	public void MusicAndSoundSwitchedOffSilenceWhatIsPlayingAndMusicOnBringsItBack()
+	{
+		string[] sounds = Regex.Split(Game.Run(SaveTutorialDone(), Game.ToMainMenu + "tap options\nwait 1\nscreen\ntap music\nwait 0.1\nscreen\n"
+			+ "tap music\nwait 0.1\nscreen\ntap sound\nwait 0.1\nscreen\n"), "(?m)^InfoBar\n");
+
+		Assert.Contains("musicSource: [sound", sounds[0]);
+		Assert.DoesNotContain("musicSource", sounds[1]);
+		Assert.Contains("musicSource: [sound", sounds[2]);
+		Assert.Contains("buttonSoundSource: [sound", sounds[2]);
+		Assert.DoesNotContain("buttonSoundSource", sounds[3]);
 	}
 
 	[Fact]

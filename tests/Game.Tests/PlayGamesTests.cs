@@ -97,7 +97,7 @@ public class PlayGamesTests : EngineTest
 	}
 
 	[Fact]
-	public void ARankingRaceRunsAgainstTheLeaderboardsPlayersToTheMultiplayerRankingWindow()
+	public void AWonRankingRaceRunsAgainstTheLeaderboardsPlayersToTheMultiplayerRankingWindowAndClimbsOnTheMap()
 	{
 		string folder = PanesTests.SaveTutorialDone(), web = Path.Combine(folder, "web");
 		var scores = new { smallerIsBetter = true, scores = Enumerable.Range(0, 30).Select(i => new { playerId = "p" + i, name = "Racer" + i, score = 11000 + 100 * i }) };
@@ -105,11 +105,13 @@ public class PlayGamesTests : EngineTest
 		Directory.CreateDirectory(Path.Combine(web, "content.example/racer/balance/and/config"));
 		File.WriteAllText(Path.Combine(web, "content.example/racer/balance/and/config/MultiplayerJson.txt"), "{\"multiplayer_enabled\":\"true\"}");
 
-		string shown = Game.Run(folder, Game.ToMainMenu + RankingRace + Game.Drive + "wait 20\ntap skip\nwait 3\nscreen\n",
+		string shown = Game.Run(folder, Game.ToMainMenu + RankingRace + Game.Drive + "wait 20\ntap skip\nwait 3\nscreen\n"
+			+ "tap rankingmp\nwait 1\ntap popup_no_thanks\nwait 1\ntap next\nwait 3\nscreen\n",
 			null, new Dictionary<string, string> { { "UNITY_WWW_FOLDER", web } });
 
 		Assert.Contains("playerNameDisplay: Me\n", shown);
 		Assert.Matches(@"\nRankingWindowMultiplayer\n(.*\n)+?      nameDisplay: Racer\d+\n", shown);
+		Assert.Contains("position: 4th\n", shown);
 		Assert.DoesNotContain("Exception", shown);
 	}
 }

@@ -56,6 +56,29 @@ public class ProgressTests : EngineTest
 		Assert.False(tutorial.IsActionRestricted("dealer"));
 	}
 
+	/// <summary>
+	/// The tutorial's lost boss race offers the mechanic's boost; the first mechanic is free, and hiring him
+	/// ends the tutorial.
+	/// </summary>
+	[Fact]
+	public void TheLostTutorialBossRaceLeadsToAFreeMechanicThatEndsTheTutorial()
+	{
+		RaceTier tier = RaceManager.Instance.GetTierData(1);
+		foreach (RaceData race in new RaceData[] { tier.zoneRaceGroup.GetCurrentRace(), tier.zoneRaceGroup.GetCurrentRace(),
+			tier.zoneRaceGroup.GetCurrentRace(), tier.influenceRaceGroup.GetCurrentRace(), tier.zoneRaceGroup.GetCurrentRace() })
+			Game.Complete(race, true);
+		SaveManager.Instance.ForceSave();
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 2\ntap RaceBoss_1\ntap race\n" + Game.Drive
+			+ "screen\ntap middleButton\nwait 2\nscreen\ntap mechanic1\nwait 1\ntap popup_yes\nwait 1\n");
+		EngineLoop.Reset();
+		Global.Init();
+
+		Assert.Contains("display: Boost your car with the mechanic!", shown);
+		Assert.Contains("mechanic1: [mechanic1]\n          raceCountDisplay\n            display: 5 races\n          costDisplay: Free\n", shown);
+		Assert.True(TutorialManager.Instance.IsDone());
+		Assert.Equal(5, PlayerData.MechanicRaces);
+	}
+
 	[Fact]
 	public void AnAchievementCountedInTheProfileIsSavedAndLeftUnreportedWhileSignedOut()
 	{

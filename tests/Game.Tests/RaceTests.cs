@@ -74,6 +74,24 @@ public class RaceTests : EngineTest
 		Assert.DoesNotContain("Exception", shown);
 	}
 
+	/// <summary>
+	/// The results' offer after a win follows the session's race count: the shop's offer after the first race,
+	/// the bigger tank after the second.
+	/// </summary>
+	[Fact]
+	public void TheResultsOfferAfterAWinFollowsTheSessionsRaceCount()
+	{
+		const string streetRace = "tap RaceZone_1\ntap race\n" + Game.Drive + "screen\n";
+		string folder = PanesTests.SaveTutorialDone();
+		PlayerData.RefillFuel();
+		SaveManager.Instance.ForceSave();
+		string[] screens = PanesTests.Screens(Game.Run(folder, Game.ToMainMenu + "tap play\nwait 2\n" + streetRace
+			+ "tap popup_no_thanks\nwait 1\ntap next\nwait 3\nback\nwait 1\n" + streetRace));
+
+		Assert.Contains("display: Special offer", screens[1]);
+		Assert.Contains("display: Get a bigger fuel tank!", screens[2]);
+	}
+
 	[Fact]
 	public void ShiftingTooEarlyAndPerfectlyShowDifferentShiftResults()
 	{

@@ -76,7 +76,7 @@ public class StoreTests : EngineTest
 	}
 
 	[Fact]
-	public void TheBossCarIsOfferedOnceItsBossIsBeatenAndLeavingAsksFirst()
+	public void TheBossCarIsOfferedOnceItsBossIsBeatenAndLeavingAsksFirstThenLandsOnTheMap()
 	{
 		Game.FinishTutorial();
 		BossRaceGroup boss = RaceManager.Instance.GetTierData(1).bossRaceGroup;
@@ -86,13 +86,15 @@ public class StoreTests : EngineTest
 
 		string[] screens = Screens(Game.Run(Application.persistentDataPath, "wait 1\ntap accept\nwait 8\ntap play\nwait 2\n"
 			+ "wait 6\ntap popup_ok\nwait 1\ntap popup_ok\nwait 1\n" + LostRace
-			+ "tap popup_sure\nwait 2\ntap buy\nwait 1\nscreen\ntap close\nwait 1\nscreen\ntap popup_yes\nwait 2\nscreen\n"));
+			+ "tap popup_sure\nwait 2\ntap buy\nwait 1\nscreen\ntap close\nwait 1\nscreen\ntap popup_yes\nwait 2\nscreen\nback\nwait 2\nscreen\n"));
 
 		Assert.Contains("  BossCarPane\n", screens[1]);
 		Assert.Contains("tierDisplay\n      display: Tier 2\n", screens[1]);
 		Assert.Contains("priceDisplay: 4.99 USD\n", screens[1]);
 		Assert.Contains("body: This offer is shown only once. Are you sure you want to leave?", screens[2]);
 		Assert.DoesNotContain("BossCarPane", screens[3]);
+		Assert.Contains("\n  MapPane\n", screens[3]);
+		Assert.Contains("\n  MainPane\n", screens[4]);
 	}
 
 	[Fact]
