@@ -291,6 +291,7 @@ public static class Scenes
 		ui.skipIntroCollider = RaceButton<RaceUIButton>(ui, "skipintro", "SkipIntroAction").gameObject;
 		ui.pauseWindow = Add<RacePauseWindow>("pauseWindow", ui.transform);
 		RaceButton<RaceUIButton>(ui, "resume", "ResumeAction").transform.parent = ui.pauseWindow.transform;
+		(ui.pauseWindow.restartButton = RaceButton<RaceUIButton>(ui, "restart", "Restart").gameObject).transform.parent = ui.pauseWindow.transform;
 		RaceButton<RaceUIButton>(ui, "quit", "QuitAction").transform.parent = ui.pauseWindow.transform;
 		ui.pauseWindow.gameObject.SetActive(false);
 		TutorialNotices(Add<RaceTutorialElements>("tutorial", ui.transform), ui);

@@ -93,9 +93,20 @@ public class RaceTests : EngineTest
 		string[] screens = Regex.Split(Game.Run(Game.NewSaveFolder(), Game.ToMainMenu
 			+ "tap play\nwait 2\ntap race\nwait 3\nback\nwait 1\nscreen\ntap quit\nwait 3\nscreen\n"), "(?m)^(?=RaceUI\n|InfoBar\n)");
 
-		Assert.Contains("  pauseWindow\n    resume: [resume]\n    quit: [quit]\n", screens[1]);
+		Assert.Contains("  pauseWindow\n    resume: [resume]\n    restart: [restart]\n    quit: [quit]\n", screens[1]);
 		Assert.Contains("\n  MapPane\n", screens[screens.Length - 1]);
 		Assert.Contains("fuelDisplay: 8/10", screens[screens.Length - 1]);
+	}
+
+	[Fact]
+	public void RestartInThePauseWindowRunsTheRaceAgainForItsFuel()
+	{
+		Game.FinishTutorial();
+
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu
+			+ "tap play\nwait 2\ntap RaceZone_1\ntap race\nwait 3\ntap pause\ntap restart\nwait 3\ntap pause\ntap quit\nwait 3\nscreen\n");
+
+		Assert.Contains("fuelDisplay: 8/10", shown);
 	}
 
 	[Fact]
