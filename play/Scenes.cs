@@ -182,10 +182,13 @@ public static class Scenes
 		menu.bossCarPane.tierDisplay.stringId = "dealer_tier";
 
 		ResultsPane results = Pane<ResultsPane>(panes, PaneType.Results, "ResultsPane");
-		Buttons(results, "skip:SkipAction", "restart:RestartAction", "share:ShareAction", "next:NextAction");
+		Buttons(results, "skip:SkipAction", "next:NextAction");
+		ResultsButtonGroup group = results.buttons = Add<ResultsButtonGroup>("buttons", results.transform);
+		group.restartButton = Button(group.transform, "restart", results, "RestartAction", "").gameObject;
+		group.shareButton = Button(group.transform, "share", results, "ShareAction", "").gameObject;
+		group.middleGroup = Add<Transform>("middleGroup", group.transform).gameObject;
+		group.middleButton = Button(group.middleGroup.transform, "middleButton", results, "", "");
 		ResultsCarAnim carAnim = EngineLoop.FillPlaceholders(EngineLoop.FillPlaceholders(results).carAnim);
-		results.buttons.middleButton.control = results;
-		results.buttons.middleButton.gameObject.AddComponent<TextMesh>().text = "[middleButton]";
 		carAnim.playerBox.AddComponent<Animation>();
 		carAnim.opponentBox.AddComponent<Animation>();
 		carAnim.playerWonVariants = new[] { CarsVariant("won") };

@@ -41,6 +41,7 @@ public class PanesTests : EngineTest
 		Assert.Contains("positionDisplay: 5th\n      nameDisplay: Player", screens[1]);
 		Assert.Contains("positionDisplay: 4th\n      nameDisplay: Ranked12", screens[1]);
 		Assert.Contains("percentDisplay: 20%", screens[1]);
+		Assert.Contains("buttons\n      share: [share]\n", screens[1]);
 		Assert.Contains("positionDisplay: 4th\n      nameDisplay: Player", screens[2]);
 		Assert.Contains("positionDisplay: 5th\n      nameDisplay: Ranked12", screens[2]);
 		Assert.Contains("percentDisplay: 40%", screens[2]);

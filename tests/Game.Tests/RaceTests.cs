@@ -58,18 +58,24 @@ public class RaceTests : EngineTest
 	}
 
 	/// <summary>
-	/// Restart on the results runs the race again, and its results show and pay like the first.
+	/// A lost race's results offer restart, not share: it runs the race again, whose results show and pay
+	/// like the first; a won street race's offer neither.
 	/// </summary>
 	[Fact]
-	public void ARaceRestartedFromTheResultsShowsAndPaysItsOwnResults()
+	public void ALostRaceRestartedFromTheResultsShowsAndPaysItsOwnResults()
 	{
-		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + FirstRace + "tap restart\n" + Game.Drive + "screen\nback\nwait 2\nscreen\n");
+		Game.FinishTutorial();
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 2\ntap RaceZone_1\n"
+			+ StoreTests.LostRace + "screen\ntap popup_no_thanks\ntap restart\n" + Game.Drive + "screen\nback\nwait 2\nscreen\n");
 		string[] screens = Regex.Split(shown, "(?m)^(?=InfoBar\n)");
 		int[] totals = Regex.Matches(shown, "totalDisplay: ([\\d,]+)").Select(m => int.Parse(m.Groups[1].Value.Replace(",", ""))).ToArray();
 
 		Assert.Equal(2, totals.Length);
-		Assert.Contains("\n  ResultsPane\n", screens[2]);
-		Assert.Contains("cashDisplay: " + (PlayerData.StartCash + totals[0] + totals[1]).ToString("n0", FormatHelper.numberFormatter), screens[2]);
+		Assert.Contains("buttons\n      restart: [restart]\n", screens[1]);
+		Assert.Contains("resultDisplay: Winner!", screens[2]);
+		Assert.DoesNotContain("[share]", shown);
+		Assert.DoesNotContain("[restart]", screens[2]);
+		Assert.Contains("cashDisplay: " + (PlayerData.Cash + totals[0] + totals[1]).ToString("n0", FormatHelper.numberFormatter), screens[2]);
 		Assert.Contains("\n  MapPane\n", screens[3]);
 		Assert.DoesNotContain("Exception", shown);
 	}

@@ -6,7 +6,7 @@ using Xunit;
 public class StoreTests : EngineTest
 {
 	/// <summary>A race lost from the map: the throttle held, no shift.</summary>
-	const string LostRace = "tap race\nwait 3\nhold throttle 3\nwait 40\n";
+	internal const string LostRace = "tap race\nwait 3\nhold throttle 3\nwait 40\n";
 
 	static string[] Screens(string shown)
 	{
