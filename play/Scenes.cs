@@ -90,6 +90,7 @@ public static class Scenes
 		menu.mainPane.upgradesMark = Text("upgradesMark", menu.mainPane.transform, "!");
 		menu.mainPane.dealerMark = Text("dealerMark", menu.mainPane.transform, "!");
 		menu.mainPane.dailyMark = Text("dailyMark", menu.mainPane.transform, "!");
+		menu.mainPane.starterPackCountdown = Button(menu.mainPane.transform, "starterPackCountdown", menu.mainPane, "ShowCurrentStarterPack", "").gameObject.AddComponent<StarterPackCountdownDisplay>();
 
 		menu.mapPane = Pane<MapPane>(panes, PaneType.Map, "MapPane");
 		RaceInfoBar raceInfo = menu.mapPane.raceInfoBar = Add<RaceInfoBar>("raceInfoBar", menu.mapPane.transform);

@@ -76,6 +76,14 @@ public class StoreTests : EngineTest
 	}
 
 	[Fact]
+	public void TheStarterPackCountdownOnTheMainMenuOpensTheOffer()
+	{
+		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + "tap starterPackCountdown\nwait 1\nscreen\n");
+
+		Assert.Contains("StarterPackWindow\n  buypack: [buypack]\n", shown);
+	}
+
+	[Fact]
 	public void TheBossCarIsOfferedOnceItsBossIsBeatenAndLeavingAsksFirst()
 	{
 		Game.FinishTutorial();
