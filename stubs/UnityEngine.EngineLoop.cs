@@ -400,18 +400,23 @@ namespace UnityEngine
 			return (Object)load.MakeGenericMethod(type).Invoke(null, new object[] { name });
 		}
 
-		/// <summary>The first active object with that name, depth first from the scene roots.</summary>
+		/// <summary>
+		/// The frontmost active object with that name, as a finger reaches it: the first, depth first from the scene
+		/// roots, that no collider in front covers (see InFront), else the first.
+		/// </summary>
 		public static GameObject Find(string name)
 		{
+			GameObject first = null;
 			foreach (GameObject root in Roots())
 			{
 				GameObject found = Find(root, name);
-				if (!ReferenceEquals(found, null))
+				if (!ReferenceEquals(found, null) && ReferenceEquals(InFront(found), found))
 				{
 					return found;
 				}
+				first = first ?? found;
 			}
-			return null;
+			return first;
 		}
 
 		/// <summary>

@@ -28,6 +28,25 @@ public class MenuTests : EngineTest
 		Assert.DoesNotContain("This time the fuel is on us!", second);
 	}
 
+	/// <summary>
+	/// Two level-ups at once stack two popups that share popup_ok: each tap reaches the front one.
+	/// </summary>
+	[Fact]
+	public void TwoStackedPopupsCloseWithTwoTaps()
+	{
+		Game.FinishTutorial();
+		PlayerData.AddReward(new Reward(0, 0, 250));
+		CarManager.Instance.CurrentPlayerCar.decalPromptCounter = 4;
+		CarManager.Instance.Save();
+		SaveManager.Instance.ForceSave();
+
+		string[] screens = Regex.Split(Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 2\n" + StoreTests.LostRace
+			+ "screen\ntap popup_ok\nwait 1\ntap popup_ok\nwait 1\nscreen\n"), "(?m)^InfoBar\n");
+
+		Assert.Equal(2, Regex.Matches(screens[1], "body: You reached a new level").Count);
+		Assert.DoesNotContain("CharacterPopup", screens[2]);
+	}
+
 	[Fact]
 	public void EachPaneOpensFromTheMainMenuAndBackReturns()
 	{
