@@ -339,7 +339,8 @@ namespace Prime31
 			Leaderboard board;
 			if (!service.leaderboards.TryGetValue(leaderboardId, out board))
 			{
-				service.leaderboards[leaderboardId] = board = new Leaderboard();
+				// As the service is set up: the game's time boards (each quarter and half mile's) rank the smaller first.
+				service.leaderboards[leaderboardId] = board = new Leaderboard { smallerIsBetter = leaderboardId.EndsWith("_MILE") };
 			}
 			Score own = board.scores.FirstOrDefault(s => s.playerId == service.player.playerId);
 			if (own == null)

@@ -49,6 +49,24 @@ public class PlayGamesTests : EngineTest
 		Assert.Contains("\n  MainPane\n", shown);
 	}
 
+	/// <summary>
+	/// The service ranks the game's time boards smaller first: a faster time replaces the player's first on the
+	/// tier's board, made at that first time, while the distance board keeps the higher.
+	/// </summary>
+	[Fact]
+	public void AFasterTimeReplacesThePlayersTimeOnTheTiersBoard()
+	{
+		Game.FinishTutorial();
+		int distance = Convert.ToInt32((ProfileData.TotalDistance + 0.5f) * 100);
+
+		Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 2\ntap RaceZone_1\n" + StoreTests.LostRace
+			+ "tap popup_no_thanks\nwait 1\ntap next\nwait 3\ntap race\n" + Game.Drive + "wait 5\n");
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap leaderboards\nwait 1\nscreen\n");
+
+		Assert.Matches(@"TIER_1_QUARTER_MILE\n    1\. .+: 1\d{4}\n", shown);
+		Assert.Matches(@"TOTAL_DISTANCE\n    1\. .+: " + distance + "\n", shown);
+	}
+
 	[Fact]
 	public void LeaderboardsTappedOnceTheDeviceIsOnlineSignInAndShowTheBoards()
 	{
