@@ -114,13 +114,14 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The application quits: every behaviour of a live object gets OnApplicationQuit.</summary>
+		/// <summary>The application quits: every behaviour of a live object gets OnApplicationQuit, then PlayerPrefs are written.</summary>
 		public static void Quit()
 		{
 			foreach (GameObject go in objects.ToArray())
 			{
 				SendToObject(go, "OnApplicationQuit");
 			}
+			PlayerPrefs.Save();
 		}
 
 		public static void Reset()

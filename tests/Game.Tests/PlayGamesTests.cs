@@ -114,6 +114,23 @@ public class PlayGamesTests : EngineTest
 		Assert.DoesNotContain("Exception", shown);
 	}
 
+	/// <summary>The conflict's yes just before a quit is written with the PlayerPrefs, as the engine writes them on quitting.</summary>
+	[Fact]
+	public void TheConflictsYesStaysAnsweredAfterAQuit()
+	{
+		string folder = Application.persistentDataPath;
+		Game.Run(folder, Game.ToMainMenu + RaceTests.FirstRace);
+		EngineLoop.Reset();
+		var save = JsonMapper.ToObject<Dictionary<string, string>>(PlayerPrefs.GetString("Main"));
+		save["totalraces"] = "12";
+		File.WriteAllText(Path.Combine(folder, "iCloud.json"), JsonMapper.ToJson(new Dictionary<string, object> { { "Main", save } }));
+
+		string answered = Game.Run(folder, Game.ToMainMenu + "screen\ntap popup_yes\nquit\n");
+
+		Assert.Contains("We have detected", answered);
+		Assert.DoesNotContain("We have detected", Game.Run(folder, Game.ToMainMenu + "screen\n"));
+	}
+
 	[Fact]
 	public void ARankingRaceRunsAgainstTheLeaderboardsPlayersToTheMultiplayerRankingWindow()
 	{
