@@ -57,6 +57,14 @@ public class StoreTests : EngineTest
 	}
 
 	[Fact]
+	public void TheStarterPackCountdownOnTheMainMenuOpensTheOffer()
+	{
+		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + "tap starterPackCountdown\nwait 1\nscreen\n");
+
+		Assert.Contains("StarterPackWindow\n  buypack: [buypack]\n", shown);
+	}
+
+	[Fact]
 	public void ClosingTheStarterPackAfterItsTimeAsksFirst()
 	{
 		string folder = Game.NewSaveFolder();
@@ -73,14 +81,6 @@ public class StoreTests : EngineTest
 		Assert.Contains("premiumDisplay: 10\n", Screens(first)[2]);
 		Assert.Contains("body: This offer won't come back. Are you sure you want to leave?", screens[1]);
 		Assert.DoesNotContain("StarterPackWindow", screens[2]);
-	}
-
-	[Fact]
-	public void TheStarterPackCountdownOnTheMainMenuOpensTheOffer()
-	{
-		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + "tap starterPackCountdown\nwait 1\nscreen\n");
-
-		Assert.Contains("StarterPackWindow\n  buypack: [buypack]\n", shown);
 	}
 
 	[Fact]
