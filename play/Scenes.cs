@@ -90,6 +90,7 @@ public static class Scenes
 		menu.mainPane.upgradesMark = Text("upgradesMark", menu.mainPane.transform, "!");
 		menu.mainPane.dealerMark = Text("dealerMark", menu.mainPane.transform, "!");
 		menu.mainPane.dailyMark = Text("dailyMark", menu.mainPane.transform, "!");
+		menu.mainPane.starterPackCountdown = Button(menu.mainPane.transform, "starterPackCountdown", menu.mainPane, "ShowCurrentStarterPack", "").gameObject.AddComponent<StarterPackCountdownDisplay>();
 
 		menu.mapPane = Pane<MapPane>(panes, PaneType.Map, "MapPane");
 		RaceInfoBar raceInfo = menu.mapPane.raceInfoBar = Add<RaceInfoBar>("raceInfoBar", menu.mapPane.transform);
@@ -182,10 +183,13 @@ public static class Scenes
 		menu.bossCarPane.tierDisplay.stringId = "dealer_tier";
 
 		ResultsPane results = Pane<ResultsPane>(panes, PaneType.Results, "ResultsPane");
-		Buttons(results, "skip:SkipAction", "restart:RestartAction", "share:ShareAction", "next:NextAction");
+		Buttons(results, "skip:SkipAction", "next:NextAction");
+		ResultsButtonGroup group = results.buttons = Add<ResultsButtonGroup>("buttons", results.transform);
+		group.restartButton = Button(group.transform, "restart", results, "RestartAction", "").gameObject;
+		group.shareButton = Button(group.transform, "share", results, "ShareAction", "").gameObject;
+		group.middleGroup = Add<Transform>("middleGroup", group.transform).gameObject;
+		group.middleButton = Button(group.middleGroup.transform, "middleButton", results, "", "");
 		ResultsCarAnim carAnim = EngineLoop.FillPlaceholders(EngineLoop.FillPlaceholders(results).carAnim);
-		results.buttons.middleButton.control = results;
-		results.buttons.middleButton.gameObject.AddComponent<TextMesh>().text = "[middleButton]";
 		carAnim.playerBox.AddComponent<Animation>();
 		carAnim.opponentBox.AddComponent<Animation>();
 		carAnim.playerWonVariants = new[] { CarsVariant("won") };
@@ -291,6 +295,7 @@ public static class Scenes
 		ui.skipIntroCollider = RaceButton<RaceUIButton>(ui, "skipintro", "SkipIntroAction").gameObject;
 		ui.pauseWindow = Add<RacePauseWindow>("pauseWindow", ui.transform);
 		RaceButton<RaceUIButton>(ui, "resume", "ResumeAction").transform.parent = ui.pauseWindow.transform;
+		(ui.pauseWindow.restartButton = RaceButton<RaceUIButton>(ui, "restart", "Restart").gameObject).transform.parent = ui.pauseWindow.transform;
 		RaceButton<RaceUIButton>(ui, "quit", "QuitAction").transform.parent = ui.pauseWindow.transform;
 		ui.pauseWindow.gameObject.SetActive(false);
 		TutorialNotices(Add<RaceTutorialElements>("tutorial", ui.transform), ui);

@@ -114,13 +114,14 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The application quits: every behaviour of a live object gets OnApplicationQuit.</summary>
+		/// <summary>The application quits: every behaviour of a live object gets OnApplicationQuit, then PlayerPrefs are written.</summary>
 		public static void Quit()
 		{
 			foreach (GameObject go in objects.ToArray())
 			{
 				SendToObject(go, "OnApplicationQuit");
 			}
+			PlayerPrefs.Save();
 		}
 
 		public static void Reset()
@@ -400,18 +401,23 @@ namespace UnityEngine
 			return (Object)load.MakeGenericMethod(type).Invoke(null, new object[] { name });
 		}
 
-		/// <summary>The first active object with that name, depth first from the scene roots.</summary>
+		/// <summary>
+		/// The frontmost active object with that name, as a finger reaches it: the first, depth first from the scene
+		/// roots, that no collider in front covers (see InFront), else the first.
+		/// </summary>
 		public static GameObject Find(string name)
 		{
+			GameObject first = null;
 			foreach (GameObject root in Roots())
 			{
 				GameObject found = Find(root, name);
-				if (!ReferenceEquals(found, null))
+				if (!ReferenceEquals(found, null) && ReferenceEquals(InFront(found), found))
 				{
 					return found;
 				}
+				first = first ?? found;
 			}
-			return null;
+			return first;
 		}
 
 		/// <summary>

@@ -49,6 +49,24 @@ public class PlayGamesTests : EngineTest
 		Assert.Contains("\n  MainPane\n", shown);
 	}
 
+	/// <summary>
+	/// The service ranks the game's time boards smaller first: a faster time replaces the player's first on the
+	/// tier's board, made at that first time, while the distance board keeps the higher.
+	/// </summary>
+	[Fact]
+	public void AFasterTimeReplacesThePlayersTimeOnTheTiersBoard()
+	{
+		Game.FinishTutorial();
+		int distance = Convert.ToInt32((ProfileData.TotalDistance + 0.5f) * 100);
+
+		Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 2\ntap RaceZone_1\n" + StoreTests.LostRace
+			+ "tap popup_no_thanks\nwait 1\ntap next\nwait 3\ntap race\n" + Game.Drive + "wait 5\n");
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap leaderboards\nwait 1\nscreen\n");
+
+		Assert.Matches(@"TIER_1_QUARTER_MILE\n    1\. .+: 1\d{4}\n", shown);
+		Assert.Matches(@"TOTAL_DISTANCE\n    1\. .+: " + distance + "\n", shown);
+	}
+
 	[Fact]
 	public void LeaderboardsTappedOnceTheDeviceIsOnlineSignInAndShowTheBoards()
 	{
@@ -94,6 +112,23 @@ public class PlayGamesTests : EngineTest
 		Assert.Contains("body: We have detected a stored level 3 save with " + races + " races.", shown);
 		Assert.Contains("cashDisplay: 77,777", shown);
 		Assert.DoesNotContain("Exception", shown);
+	}
+
+	/// <summary>The conflict's yes just before a quit is written with the PlayerPrefs, as the engine writes them on quitting.</summary>
+	[Fact]
+	public void TheConflictsYesStaysAnsweredAfterAQuit()
+	{
+		string folder = Application.persistentDataPath;
+		Game.Run(folder, Game.ToMainMenu + RaceTests.FirstRace);
+		EngineLoop.Reset();
+		var save = JsonMapper.ToObject<Dictionary<string, string>>(PlayerPrefs.GetString("Main"));
+		save["totalraces"] = "12";
+		File.WriteAllText(Path.Combine(folder, "iCloud.json"), JsonMapper.ToJson(new Dictionary<string, object> { { "Main", save } }));
+
+		string answered = Game.Run(folder, Game.ToMainMenu + "screen\ntap popup_yes\nquit\n");
+
+		Assert.Contains("We have detected", answered);
+		Assert.DoesNotContain("We have detected", Game.Run(folder, Game.ToMainMenu + "screen\n"));
 	}
 
 	[Fact]

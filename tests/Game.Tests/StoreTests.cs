@@ -6,7 +6,7 @@ using Xunit;
 public class StoreTests : EngineTest
 {
 	/// <summary>A race lost from the map: the throttle held, no shift.</summary>
-	const string LostRace = "tap race\nwait 3\nhold throttle 3\nwait 40\n";
+	internal const string LostRace = "tap race\nwait 3\nhold throttle 3\nwait 40\n";
 
 	static string[] Screens(string shown)
 	{
@@ -54,6 +54,14 @@ public class StoreTests : EngineTest
 		Assert.Contains("cashDisplay: 55,000\n  premiumDisplay: 110\n  fuelDisplay: ∞\n", screens[1]);
 		Assert.DoesNotContain("StarterPackWindow", screens[1]);
 		Assert.Contains("cashDisplay: 55,000\n  premiumDisplay: 160\n", screens[2]);
+	}
+
+	[Fact]
+	public void TheStarterPackCountdownOnTheMainMenuOpensTheOffer()
+	{
+		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + "tap starterPackCountdown\nwait 1\nscreen\n");
+
+		Assert.Contains("StarterPackWindow\n  buypack: [buypack]\n", shown);
 	}
 
 	[Fact]
