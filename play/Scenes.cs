@@ -78,10 +78,8 @@ public static class Scenes
 		social.buttonOff = Button(social.transform, "socialpromo", menu.mainPane, "ToggleSocialPromoWindowAction", "").gameObject;
 		social.buttonOn = Button(social.transform, "socialpromoclose", menu.mainPane, "ToggleSocialPromoWindowAction", "").gameObject;
 		social.buttonOn.SetActive(false);
-		promotion.followReward = Add<TextMesh>("followReward", social.transform).gameObject;
-		promotion.followReward.GetComponent<TextMesh>().text = "Follow us: a full tank";
-		promotion.tweetReward = Add<TextMesh>("tweetReward", social.transform).gameObject;
-		promotion.tweetReward.GetComponent<TextMesh>().text = "Tweet: a full tank";
+		promotion.followReward = Text("followReward", social.transform, "Follow us: a full tank");
+		promotion.tweetReward = Text("tweetReward", social.transform, "Tweet: a full tank");
 		Buttons(menu.mainPane, "play:PlayAction", "dealer:DealerAction:dealer", "upgrades:UpgradesAction:upgrades",
 			"garage:GarageAction:garage", "customize:CustomizeAction:customize", "daily:DailyAction:daily",
 			"profile:ProfileAction:profile", "options:OptionsAction:options", "leaderboards:LeaderboardsAction:leaderboards",
@@ -215,8 +213,7 @@ public static class Scenes
 
 		menu.starterPackWindow = Add<StarterPackWindow>("StarterPackWindow", null);
 		Buttons(menu.starterPackWindow, "buypack:BuyAction", "closepack:HideAction");
-		menu.starterPackWindow.unlimitedFuelPack = Add<TextMesh>("unlimitedFuelPack", menu.starterPackWindow.transform).gameObject;
-		menu.starterPackWindow.unlimitedFuelPack.GetComponent<TextMesh>().text = "Unlimited fuel";
+		menu.starterPackWindow.unlimitedFuelPack = Text("unlimitedFuelPack", menu.starterPackWindow.transform, "Unlimited fuel");
 		menu.notifPromptWindow = Add<NotificationPromptWindow>("NotificationPromptWindow", null);
 		Buttons(menu.notifPromptWindow, "yes:YesAction", "no:NoAction");
 		menu.creditsWindow = Add<CreditsWindow>("CreditsWindow", null);
@@ -224,8 +221,7 @@ public static class Scenes
 		RaterWindow rater = menu.raterWindow = Add<RaterWindow>("RaterWindow", null);
 		rater.mainGroup = Add<Transform>("mainGroup", rater.transform).gameObject;
 		Add<TextMesh>("question", rater.mainGroup.transform).text = "Do you like the game?";
-		foreach (string button in new[] { "notnow:NoAction", "low:LowAction", "high:HighAction" })
-			Button(rater.mainGroup.transform, button.Split(':')[0], rater, button.Split(':')[1], "");
+		Buttons(rater.mainGroup.transform, rater, "notnow:NoAction", "low:LowAction", "high:HighAction");
 		rater.thanksGroup = Add<Transform>("thanksGroup", rater.transform).gameObject;
 		Button(rater.thanksGroup.transform, "thanks", rater, "ThanksAction", "");
 		roots.Remove(rater.gameObject);
@@ -387,10 +383,15 @@ public static class Scenes
 	/// </summary>
 	static void Buttons(MonoBehaviour control, params string[] buttons)
 	{
+		Buttons(control.transform, control, buttons);
+	}
+
+	static void Buttons(Transform parent, MonoBehaviour control, params string[] buttons)
+	{
 		foreach (string button in buttons)
 		{
 			string[] parts = button.Split(':');
-			Button(control.transform, parts[0], control, parts[1], parts.Length > 2 ? parts[2] : string.Empty);
+			Button(parent, parts[0], control, parts[1], parts.Length > 2 ? parts[2] : string.Empty);
 		}
 	}
 
