@@ -224,12 +224,15 @@ public static class Scenes
 		Buttons(rater.mainGroup.transform, rater, "notnow:NoAction", "low:LowAction", "high:HighAction");
 		rater.thanksGroup = Add<Transform>("thanksGroup", rater.transform).gameObject;
 		Button(rater.thanksGroup.transform, "thanks", rater, "ThanksAction", "");
-		roots.Remove(rater.gameObject);
 		menu.rankingWindow = Ranking("RankingWindow", "ranking");
 		menu.rankingWindowMultiplayer = Ranking("RankingWindowMultiplayer", "rankingmp");
+		// Each window's background covers the screen and takes the touches meant for what is behind, as a popup's does.
 		foreach (Window window in new Window[] { menu.starterPackWindow, menu.notifPromptWindow, menu.creditsWindow,
-			menu.rankingWindow, menu.rankingWindowMultiplayer })
+			rater, menu.rankingWindow, menu.rankingWindowMultiplayer })
+		{
+			Add<BoxCollider>("background", window.transform);
 			roots.Remove(window.gameObject);
+		}
 	}
 
 	/// <summary>

@@ -9,10 +9,14 @@ public class EscapeButtonHandler : MonoBehaviour
 	static List<IEscapeBackable> handlers = new List<IEscapeBackable>();
 	static EscapeButtonHandler instance;
 
-	public static void Register(IEscapeBackable handler)
+	/// <summary>
+	/// The last registered takes the key; one registered under (a menu pane) takes it only when
+	/// nothing else is registered, even what opened over it before it registered.
+	/// </summary>
+	public static void Register(IEscapeBackable handler, bool under = false)
 	{
 		handlers.Remove(handler);
-		handlers.Add(handler);
+		handlers.Insert(under ? 0 : handlers.Count, handler);
 
 		if (instance == null)
 		{

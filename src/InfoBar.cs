@@ -48,7 +48,8 @@ public class InfoBar : MonoBehaviour
 
 		cashDisplay.text = PlayerData.Cash.ToString("n0", FormatHelper.numberFormatter);
 		premiumDisplay.text = PlayerData.PremiumCurrency.ToString("n0", FormatHelper.numberFormatter);
-		// Unlimited fuel shows no count.
+		// Unlimited fuel shows no count; a unit that comes back shows as soon as it is due.
+		PlayerData.Refresh();
 		fuelDisplay.text = PlayerData.UnlimitedFuel ? "\u221e" : PlayerData.Fuel + "/" + PlayerData.MaxFuel;
 
 		ResetCar();

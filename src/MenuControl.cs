@@ -229,11 +229,12 @@ public class MenuControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The shown pane takes the back key, until it starts to hide.
+	/// The shown pane takes the back key, until it starts to hide, when no popup or window that
+	/// opened over it (also while it was showing) has it.
 	/// </summary>
 	public void PaneShown(Pane pane)
 	{
-		EscapeButtonHandler.Register(pane);
+		EscapeButtonHandler.Register(pane, true);
 		pane.Refresh();
 	}
 

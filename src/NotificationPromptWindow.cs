@@ -1,8 +1,8 @@
 /// <summary>
 /// Asks the player whether the game may notify them when the fuel is full or the next daily race
-/// opens.
+/// opens. The back key answers no.
 /// </summary>
-public class NotificationPromptWindow : Window
+public class NotificationPromptWindow : Window, IEscapeBackable
 {
 	public StringLabel bodyLabel;
 
@@ -10,6 +10,13 @@ public class NotificationPromptWindow : Window
 	{
 		bodyLabel.RefreshWithId(place == Notifications.Place.Fuel ? "notif_prompt_fuel" : "notif_prompt_daily");
 		Show();
+		EscapeButtonHandler.Register(this);
+	}
+
+	public override void Hide()
+	{
+		EscapeButtonHandler.Deregister(this);
+		base.Hide();
 	}
 
 	void YesAction()
@@ -22,5 +29,10 @@ public class NotificationPromptWindow : Window
 	{
 		Options.NotificationsEnabled = false;
 		Hide();
+	}
+
+	public void EscapeButtonAction()
+	{
+		NoAction();
 	}
 }

@@ -37,6 +37,10 @@ public class RaceLoader : MonoBehaviour
 			var labelObject = new GameObject("raceLoaderLabel");
 			labelObject.transform.parent = instance.transform;
 			instance.label = labelObject.AddComponent<TextMesh>();
+			// The background covers the screen and takes the touches meant for the menu under it.
+			var background = new GameObject("background");
+			background.transform.parent = instance.transform;
+			background.AddComponent<BoxCollider>();
 		}
 		instance.Show();
 	}

@@ -15,6 +15,8 @@ public abstract class EngineTest : IDisposable
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
 		EngineLoop.Reset();
+		// The session count is static: each test counts its own, as a new process does.
+		GameSessionInfo.sessionNumber = 0;
 	}
 
 	public void Dispose()

@@ -47,6 +47,31 @@ public class MenuTests : EngineTest
 		Assert.DoesNotContain("CharacterPopup", screens[2]);
 	}
 
+	/// <summary>
+	/// A window takes the taps meant for what is behind it, and the back key before its pane, also one
+	/// that opened with the pane (the notification prompt, on an empty tank once the free refill is used).
+	/// </summary>
+	[Fact]
+	public void AnOpenWindowTakesTheTapsAndTheBackKeyBeforeThePaneUnderIt()
+	{
+		Game.FinishTutorial();
+		PlayerData.TryUsingFuel(PlayerData.Fuel);
+		PromotionManager.Instance.MarkFreeFuelUsed();
+		SaveManager.Instance.ForceSave();
+
+		string[] screens = Regex.Split(Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap dealer\nwait 1\nscreen\nback\nwait 1\n"
+			+ "screen\ntap options\nwait 1\ntap credits\nwait 1\ntap back\nwait 1\nscreen\nback\nwait 1\nscreen\nback\nwait 1\nscreen\n"), "(?m)^InfoBar\n");
+
+		Assert.Contains("\n  MainPane\n", screens[1]);
+		Assert.Contains("\nNotificationPromptWindow\n", screens[1]);
+		Assert.Contains("\n  MainPane\n", screens[2]);
+		Assert.DoesNotContain("NotificationPromptWindow", screens[2]);
+		Assert.Contains("\nCreditsWindow\n", screens[3]);
+		Assert.Contains("\n  OptionsPane\n", screens[4]);
+		Assert.DoesNotContain("CreditsWindow", screens[4]);
+		Assert.Contains("\n  MainPane\n", screens[5]);
+	}
+
 	[Fact]
 	public void EachPaneOpensFromTheMainMenuAndBackReturns()
 	{

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class PlayerStateTests
@@ -43,6 +44,28 @@ public class PlayerRuleTests : EngineTest
 		Assert.Equal(premium, PlayerData.PremiumCurrency);
 		Assert.True(PlayerData.TrySpendingPremium(premium));
 		Assert.Equal(0, PlayerData.PremiumCurrency);
+	}
+
+	/// <summary>
+	/// The device's clock is real: the fuel timer is saved as started two seconds short of a unit.
+	/// </summary>
+	[Fact]
+	public void TheTopBarShowsAFuelUnitAsSoonAsItIsDue()
+	{
+		ServicesTests.InProcessMenu();
+		PlayerData.TryUsingFuel(PlayerData.Fuel - 2);
+		string save = SaveManager.Instance.GetString("PlayerData");
+		string timer = System.Text.RegularExpressions.Regex.Match(save, "fuelTimer=(\\d+)").Groups[1].Value;
+		SaveManager.Instance.SetString("PlayerData", save.Replace("fuelTimer=" + timer, "fuelTimer=" + (long.Parse(timer) - PlayerData.FuelUnitSeconds + 2)));
+		PlayerData.Load();
+
+		EngineLoop.Run(0.5f);
+		string before = EngineLoop.Describe();
+		System.Threading.Thread.Sleep(2500);
+		EngineLoop.Run(0.1f);
+
+		Assert.Contains("fuelDisplay: 2/10", before);
+		Assert.Contains("fuelDisplay: 3/10", EngineLoop.Describe());
 	}
 
 	[Fact]

@@ -13,7 +13,7 @@ public class RaceTests : EngineTest
 	[Fact]
 	public void TheTutorialsSoloRaceRunsWithoutOpponentOrPauseToResultsThatPayTheReward()
 	{
-		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + "tap play\nwait 2\ntap race\nwait 1\nscreen\n"
+		string shown = Game.Run(Game.NewSaveFolder(), Game.ToMainMenu + "tap play\nwait 2\ntap race\nwait 1\nscreen\nwait 2\n"
 			+ Game.Drive.Substring("wait 3\n".Length) + "screen\ntap next\nwait 2\nscreen\n");
 		string[] screens = Regex.Split(shown, "(?m)^(?=RaceUI\n|InfoBar\n)");
 		string results = screens[2];
@@ -144,6 +144,26 @@ public class RaceTests : EngineTest
 		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 2\ntap race\nwait 3\nscreen\n");
 
 		Assert.DoesNotContain("RaceUI", shown);
+		Assert.Contains("\n  MapPane\n", shown);
+		Assert.Contains("fuelDisplay: 1/10", shown);
+	}
+
+	/// <summary>
+	/// The loading screen covers the map: a tap on the map while a race loads starts it no second time,
+	/// and the race's own buttons work once it has gone.
+	/// </summary>
+	[Fact]
+	public void ARaceStartedFromTheMapRunsOnceForItsFuelWhileItLoads()
+	{
+		Game.FinishTutorial();
+		PlayerData.TryUsingFuel(PlayerData.Fuel - 3);
+		SaveManager.Instance.ForceSave();
+		const string race = "tap RaceZone_1\ntap RaceZone_1\ntap race\n";
+
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 1\n" + race + Game.Drive
+			+ "tap popup_no_thanks\nwait 1\ntap next\nwait 3\ntap notnow\nwait 1\n" + race + Game.Drive + "tap next\nwait 3\nscreen\n");
+
+		Assert.DoesNotContain("nothing named", shown);
 		Assert.Contains("\n  MapPane\n", shown);
 		Assert.Contains("fuelDisplay: 1/10", shown);
 	}

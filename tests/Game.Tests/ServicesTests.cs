@@ -10,7 +10,8 @@ public class ServicesTests : EngineTest
 	internal static readonly Dictionary<string, string> Offline = new Dictionary<string, string> { { "UNITY_OFFLINE", "1" } };
 
 	/// <summary>
-	/// The menu scene in this process, for a player past the tutorial (MenuTests' save).
+	/// The menu scene in this process, for a player past the tutorial (MenuTests' save), the starter
+	/// pack offer closed.
 	/// </summary>
 	internal static void InProcessMenu()
 	{
@@ -20,6 +21,7 @@ public class ServicesTests : EngineTest
 		MenuControl.InputSuppressedByLoader = false;
 		EngineLoop.LoadScene("Menu");
 		EngineLoop.Run(2);
+		Program.Command("tap closepack");
 	}
 
 	[Fact]
