@@ -9,14 +9,10 @@ public class EscapeButtonHandler : MonoBehaviour
 	static List<IEscapeBackable> handlers = new List<IEscapeBackable>();
 	static EscapeButtonHandler instance;
 
-	/// <summary>
-	/// The last registered takes the key; one registered under (a menu pane) takes it only when
-	/// nothing else is registered, even what opened over it before it registered.
-	/// </summary>
-	public static void Register(IEscapeBackable handler, bool under = false)
+	public static void Register(IEscapeBackable handler)
 	{
 		handlers.Remove(handler);
-		handlers.Insert(under ? 0 : handlers.Count, handler);
+		handlers.Add(handler);
 
 		if (instance == null)
 		{

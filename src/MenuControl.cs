@@ -173,6 +173,7 @@ public class MenuControl : MonoBehaviour
 		}
 		stack.RemoveFromEnd(pane);
 		stack.Push(pane);
+		EscapeButtonHandler.Register(pane);
 		pane.Show();
 	}
 
@@ -195,6 +196,7 @@ public class MenuControl : MonoBehaviour
 		}
 		stack.Pop();
 		current.Hide();
+		EscapeButtonHandler.Register(CurrentPane);
 		CurrentPane.Show();
 	}
 
@@ -217,6 +219,7 @@ public class MenuControl : MonoBehaviour
 		if (current != pane)
 		{
 			current.Hide();
+			EscapeButtonHandler.Register(pane);
 			pane.Show();
 		}
 	}
@@ -229,12 +232,11 @@ public class MenuControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The shown pane takes the back key, until it starts to hide, when no popup or window that
-	/// opened over it (also while it was showing) has it.
+	/// A pane takes the back key from when it starts to show (registered before it shows, so that what
+	/// it opens as it shows takes the key first), until it starts to hide.
 	/// </summary>
 	public void PaneShown(Pane pane)
 	{
-		EscapeButtonHandler.Register(pane, true);
 		pane.Refresh();
 	}
 

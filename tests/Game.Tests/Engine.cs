@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,8 +16,11 @@ public abstract class EngineTest : IDisposable
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
 		EngineLoop.Reset();
-		// The session count is static: each test counts its own, as a new process does.
+		// The session count and the profile's totals are static, and an empty save keeps them: each test
+		// starts from none, as a new process does.
 		GameSessionInfo.sessionNumber = 0;
+		foreach (PropertyInfo total in typeof(ProfileData).GetProperties(BindingFlags.Public | BindingFlags.Static))
+			total.SetValue(null, Convert.ChangeType(0, total.PropertyType));
 	}
 
 	public void Dispose()
