@@ -173,8 +173,7 @@ public class MenuControl : MonoBehaviour
 		}
 		stack.RemoveFromEnd(pane);
 		stack.Push(pane);
-		EscapeButtonHandler.Register(pane);
-		pane.Show();
+		StartShowing(pane);
 	}
 
 	public void GoBack()
@@ -196,8 +195,7 @@ public class MenuControl : MonoBehaviour
 		}
 		stack.Pop();
 		current.Hide();
-		EscapeButtonHandler.Register(CurrentPane);
-		CurrentPane.Show();
+		StartShowing(CurrentPane);
 	}
 
 	/// <summary>
@@ -219,8 +217,7 @@ public class MenuControl : MonoBehaviour
 		if (current != pane)
 		{
 			current.Hide();
-			EscapeButtonHandler.Register(pane);
-			pane.Show();
+			StartShowing(pane);
 		}
 	}
 
@@ -232,9 +229,15 @@ public class MenuControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A pane takes the back key from when it starts to show (registered before it shows, so that what
-	/// it opens as it shows takes the key first), until it starts to hide.
+	/// A pane takes the back key from when it starts to show, until it starts to hide: it registers
+	/// before it shows, so that what it opens as it shows takes the key first.
 	/// </summary>
+	void StartShowing(Pane pane)
+	{
+		EscapeButtonHandler.Register(pane);
+		pane.Show();
+	}
+
 	public void PaneShown(Pane pane)
 	{
 		pane.Refresh();

@@ -59,8 +59,8 @@ public class MenuTests : EngineTest
 		PromotionManager.Instance.MarkFreeFuelUsed();
 		SaveManager.Instance.ForceSave();
 
-		string[] screens = Regex.Split(Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap dealer\nwait 1\nscreen\nback\nwait 1\n"
-			+ "screen\ntap options\nwait 1\ntap credits\nwait 1\ntap back\nwait 1\nscreen\nback\nwait 1\nscreen\nback\nwait 1\nscreen\n"), "(?m)^InfoBar\n");
+		string[] screens = PanesTests.Screens(Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap dealer\nwait 1\nscreen\nback\nwait 1\n"
+			+ "screen\ntap options\nwait 1\ntap credits\nwait 1\ntap back\nwait 1\nscreen\nback\nwait 1\nscreen\nback\nwait 1\nscreen\n"));
 
 		Assert.Contains("\n  MainPane\n", screens[1]);
 		Assert.Contains("\nNotificationPromptWindow\n", screens[1]);

@@ -88,8 +88,8 @@ public class PanesTests : EngineTest
 	[Fact]
 	public void MusicAndSoundSwitchedOffSilenceWhatIsPlayingAndMusicOnBringsItBack()
 	{
-		string[] sounds = Regex.Split(Game.Run(SaveTutorialDone(), Game.ToMainMenu + "tap options\nwait 1\nscreen\ntap music\nwait 0.1\nscreen\n"
-			+ "tap music\nwait 0.1\nscreen\ntap sound\nwait 0.1\nscreen\n"), "(?m)^InfoBar\n");
+		string[] sounds = Screens(Game.Run(SaveTutorialDone(), Game.ToMainMenu + "tap options\nwait 1\nscreen\ntap music\nwait 0.1\nscreen\n"
+			+ "tap music\nwait 0.1\nscreen\ntap sound\nwait 0.1\nscreen\n"));
 
 		Assert.Contains("musicSource: [sound", sounds[0]);
 		Assert.DoesNotContain("musicSource", sounds[1]);

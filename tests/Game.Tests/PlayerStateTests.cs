@@ -54,10 +54,7 @@ public class PlayerRuleTests : EngineTest
 	{
 		ServicesTests.InProcessMenu();
 		PlayerData.TryUsingFuel(PlayerData.Fuel - 2);
-		string save = SaveManager.Instance.GetString("PlayerData");
-		string timer = System.Text.RegularExpressions.Regex.Match(save, "fuelTimer=(\\d+)").Groups[1].Value;
-		SaveManager.Instance.SetString("PlayerData", save.Replace("fuelTimer=" + timer, "fuelTimer=" + (long.Parse(timer) - PlayerData.FuelUnitSeconds + 2)));
-		PlayerData.Load();
+		MoveSavedFuelTimerBack(PlayerData.FuelUnitSeconds - 2);
 
 		EngineLoop.Run(0.5f);
 		string before = EngineLoop.Describe();
@@ -68,17 +65,23 @@ public class PlayerRuleTests : EngineTest
 		Assert.Contains("fuelDisplay: 3/10", EngineLoop.Describe());
 	}
 
+	/// <summary>
+	/// The saved fuel timer, started that many seconds earlier, loaded again.
+	/// </summary>
+	static void MoveSavedFuelTimerBack(long seconds)
+	{
+		string save = SaveManager.Instance.GetString("PlayerData");
+		string timer = System.Text.RegularExpressions.Regex.Match(save, "fuelTimer=(\\d+)").Groups[1].Value;
+		SaveManager.Instance.SetString("PlayerData", save.Replace("fuelTimer=" + timer, "fuelTimer=" + (long.Parse(timer) - seconds)));
+		PlayerData.Load();
+	}
+
 	[Fact]
 	public void FuelComesBackOneUnitPerIntervalAndRefillFillsTheTank()
 	{
 		Assert.True(PlayerData.TryUsingFuel(5));
 		Assert.False(PlayerData.TryUsingFuel(6));
-		string save = SaveManager.Instance.GetString("PlayerData");
-		string timer = System.Text.RegularExpressions.Regex.Match(save, "fuelTimer=(\\d+)").Groups[1].Value;
-		long earlier = long.Parse(timer) - 2 * PlayerData.FuelUnitSeconds - 10;
-		SaveManager.Instance.SetString("PlayerData", save.Replace("fuelTimer=" + timer, "fuelTimer=" + earlier));
-
-		PlayerData.Load();
+		MoveSavedFuelTimerBack(2 * PlayerData.FuelUnitSeconds + 10);
 
 		Assert.Equal(PlayerData.MaxFuel - 3, PlayerData.Fuel);
 		PlayerData.RefillFuel();
