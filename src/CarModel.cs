@@ -381,9 +381,9 @@ public class CarModel : MonoBehaviour
 				var pg = currentPartGroup.GetComponent<CarModelPartGroup>();
 				if (pg)
 				{
-					// The car's own flames are removed only when the car has its own slots; the
-					// part group's slots then replace them.
-					if (nitroEffectSlots.Length > 0)
+					// The flames in the list, the car's own or an earlier part group's, are removed;
+					// the part group's slots then replace them.
+					if (nitroEffects.Count > 0)
 					{
 						for (int i = 0; i < nitroEffects.Count; i++)
 						{

@@ -46,8 +46,8 @@ public class CarShowcaseDragger : Touchable
 
 		Vector2 deltaPos = (Vector2)Input.mousePosition - lastTouchPos;
 
-        deltaPos.x /= normalizationFactor.x;
-        deltaPos.y /= normalizationFactor.y;
+        deltaPos.x *= normalizationFactor.x;
+        deltaPos.y *= normalizationFactor.y;
 
         carShowcase.Dragged( deltaPos );
 

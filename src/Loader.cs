@@ -132,6 +132,7 @@ public class Loader : MonoBehaviour, IEscapeBackable
 	void OnDestroy()
 	{
 		EscapeButtonHandler.Deregister(this);
+		PrivacyPolicy.onClosed -= PrivacytPolicyClosed;
         instance = null;
     }
 

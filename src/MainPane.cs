@@ -185,7 +185,7 @@ public class MainPane : Pane
 		// ToggleButtonBarAction offsets from it, so it must not be re-read while the bar is
 		// shifted out.
 		if(!buttonBarInitialized){
-			initialBarPos = buttonBar.position;
+			initialBarPos = buttonBar.localPosition;
 			buttonBarInitialized = true;
 			buttonBarItems.SetActive(false);
 		}

@@ -100,7 +100,7 @@ public class MapPane : Pane
 		list.MoveToEnd();
 		
 		// A tier still waiting for its demo takes priority over the last tier shown. For example,
-		// pending tier 3 shows index 2 first.
+		// pending tier 3 shows tier 2 first, and the demo then rolls on to tier 3.
 		pendingDemoTier = RaceManager.Instance.GetLowestPendingDemoTier();
 		if(pendingDemoTier.HasValue) {
 			ShowTier(pendingDemoTier.Value-1);

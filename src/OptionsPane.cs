@@ -58,6 +58,18 @@ public class OptionsPane : Pane
 			soundIcon.SetSpriteAlpha(0.4f);
 			soundLabel.RefreshWithId("options_sound_off");
 		}
+		
+		// Notifications
+		if (Options.NotificationsEnabled)
+		{
+			notificationIcon.SetSpriteAlpha(1f);
+			notificationLabel.RefreshWithId("options_notifications_on");
+		}
+		else
+		{
+			notificationIcon.SetSpriteAlpha(0.4f);
+			notificationLabel.RefreshWithId("options_notifications_off");
+		}
 
         // Free fuel
         if(freeFuelButton != null) freeFuelButton.SetActive(!PlayerData.UnlimitedFuel);

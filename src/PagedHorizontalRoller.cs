@@ -8,6 +8,7 @@ using System;
 public class PagedHorizontalRoller : HorizontalRoller
 {
 	Vector2 initialTouchPoint;
+	int pressedPageIndex;
 
 	public int currentPageIndex;
 
@@ -33,6 +34,7 @@ public class PagedHorizontalRoller : HorizontalRoller
 	{
 		base.Pressed (touchPoint);
 		initialTouchPoint = touchPoint;
+		pressedPageIndex = currentPageIndex;
 	}
 
 	public override void Dragged(Vector2 touchPoint)
@@ -51,15 +53,15 @@ public class PagedHorizontalRoller : HorizontalRoller
 		currentCoord += (touchPoint.x - lastTouchPoint.x) * 2 * camScale / Screen.width;
 
 		// Dragging past the threshold changes the page mid-drag, so the snap target follows the
-		// finger.
+		// finger: toward end is the page before, toward start the page after.
 		if (currentCoord > GetCurrentElementPosition() + changePageThreshold)
 		{
-			PageChanged(1);
+			PageChanged(-1);
 		}
 		
 		if (currentCoord < GetCurrentElementPosition() - changePageThreshold)
 		{
-			PageChanged(-1);
+			PageChanged(1);
 		}
 		
 		lastTouchPoint = touchPoint;
@@ -69,11 +71,11 @@ public class PagedHorizontalRoller : HorizontalRoller
 	{
 		base.Released();
 
-		// On release the whole swipe, in pixels, is compared with changePageThreshold, which
-		// Dragged compares with world units.
+		// On release the whole swipe, in world units as in Dragged, is compared with
+		// changePageThreshold, unless the drag has already changed the page.
 		var diff = lastTouchPoint - initialTouchPoint;
 
-		if (Mathf.Abs (diff.x) > changePageThreshold)
+		if (Mathf.Abs (diff.x * normalizeFactor) > changePageThreshold && currentPageIndex == pressedPageIndex)
 		{
 			// A rightward swipe (positive x) goes back a page, a leftward one forward.
 			PageChanged(diff.x > 0 ? -1 : 1);

@@ -58,7 +58,7 @@ public class PseudoStack<T> : List<T>
 		bool returnValue = false;
 		for (int i = this.Count - 1;i >= 0 && !returnValue;i--)
 		{
-			if (this[i].Equals(item))
+			if (Compare(this[i], item))
 			{
 				this.RemoveAt(i);
 				returnValue = true;

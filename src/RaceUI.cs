@@ -476,15 +476,17 @@ public class RaceUI : MonoBehaviour, IEscapeBackable
                 clock.GearShifted();
         }
 
-        // From here on the code runs even without a focused car, but the last two lines still
-        // dereference focusedCar.
+        // From here on the code runs even without a focused car.
         SetTime(control.GetPlayerRaceTime());
         var playerProgress = Mathf.Clamp01(control.player.progress);
         var opponentProgress = Mathf.Clamp01(control.opponent.progress);
         SetProgresses(playerProgress, opponentProgress);
 
-        this.lastShiftType = focusedCar.CurrentPotentialShiftType;
-        this.lastGear = focusedCar.GearNum;
+        if (focusedCar)
+        {
+            this.lastShiftType = focusedCar.CurrentPotentialShiftType;
+            this.lastGear = focusedCar.GearNum;
+        }
     }
 
     public void SetForFinished(bool playerWon)
@@ -604,6 +606,9 @@ public class RaceUI : MonoBehaviour, IEscapeBackable
     private void OnDestroy()
     {
         EscapeButtonHandler.Deregister(this);
+        this.flashTween.Kill();
+        // A race left at the nitro prompt must not block the next race's shifts.
+        tutorialNitroShiftBlock = false;
     }
 
     #region Prototyping Stuff

@@ -30,7 +30,7 @@ public class RankingWindow : Window, IEscapeBackable {
 	public GameObject gratsGroup;
 	public GameObject nonGratsGroup;
 
-	bool escapeEnabled;
+	bool escapeEnabled = true;
 
 	/// <summary>
 	/// Swaps only the position text and trophy between the player row and the row above, then swaps

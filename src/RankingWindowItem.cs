@@ -31,6 +31,10 @@ public class RankingWindowItem : MonoBehaviour {
 		}
 	}
 
+	void OnDisable() {
+		Prime31.GooglePlayServicesEventListener.profileImageLoadedAtPath -= ProfileImageLoaded;
+	}
+
 	void ProfileImageLoaded(string path) {
 		Prime31.GooglePlayServicesEventListener.profileImageLoadedAtPath -= ProfileImageLoaded;
 		SetPlayerPicture(MultiplayerController.LoadPNG(path));

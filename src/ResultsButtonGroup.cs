@@ -88,9 +88,8 @@ public class ResultsButtonGroup : MonoBehaviour
 			}
 		}
 		else if (!playerWon) {
-			// Both values are ints, so this division truncates: it is 0 whenever playerMillis <
-			// opponentMillis and 1 or more otherwise, never a fraction.
-			if ((playerMillis / opponentMillis > 0.95f || isCarMaxedOut) && variant != RaceVariant.Daily) {
+			// The times are divided as floats, so a zero opponent time gives infinity, not an error.
+			if (((float)playerMillis / opponentMillis > 0.95f || isCarMaxedOut) && variant != RaceVariant.Daily) {
 				// lost by small margin or car maxed out
 				boostIcon.SetActive(true);
 				description.RefreshWithId("results_banner_boost");

@@ -55,8 +55,8 @@ public class ResultsPane : Pane {
 	protected override void ShowFinished ()
 	{
 		base.ShowFinished ();
-		// The skip collider is on while the intro animations run; input is only released once it
-		// has been turned off.
+		// The skip collider is on while the intro animations run; input is released then, so a tap or
+		// the back key can skip them (CanHide keeps the pane until the collider is off).
 		MenuControl.InputSuppressed = !skipCollider.activeSelf;
 	}
 
@@ -100,7 +100,9 @@ public class ResultsPane : Pane {
 		if (race.RaceVariant != RaceVariant.Daily && race.RaceVariant != RaceVariant.Tutorial) {
 			string raceCarId = CarManager.Instance.CurrentPlayerCarId;
 			isPlayerBest = ProfileData.RaceCompleted(race.raceData.distance, race.playerResult.timeMillis, race.raceData.Tier, raceCarId);
-			ProfileData.RaceWonWithCar(raceCarId);
+			if (race.HasPlayerWon()) {
+				ProfileData.RaceWonWithCar(raceCarId);
+			}
 		}
 		// The new-best marker stays hidden until ShowBest runs at 4 s, one second before the
 		// bottom bar at 5 s.

@@ -58,25 +58,53 @@ public class PanesTests : EngineTest
 		int[] turns = Regex.Matches(shown, @"view turned (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 
 		Assert.Equal(5, turns.Length);
-		Assert.InRange(turns[1] - turns[0], 30, 90);
+		Assert.InRange(turns[1] - turns[0], 15, 28);
 		Assert.InRange(turns[2] - turns[1], 10, turns[1] - turns[0] - 1);
 		Assert.InRange(turns[4] - turns[3], 4, 6);
 	}
 
+	/// <summary>
+	/// The map's tier pages: a touch that barely moves turns none; a swipe turns one page the way the finger
+	/// goes, as it passes the threshold, and not again as it is let go.
+	/// </summary>
 	[Fact]
-	public void OptionsSwitchSoundAndLanguageAndShowTheCredits()
+	public void TheTierPagesTurnOncePerSwipeTheWayTheFingerGoes()
+	{
+		var list = new GameObject("list").AddComponent<PagedHorizontalRoller>();
+		list.pageCount = 3;
+		list.pageWidth = 10f;
+		list.changePageThreshold = 3f;
+		// A pixel of drag is worth 0.1 units on the 1280 wide screen.
+		list.camScale = 64f;
+
+		list.Pressed(new Vector2(0f, 0f));
+		list.Dragged(new Vector2(-20f, 0f));
+		list.Released();
+		int touched = list.currentPageIndex;
+		list.Pressed(new Vector2(0f, 0f));
+		list.Dragged(new Vector2(-40f, 0f));
+		int midSwipe = list.currentPageIndex;
+		list.Released();
+
+		Assert.Equal(0, touched);
+		Assert.Equal(1, midSwipe);
+		Assert.Equal(1, list.currentPageIndex);
+	}
+
+	[Fact]
+	public void OptionsSwitchSoundNotificationsAndLanguageAndShowTheCredits()
 	{
 		string folder = SaveTutorialDone();
 		var german = new System.Collections.Generic.Dictionary<string, string> { { "UNITY_SYSTEM_LANGUAGE", "German" } };
 		string[] screens = Screens(Game.Run(folder, Game.ToMainMenu + "tap options\nwait 1\nscreen\ntap language\nwait 2\ntap options\nwait 1\n"
 			+ "tap sound\nwait 1\nscreen\ntap credits\nwait 1\nscreen\nback\nwait 1\ntap language\nwait 2\ntap options\nwait 1\nscreen\n", null, german));
-		string english = Game.Run(folder, Game.ToMainMenu + "tap options\nwait 1\nscreen\n");
+		string english = Game.Run(folder, Game.ToMainMenu + "tap options\nwait 1\ntap notifications\nwait 1\nscreen\n");
 
-		Assert.Contains("soundLabel\n      display: #ARGH\n    languageLabel: English", screens[1]);
-		Assert.Contains("soundLabel\n      display: Sound: Off\n    languageLabel: German", screens[2]);
+		Assert.Contains("soundLabel\n      display: #ARGH\n    notificationLabel\n      display: #ARGH\n    languageLabel: English", screens[1]);
+		Assert.Contains("soundLabel\n      display: Sound: Off\n    notificationLabel\n      display: Notifications: On\n    languageLabel: German", screens[2]);
 		Assert.Contains("creditsDisplay: Drag Racing | Programming", screens[3]);
-		Assert.Contains("soundLabel\n      display: #ARGH\n    languageLabel: English", screens[4]);
-		Assert.Contains("display: Sound: Off", english);
+		Assert.Contains("soundLabel\n      display: #ARGH\n    notificationLabel\n      display: #ARGH\n    languageLabel: English", screens[4]);
+		Assert.Contains("display: Sound: Off\n    notificationLabel\n      display: Notifications: Off", english);
 		Assert.DoesNotContain("language: [language]", english);
 		Assert.DoesNotContain("Exception", string.Concat(screens));
 	}

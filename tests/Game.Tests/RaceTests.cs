@@ -122,6 +122,25 @@ public class RaceTests : EngineTest
 		Assert.Contains("fuelDisplay: 8/10", screens[screens.Length - 1]);
 	}
 
+	/// <summary>
+	/// The tutorial's opponent race quit at its nitro prompt: the race after it still shifts.
+	/// </summary>
+	[Fact]
+	public void ARaceQuitAtTheNitroPromptLeavesTheNextRaceItsShifts()
+	{
+		Global.Init();
+		Game.Complete(new TutorialRaceData { Tier = 1 }, true);
+		SaveManager.Instance.ForceSave();
+		const string toShift = "tap race\nwait 3\nhold throttle 6\ntap shift\nwait 0.5\n";
+
+		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + "tap play\nwait 2\n" + toShift
+			+ "wait 2.25\ntap shift\nwait 0.5\nscreen\nback\nwait 0.5\ntap quit\nwait 3\n" + toShift + "screen\n");
+		string[] screens = Regex.Split(shown, "(?m)^(?=RaceUI\n)");
+
+		Assert.Contains("nitro: Fire the nitro!", screens[1]);
+		Assert.Contains("gearDisplay: 2\n", screens[2]);
+	}
+
 	[Fact]
 	public void RestartInThePauseWindowRunsTheRaceAgainForItsFuel()
 	{
