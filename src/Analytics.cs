@@ -112,17 +112,13 @@ public class Analytics : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The first event of a window starts the one-hour timer. Events over the cap, and failed
-	/// sends, only raise normalEventsSkippedCount. The Google mirror is sent either way.
+	/// The first event sent in a window, a store event too, starts the one-hour timer. Events
+	/// over the cap, and failed sends, only raise normalEventsSkippedCount. The Google mirror is
+	/// sent either way.
 	/// </summary>
 	public static void ReportEvent(string eventName, Dictionary<string, object> eventParams)
 	{
-		if (currentEventCount == 0)
-		{
-			instance.StartTimer();	
-		}
-
-		if (currentEventCount <= normalEventCountMax)
+		if (currentEventCount < normalEventCountMax)
 		{
 			AnalyticsResult result = UnityAnalytics.CustomEvent(eventName, eventParams);
 			if (result != AnalyticsResult.Ok)
@@ -131,6 +127,10 @@ public class Analytics : MonoBehaviour
 			}
 			else
 			{
+				if (currentEventCount == 0)
+				{
+					instance.StartTimer();	
+				}
 				currentEventCount++;	
 			}
 		}
@@ -152,6 +152,10 @@ public class Analytics : MonoBehaviour
 		}
 		else
 		{
+			if (currentEventCount == 0)
+			{
+				instance.StartTimer();	
+			}
 			currentEventCount++;	
 		}
 

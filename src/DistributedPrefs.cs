@@ -117,6 +117,8 @@ public static class DistributedPrefs
 		if (useDistributedStorage)
 		{
 			iCloudBinding.DeleteKey(key);
+			// Strings are kept in PlayerPrefs (see SetString), so they are deleted there too.
+			PlayerPrefs.DeleteKey(key);
 		}
 		else
 		{
@@ -145,7 +147,7 @@ public static class DistributedPrefs
         
 		if (useDistributedStorage)
 		{
-			return iCloudBinding.HasKey(key);
+			return iCloudBinding.HasKey(key) || PlayerPrefs.HasKey(key);
 		}
 		else
 		{
@@ -210,9 +212,9 @@ public static class DistributedPrefs
                     return PlayerPrefs.GetString(key, defaultValue);
                 }
 
-                // Snapshot data is used only when online, a snapshot was loaded and it is at least
-                // as new as the local save.
-                if(!string.IsNullOrEmpty(loadedAndSnapshot))
+                // Snapshot data is used only for the Main key, which the loaded snapshot holds, when
+                // online, a snapshot was loaded and it is at least as new as the local save.
+                if(!string.IsNullOrEmpty(loadedAndSnapshot) && key == "Main")
                 {
                     // me da preferencia para os dados da plataforma
                     // SERÁ VERIFICADO A ORDEM DO ARQUIVO SNAP, EM CASO DO ARQUIVO SNAP CONTER UMA ORDEM
@@ -232,7 +234,7 @@ public static class DistributedPrefs
                             return PlayerPrefs.GetString(key, defaultValue);
                         }
 
-                        // Returns the whole snapshot whatever key was asked for.
+                        // The snapshot is the whole saved value of the Main key.
                         return loadedAndSnapshot;
                     }
                     else

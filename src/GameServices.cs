@@ -676,7 +676,7 @@ public static class GameServices {
 	
 	static void ScoreReportedAnd(string leaderboardId, Dictionary<string, object> scoreReport)
 	{
-		ScoreReported(string.Empty);
+		ScoreReported(leaderboardId);
 	}
 
 	static void ScoreReportFailedAnd(string leaderboardId, string error)

@@ -240,6 +240,7 @@ public class MultiplayerController : MonoBehaviour {
 		else {
 			instance.playerAvatarTex = www.texture;
 		}
+		www.Dispose();
 	}
 
     /// <summary>
@@ -556,9 +557,9 @@ public class MultiplayerController : MonoBehaviour {
 	/// </summary>
 	public void InitLoadedScores(List<GPGScore> scores, bool isFromCache = false) {
         int raceNo = 1;
-		// A first entry ranked below 1 means the list is descending. For example, ranks 7,6,5
-		// become 5,6,7.
-		if (scores.Count > 0 && scores[0].rank > 1) {
+		// A first entry ranked below the last means the list is descending. For example, ranks
+		// 7,6,5 become 5,6,7.
+		if (scores.Count > 0 && scores[0].rank > scores[scores.Count - 1].rank) {
 			scores.Reverse();
 		}
 		foreach (GPGScore score in scores) {
@@ -569,10 +570,9 @@ public class MultiplayerController : MonoBehaviour {
 		int playerIndex = 0;
 
 		if (playerScore != null) {
-			// FindIndex returns -1 when the player is not found. An entry at index 0 is not
-			// removed.
+			// FindIndex returns -1 when the player is not found.
 			playerIndex = scores.FindIndex(x => x.playerId == playerScore.playerId);
-			if (playerIndex > 0)
+			if (playerIndex >= 0)
 				scores.RemoveAt(playerIndex);
 		}
 

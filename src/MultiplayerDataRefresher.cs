@@ -71,9 +71,9 @@ public class MultiplayerDataRefresher : MonoBehaviour
             {
                 float refreshTarget = refreshRankingIntervalMin * 60;
                 yield return new WaitForSeconds(refreshTarget);
-                // Conditions are checked before the wait, so this can still fire if a race started
-                // during the two-minute wait.
-                MultiplayerController.instance.SetRankingOpponents();
+                // Checked again after the wait, in case a race started during it.
+                if(!MultiplayerController.IsInMultiplayerRace)
+                    MultiplayerController.instance.SetRankingOpponents();
             }
             else
             {

@@ -117,6 +117,7 @@ public class MultiplayerOpponentBox : MonoBehaviour
             spriteRend.sprite = ConvertFromTexture(downloadAvatar.texture);
             MultiplayerController.instance.opponentAvatarTex = downloadAvatar.texture;
         }
+        downloadAvatar.Dispose();
     }
 
     Sprite ConvertFromTexture(Texture2D tex)

@@ -76,10 +76,11 @@ public class MultiplayerPlayerData
     {
         Opponent opponent = new Opponent();
         GPGScore chosenScore;
-        if(playerData.ContainsKey(leaderboardId))
+        // A position past the end of this leaderboard's list is picked at random, as for a
+        // leaderboard not loaded.
+        if(playerData.ContainsKey(leaderboardId) && positionIndex < playerData[leaderboardId].Count)
         {
             List<GPGScore> gpgScores = playerData[leaderboardId];
-            // positionIndex must be within this leaderboard's list; no bounds check is done here.
             chosenScore = gpgScores[positionIndex];
         }
         else
@@ -93,10 +94,10 @@ public class MultiplayerPlayerData
 
         }
 
-        // Re-rolls randomly until an unused player appears; if every player in allPlayerData is
-        // used this loop never ends, which is why MarkOpponentAsUsed refetches when ten or fewer
-        // remain.
-        if(WasPlayerUsed(chosenScore) && !forRanking)
+        // Re-rolls randomly until an unused player appears, while allPlayerData has one; when
+        // every player is used the chosen one stays. MarkOpponentAsUsed refetches when ten or
+        // fewer remain.
+        if(WasPlayerUsed(chosenScore) && !forRanking && allPlayerData.Exists(x => !WasPlayerUsed(x)))
         {
             do
             {
@@ -121,16 +122,14 @@ public class MultiplayerPlayerData
 
         bool found1 = false;
         int index1 = listToCheck.FindIndex(x => x.playerId == score.playerId);
-        // Index 0 is not counted as a match here, so the first list entry is only found through
-        // Contains.
-        if(index1 > 0)
+        if(index1 >= 0)
         {
             found1 = true;
         }
 
         bool found2 = false;
         int index2 = listToCheck.FindIndex(x => x.displayName == score.displayName);
-        if(index2 > 0)
+        if(index2 >= 0)
         {
             found2 = true;
         }
@@ -252,10 +251,10 @@ public class MultiplayerPlayerData
                     List<GPGScore> newScoreList = new List<GPGScore>();
                     currentPlayerData = PlayerPrefs.GetString(item.ToString());
                     // Drops the trailing separator so the split yields exactly four fields per
-                    // entry, e.g. 2 entries give 8 fields.
-                    currentPlayerData = currentPlayerData.Substring(0, currentPlayerData.Length - 1);
+                    // entry, e.g. 2 entries give 8 fields; an empty list gives no entry.
+                    currentPlayerData = currentPlayerData.Substring(0, Math.Max(currentPlayerData.Length - 1, 0));
                     currentPlayerDataArray = currentPlayerData.Split(separator);
-                    for(int i = 0; i < currentPlayerDataArray.Length; i += 4)
+                    for(int i = 0; i + 3 < currentPlayerDataArray.Length; i += 4)
                     {
                         playerPrefsScore = new GPGScore();
                         playerPrefsScore.displayName = currentPlayerDataArray[i];

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Threading.Tasks;
 using LitJson;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +23,15 @@ public class PlayGamesTests : EngineTest
 		{
 			player = new { playerId = "me", name = "Me" }, leaderboards = leaderboards ?? new { }, snapshots = snapshots ?? new { }
 		}));
+	}
+
+	/// <summary>The web of the run, under the folder, with the config server's multiplayer switch on.</summary>
+	static Dictionary<string, string> MultiplayerOn(string folder)
+	{
+		string web = Path.Combine(folder, "web");
+		Directory.CreateDirectory(Path.Combine(web, "content.example/racer/balance/and/config"));
+		File.WriteAllText(Path.Combine(web, "content.example/racer/balance/and/config/MultiplayerJson.txt"), "{\"multiplayer_enabled\":\"true\"}");
+		return new Dictionary<string, string> { { "UNITY_WWW_FOLDER", web } };
 	}
 
 	/// <summary>The local save's entries, with the player's cash changed and more races counted.</summary>
@@ -131,18 +142,70 @@ public class PlayGamesTests : EngineTest
 		Assert.DoesNotContain("We have detected", Game.Run(folder, Game.ToMainMenu + "screen\n"));
 	}
 
+	/// <summary>
+	/// A page centred on the player, ascending from rank 7, is kept in that order; the player's own entry, first or not, is
+	/// left out; a board of fewer players than the ranking's places loads.
+	/// </summary>
+	[Fact]
+	public void TheLoadedPagesAreCachedInRankOrderWithoutThePlayer()
+	{
+		string folder = Application.persistentDataPath;
+		object Board(int mine, int others) => new { smallerIsBetter = true, scores = Enumerable.Range(0, others)
+			.Select(i => new { playerId = "p" + i, name = "Racer" + i, score = 11000 + 100 * i }).Append(new { playerId = "me", name = "Me", score = mine }) };
+		WriteService(folder, new Dictionary<string, object> { { "LEADERBOARD_ID_TIER_1_QUARTER_MILE", Board(5000, 10) }, { "LEADERBOARD_ID_TIER_1_HALF_MILE", Board(13050, 30) } });
+
+		string shown = Game.Run(folder, Game.ToMainMenu, null, MultiplayerOn(folder));
+		EngineLoop.Reset();
+
+		Assert.DoesNotContain("Exception", shown);
+		Assert.StartsWith("Racer0|[none]|2|p0|", PlayerPrefs.GetString("Tier_1_BestTimeQuarterMile"));
+		Assert.StartsWith("Racer6|[none]|7|p6|", PlayerPrefs.GetString("Tier_1_BestTimeHalfMile"));
+	}
+
+	/// <summary>A player met again on another board is cached once, and with every cached player used an opponent is still picked.</summary>
+	[Fact]
+	public async Task EachCachedPlayerIsKeptOnceAndAnOpponentIsPickedWhenAllAreUsed()
+	{
+		GPGScore Ann() => new GPGScore { playerId = "a", displayName = "Ann" };
+		MultiplayerPlayerData.Init();
+		MultiplayerPlayerData.AddData(LeaderboardID.Tier_1_BestTimeQuarterMile, new List<GPGScore> { Ann() });
+		MultiplayerPlayerData.AddData(LeaderboardID.Tier_1_BestTimeHalfMile, new List<GPGScore> { Ann() });
+		MultiplayerPlayerData.usedPlayersData.Add(Ann());
+
+		Assert.Single(MultiplayerPlayerData.allPlayerData);
+		Opponent picked = await Task.Run(() => MultiplayerPlayerData.OpponentFromScorePosition(0, LeaderboardID.Tier_2_BestTimeQuarterMile)).WaitAsync(TimeSpan.FromSeconds(5));
+		Assert.Equal("Ann", picked.name);
+	}
+
+	/// <summary>A key kept with the loaded cloud snapshot at hand reads back its own value, and is found and deleted.</summary>
+	[Fact]
+	public void AKeyBesideTheLoadedSnapshotIsReadFoundAndDeleted()
+	{
+		DistributedPrefs.SetString("Other", "mine");
+		DistributedPrefs.loadedAndSnapshot = "{\"totalraces\":\"0\"}";
+		try
+		{
+			Assert.Equal("mine", DistributedPrefs.GetString("Other"));
+			Assert.True(DistributedPrefs.HasKey("Other"));
+			DistributedPrefs.DeleteKey("Other");
+			Assert.False(DistributedPrefs.HasKey("Other"));
+		}
+		finally
+		{
+			DistributedPrefs.loadedAndSnapshot = string.Empty;
+		}
+	}
+
 	[Fact]
 	public void AWonRankingRaceRunsAgainstTheLeaderboardsPlayersToTheMultiplayerRankingWindowAndClimbsOnTheMap()
 	{
-		string folder = PanesTests.SaveTutorialDone(), web = Path.Combine(folder, "web");
+		string folder = PanesTests.SaveTutorialDone();
 		var scores = new { smallerIsBetter = true, scores = Enumerable.Range(0, 30).Select(i => new { playerId = "p" + i, name = "Racer" + i, score = 11000 + 100 * i }) };
 		WriteService(folder, new Dictionary<string, object> { { "LEADERBOARD_ID_TIER_1_QUARTER_MILE", scores }, { "LEADERBOARD_ID_TIER_1_HALF_MILE", scores } });
-		Directory.CreateDirectory(Path.Combine(web, "content.example/racer/balance/and/config"));
-		File.WriteAllText(Path.Combine(web, "content.example/racer/balance/and/config/MultiplayerJson.txt"), "{\"multiplayer_enabled\":\"true\"}");
 
 		string shown = Game.Run(folder, Game.ToMainMenu + RankingRace + Game.Drive + "wait 20\ntap skip\nwait 3\nscreen\n"
 			+ "tap rankingmp\nwait 1\ntap popup_no_thanks\nwait 1\ntap next\nwait 3\nscreen\n",
-			null, new Dictionary<string, string> { { "UNITY_WWW_FOLDER", web } });
+			null, MultiplayerOn(folder));
 
 		Assert.Contains("playerNameDisplay: Me\n", shown);
 		Assert.Matches(@"\nRankingWindowMultiplayer\n(.*\n)+?      nameDisplay: Racer\d+\n", shown);

@@ -33,6 +33,7 @@ public class ServicesTests : EngineTest
 		PlayerPrefs.SetInt("multiplayer_enabled", 1);
 		PlayerPrefs.SetString("Tier_1_BestTimeQuarterMile", board);
 		PlayerPrefs.SetString("Tier_1_BestTimeHalfMile", board);
+		PlayerPrefs.SetString("Tier_2_BestTimeQuarterMile", "");
 		PlayerPrefs.Save();
 
 		string shown = Game.Run(Application.persistentDataPath, Game.ToMainMenu + RaceTests.FirstRace, null, Offline);
@@ -106,7 +107,8 @@ public class ServicesTests : EngineTest
 		Analytics.ReportEvent("next_hour", new Dictionary<string, object>());
 
 		Assert.Equal("CustomEvent(premium_fuel, {refills_total: 1})", UnityAnalytics.Recorded[0]);
-		Assert.Equal(80, UnityAnalytics.Recorded.Count(e => e.StartsWith("CustomEvent(capped")));
+		// The refill's event is the first of the hour's 80.
+		Assert.Equal(79, UnityAnalytics.Recorded.Count(e => e.StartsWith("CustomEvent(capped")));
 		Assert.Equal("CustomEvent(next_hour, {})", UnityAnalytics.Recorded.Last());
 	}
 
