@@ -128,7 +128,7 @@ public class RaceClock : MonoBehaviour
 		{
 			return 0f;
 		}
-		return Mathf.Clamp01((float)this.car.RPM / perfectRPM * this.perfectShare);
+		return Mathf.Clamp01(this.car.RPM / perfectRPM * this.perfectShare);
 	}
 
 	private void ApplyArrow()
@@ -141,9 +141,9 @@ public class RaceClock : MonoBehaviour
 
 	private void RefreshTexts()
 	{
-		this.rpmDisplay.text = ((int)Math.Round((double)this.car.RPM)).ToString();
+		this.rpmDisplay.text = ((int)Math.Round(this.car.RPM)).ToString();
 		this.gearDisplay.text = this.car.GearNum == 0 ? "N" : this.car.GearNum.ToString();
-		this.speedDisplay.text = ((int)Math.Round((double)this.car.Speed)).ToString();
+		this.speedDisplay.text = ((int)Math.Round(this.car.Speed)).ToString();
 	}
 
 	private static string ShiftText(Car.ShiftType shiftType)

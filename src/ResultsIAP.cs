@@ -20,7 +20,7 @@ public class ResultsIAP : MonoBehaviour
 	public void SetRandom()
 	{
 		// Picks cash or premium with even odds; the item list for that type must not be empty.
-		CurrencyType type = (CurrencyType)(UnityEngine.Random.Range(0, 2) == 0 ? CurrencyType.Cash : CurrencyType.Premium);
+		CurrencyType type = UnityEngine.Random.Range(0, 2) == 0 ? CurrencyType.Cash : CurrencyType.Premium;
 		shopItem = GameData.instance.shopData.GetItemsByType(type).GetRandom();
 
 		// The amount shown is cash if the item has any, otherwise premium.
