@@ -358,9 +358,7 @@ public class CarShowcase : MonoBehaviour {
 	{
 		// Takes the first camera under the pivot, including inactive ones, so the pivot must hold
 		// at least one camera.
-		var camera = currentCameraPivot.GetComponentsInChildren<Camera>(true)[0];
-
-		return camera;
+		return currentCameraPivot.GetComponentsInChildren<Camera>(true)[0];
 	}
 
 	List<string> activeHolders = new List<string>();

@@ -593,8 +593,7 @@ public class ResultsPane : Pane {
 	/// click count before calling this.
 	/// </summary>
 	private void ReportBarClickToAnalytics(string actionName) {
-		string eventName = "result_bar";
-		Analytics.ReportEvent(eventName, new Dictionary<string, object>() {
+		Analytics.ReportEvent("result_bar", new Dictionary<string, object>() {
 			{ "result_bar_id", actionName },
 			{ "result_bar_show", GameSessionInfo.resultsOfferShownTimes },
 			{ "result_bar_click", GameSessionInfo.resultsOfferClicks },
