@@ -69,7 +69,7 @@ public class PlayerCar
 	/// <summary>
 	/// The car's simulated quarter-mile time in ms.
 	/// </summary>
-	public int GetSimdQuarterTime()
+	public int GetSimQuarterTime()
 	{
 		return GetParams().GetSimTime(false, false);
 	}

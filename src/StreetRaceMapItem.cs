@@ -37,7 +37,7 @@ public class StreetRaceMapItem : RaceMapItem
 			return;
 		}
 
-		int time = car.GetSimdQuarterTime();
+		int time = car.GetSimQuarterTime();
 		RaceData race = raceGroup.GetRace(ZoneRaceData.Rank.Pro);
 		// Pro is tried first; any difficulty other than Impossible at Pro gives three stars.
 		RaceDifficulty diff = RaceManager.Instance.CalcRelativeDifficultyByTime(race.Tier, race.targetTime, time);
