@@ -563,15 +563,15 @@ public class ResultsPane : Pane {
         });
 
 		// Part 2, cars
-		var cars = race.playerCarParams;
+		var carParams = race.playerCarParams;
 		Analytics.ReportEvent("race_end_upg", new Dictionary<string, object>() {
-			{ "upg_engine", ("u" + cars.upgradeLevels[UpgradeType.Engine]) },
-			{ "upg_turbo", ("u" + cars.upgradeLevels[UpgradeType.Turbo]) },
-			{ "upg_intake", ("u" + cars.upgradeLevels[UpgradeType.Intake]) },
-			{ "upg_nitro", ("u" + cars.upgradeLevels[UpgradeType.Nitro]) },
-			{ "upg_body", ("u" + cars.upgradeLevels[UpgradeType.Body]) },
-			{ "upg_tires", ("u" + cars.upgradeLevels[UpgradeType.Tires]) },
-			{ "upg_gearbox", ("u" + cars.upgradeLevels[UpgradeType.Gearbox]) }
+			{ "upg_engine", ("u" + carParams.upgradeLevels[UpgradeType.Engine]) },
+			{ "upg_turbo", ("u" + carParams.upgradeLevels[UpgradeType.Turbo]) },
+			{ "upg_intake", ("u" + carParams.upgradeLevels[UpgradeType.Intake]) },
+			{ "upg_nitro", ("u" + carParams.upgradeLevels[UpgradeType.Nitro]) },
+			{ "upg_body", ("u" + carParams.upgradeLevels[UpgradeType.Body]) },
+			{ "upg_tires", ("u" + carParams.upgradeLevels[UpgradeType.Tires]) },
+			{ "upg_gearbox", ("u" + carParams.upgradeLevels[UpgradeType.Gearbox]) }
 		});
 
 		Analytics.ReportEvent("race_end_eco_skill", new Dictionary<string, object>() {
@@ -579,7 +579,7 @@ public class ResultsPane : Pane {
 			{ "current_gold", PlayerData.PremiumCurrency },
 			{ "total_silver", ProfileData.TotalCash },
 			{ "total_gold", ProfileData.TotalPremium },
-			{ "car_power", cars.Stats.power },
+			{ "car_power", carParams.Stats.power },
 			{ "early_count", race.playerResult.earlyShifts },
 			{ "perfect_count", race.playerResult.perfectShifts },
 			{ "late_count", race.playerResult.lateShifts },
