@@ -181,7 +181,7 @@ public class CarModel : MonoBehaviour
 
 		// Decal "1" is applied even when its texture name is empty, so it can replace an existing
 		// decal.
-		if (hasTextureName || decalId == "1")
+		if (hasTextureName || decalId == PlayerCar.NoDecalId)
 		{
 			if (envMaterial && envMaterial.HasProperty("_Decal"))
 			{

@@ -90,7 +90,7 @@ public class CarShowcase : MonoBehaviour {
 	/// The model is respawned only when the car id changes, so repeat calls for the same car just
 	/// repaint and re-decal the existing instance.
 	/// </summary>
-	public void ShowCar(string carId, int colorId = 0, string decalId = "1")
+	public void ShowCar(string carId, int colorId = 0, string decalId = PlayerCar.NoDecalId)
     {
         if( carId != currentCarId )
         {

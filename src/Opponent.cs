@@ -55,7 +55,7 @@ public class Opponent
 		currentDecal = carParams.decalId;
 		if (carParams.decalId == "random")
 		{
-			currentDecal = car.decals.Length > 0 ? car.decals.GetRandom().decalId : "1";
+			currentDecal = car.decals.Length > 0 ? car.decals.GetRandom().decalId : PlayerCar.NoDecalId;
 		}
 	}
 
