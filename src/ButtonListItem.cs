@@ -46,7 +46,7 @@ public class ButtonListItem : MonoBehaviour
     /// </summary>
     public void SetTier(string tier)
     {
-        nameDisplay.Refresh("dealer_tier", new string[]{tier.ToString()});
+        nameDisplay.Refresh("dealer_tier", new string[]{tier});
         itemId = "T" + tier;
         iconRenderer.sprite = MenuSprites.GetTierSprite(tier);
         type = Type.FilterTier;

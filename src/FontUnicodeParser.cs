@@ -26,8 +26,7 @@ public class FontUnicodeParser : MonoBehaviour
 		
 		foreach (int unicodeInt in unicodes)
 		{
-			string char32Value = char.ConvertFromUtf32(unicodeInt);
-			returnString += char32Value;
+			returnString += char.ConvertFromUtf32(unicodeInt);
 		}
 	}
 }

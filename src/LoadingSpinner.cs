@@ -8,6 +8,6 @@ public class LoadingSpinner : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Adds one full turn every 0.3 seconds and loops forever at a steady speed.
-		Tween myTween = down.DOLocalRotate(new Vector3(0,0,360), 0.3f, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetRelative().SetLoops(-1);
+		down.DOLocalRotate(new Vector3(0,0,360), 0.3f, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetRelative().SetLoops(-1);
 	}
 }

@@ -355,16 +355,14 @@ public class MainPane : Pane
 			switch(TutorialManager.Instance.Step) {
 				case TutorialStep.ZoneRace:
 				case TutorialStep.ZoneRaceExplained:
-					var ev1 = "1st_session_street";
-					var x1 = new Dictionary<string, object>();
-					x1.Add("racemap_click_street", 1);
-					Analytics.AddPendingEvent(ev1, x1); break;
+					var streetParams = new Dictionary<string, object>();
+					streetParams.Add("racemap_click_street", 1);
+					Analytics.AddPendingEvent("1st_session_street", streetParams); break;
 				case TutorialStep.InfluenceRace:
 				case TutorialStep.InfluenceRaceExplained:
-					var ev2 = "1st_session_ranking";
-					var x2 = new Dictionary<string, object>();
-					x2.Add("racemap_click_ranking", 1);
-					Analytics.AddPendingEvent(ev2, x2); break;
+					var rankingParams = new Dictionary<string, object>();
+					rankingParams.Add("racemap_click_ranking", 1);
+					Analytics.AddPendingEvent("1st_session_ranking", rankingParams); break;
 			}
 		}
 		MenuControl.instance.ShowPane(PaneType.Map);

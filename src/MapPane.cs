@@ -409,22 +409,19 @@ public class MapPane : Pane
 			switch(TutorialManager.Instance.Step) {
 			case TutorialStep.ZoneRace:
 			case TutorialStep.ZoneRaceExplained:
-				var ev1 = "1st_session_street";
-				var x1 = new Dictionary<string, object>();
-				x1.Add("gorace_street", 1);
-				Analytics.AddPendingEvent(ev1, x1); break;
+				var streetParams = new Dictionary<string, object>();
+				streetParams.Add("gorace_street", 1);
+				Analytics.AddPendingEvent("1st_session_street", streetParams); break;
 			case TutorialStep.InfluenceRace:
 			case TutorialStep.InfluenceRaceExplained:
-				var ev2 = "1st_session_ranking";
-				var x2 = new Dictionary<string, object>();
-				x2.Add("gorace_ranking", 1);
-				Analytics.AddPendingEvent(ev2, x2); break;
+				var rankingParams = new Dictionary<string, object>();
+				rankingParams.Add("gorace_ranking", 1);
+				Analytics.AddPendingEvent("1st_session_ranking", rankingParams); break;
 			case TutorialStep.BossRace:
 			case TutorialStep.BossRaceExplained:
-				var ev3 = "1st_session_boss";
-				var x3 = new Dictionary<string, object>();
-				x3.Add("gorace_boss", 1);
-				Analytics.AddPendingEvent(ev3, x3); break;
+				var bossParams = new Dictionary<string, object>();
+				bossParams.Add("gorace_boss", 1);
+				Analytics.AddPendingEvent("1st_session_boss", bossParams); break;
 			}
 		}
 	}

@@ -103,7 +103,7 @@ public class RankingWindowItem : MonoBehaviour {
 	}
 
 	public void SetPlayerPicture(Texture2D tex) {
-		float aspectRatio = (float)tex.width / (float)tex.height;
+		float aspectRatio = (float)tex.width / tex.height;
 		multiplayerAvatar.transform.localScale = new Vector3(multiplayerAvatar.transform.localScale.x * aspectRatio, multiplayerAvatar.transform.localScale.y, multiplayerAvatar.transform.localScale.z);
 		multiplayerAvatar.material.shader = Shader.Find("Unlit/Texture");
 		multiplayerAvatar.material.mainTexture = tex;

@@ -14,10 +14,9 @@ public class RaterWindow : Window, IEscapeBackable {
 		mainGroup.SetActive(true);
 		thanksGroup.SetActive(false);
 
-        string evnt = "1st_session_end";
         Dictionary<string, object> evntParams = new Dictionary<string, object>();
         evntParams.Add("rater_popup", 1);
-        Analytics.AddPendingEvent(evnt, evntParams);
+        Analytics.AddPendingEvent("1st_session_end", evntParams);
 
 		EscapeButtonHandler.Register(this);
 	}

@@ -209,10 +209,9 @@ public class StarterPackWindow : Window, IEscapeBackable {
         StoreManager.ItemPurchasedEvent += ItemPurchased;
 
 		if (GameSessionInfo.IsFirst()) {
-            string evnt = "1st_session_end";
             Dictionary<string, object> evntParams = new Dictionary<string, object>();
             evntParams.Add("tierpack_popup", 1);
-            Analytics.AddPendingEvent(evnt, evntParams);
+            Analytics.AddPendingEvent("1st_session_end", evntParams);
 		}
     }
 
