@@ -19,12 +19,12 @@ public class MultiplayerOpponentBox : MonoBehaviour
 
     public Sprite noPicSprite;
 
-    public void SetTextProperty(TextMesh source, string property)
+    public void SetTextProperty(TextMesh label, string property)
     {
-        if (!string.IsNullOrEmpty(property) && source!=null)
+        if (!string.IsNullOrEmpty(property) && label!=null)
         {
             // Text is cut to 19 characters; empty values leave the previous label text in place.
-            source.text = property.ShortenTo(19);
+            label.text = property.ShortenTo(19);
         }
     }
 
@@ -81,8 +81,8 @@ public class MultiplayerOpponentBox : MonoBehaviour
                 InfluenceRaceGroup group = RaceManager.Instance.GetTierData(Race.current.raceData.Tier).influenceRaceGroup;
                 // Shown place counts down from the group's last step, e.g. MaxStep 10 and
                 // CurrentStep 7 show as 3rd.
-                int pstep = group.MaxStep - group.CurrentStep;
-                SetTextProperty(position, pstep.IntToOrdinal());
+                int place = group.MaxStep - group.CurrentStep;
+                SetTextProperty(position, place.IntToOrdinal());
             }
             else
             {

@@ -88,9 +88,9 @@ public class ProfilePane : Pane
 		for (int i = 0; i < tierItems.Count; i++)
 		{
 			// Assumes tierBestTimes has at least as many entries as tierItems.
-			BestTimePair bt = ProfileData.tierBestTimes[i];
+			BestTimePair tierTimes = ProfileData.tierBestTimes[i];
 
-			tierItems[i].SetTimes(GetFormattedTime(bt, RaceDistance.Quarter), GetFormattedTime(bt, RaceDistance.Half));
+			tierItems[i].SetTimes(GetFormattedTime(tierTimes, RaceDistance.Quarter), GetFormattedTime(tierTimes, RaceDistance.Half));
 		}
 		
 		CreateCarList();
@@ -118,13 +118,13 @@ public class ProfilePane : Pane
 		ClearCarList();
 		PlayerCar[] cars = CarManager.Instance.GetPlayerCars();
 		
-		bool odd = true;
+		bool even = true;
 
 		
 		foreach (PlayerCar car in cars)
 		{
-			ProfileCarItem car1 = CreationHelper.SpawnLocal<ProfileCarItem>(
-				odd ? CarItemEven : CarItemOdd, 
+			ProfileCarItem item = CreationHelper.SpawnLocal<ProfileCarItem>(
+				even ? CarItemEven : CarItemOdd, 
 				carList, 
 				carSlot.localPosition);
 			
@@ -134,13 +134,13 @@ public class ProfilePane : Pane
 			string bestTimeString = String.Format(StringManager.Get("profile_best_car"),
 			                            GetFormattedTime(car.bestTime, RaceDistance.Quarter));
 			
-			car1.Set(car.Data.displayName, 
+			item.Set(car.Data.displayName, 
 				car.GetParams().Rating.ToString(), 
 				bestTimeString);
 			
-			carItems.Add(car1);
+			carItems.Add(item);
 
-			odd = !odd; // flip for next item
+			even = !even; // flip for next item
 		} // end foreach
 	}
 	
@@ -151,9 +151,9 @@ public class ProfilePane : Pane
 		
 		if (carItems.Count > 0)
 		{
-			foreach (ProfileCarItem car1 in carItems)
+			foreach (ProfileCarItem item in carItems)
 			{
-				GameObject.Destroy(car1.gameObject);
+				GameObject.Destroy(item.gameObject);
 			}
 			carItems.Clear();
 		}

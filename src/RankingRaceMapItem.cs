@@ -22,10 +22,10 @@ public class RankingRaceMapItem : RaceMapItem
 		base.Setup(raceGroup);
 
 		if (raceGroup is InfluenceRaceGroup) {
-			InfluenceRaceGroup IRG = raceGroup as InfluenceRaceGroup;
+			InfluenceRaceGroup influenceGroup = raceGroup as InfluenceRaceGroup;
 			// Ordinal counts down from the last step, so with MaxStep 5: CurrentStep 5 shows "1st"
 			// and CurrentStep 1 shows "5th". Other group types leave the text unchanged.
-			this.positionDisplay.text = FormatHelper.IntToOrdinal(IRG.MaxStep - IRG.CurrentStep + 1);
+			this.positionDisplay.text = FormatHelper.IntToOrdinal(influenceGroup.MaxStep - influenceGroup.CurrentStep + 1);
 		}
 
 

@@ -16,7 +16,7 @@ public class StreetRaceMapItem : RaceMapItem
 		return CreationHelper.Spawn<StreetRaceMapItem>(StreetRaceMapItem.PrefabPath, Vector3.zero);
 	}
 
-	public override void Setup <ZoneRaceData>(RaceGroup <ZoneRaceData> raceGroup) 
+	public override void Setup <T>(RaceGroup <T> raceGroup) 
 	{
 		base.Setup(raceGroup);
 
