@@ -69,7 +69,7 @@ public class BossCarPane : Pane
 		tierPic.sprite = MenuSprites.GetTierSprite(carData.tier);
 		tierDisplay.RefreshWithParams(carData.tier.ToString());
 		// Shows the rating with every upgrade at 5.
-		overallDisplay.text = carData.GetUpgradedRating(new UpgradeVals(5, 5, 5, 5, 5, 5, 5)).ToString();
+		overallDisplay.text = carData.GetUpgradedRating(UpgradeVals.GetMax()).ToString();
 	}
 
 	protected override void WillShow()
