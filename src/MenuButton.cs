@@ -40,9 +40,6 @@ public class MenuButton : Button {
 
 		wasPressed = true;
 			}
-		else
-			{
-			}
 		}
 
 	public override void OnTouchDrag()
@@ -76,14 +73,7 @@ public class MenuButton : Button {
 		{			
 			MenuAudio.instance.PlayButtonSound();
 
-			if(string.IsNullOrEmpty(methodToCall))
-			{
-				}
-
 			control.Invoke(methodToCall, 0f);
-			}
-		else
-			{
 			}
 
 		if(roller != null)
@@ -100,9 +90,6 @@ public class MenuButton : Button {
 	protected virtual bool IsPressValid()
 	{
 		bool res = !TutorialManager.Instance.IsActionRestricted(actionName);
-		if(!res)
-		{
-			}
 		// A press counts only if the finger stayed inside the dead zone, was released within 2.5
 		// seconds and the tutorial allows this action.
 		return !hasLeftDeadzone && Time.time - pressedTime < 2.5f && res;
