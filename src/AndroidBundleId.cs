@@ -2,7 +2,7 @@ public static class AndroidBundleId
 {
 	private const string BundleId = "com.dragracing.game";
 
-	public static string GetAndroidBindleId()
+	public static string GetAndroidBundleId()
 	{
 		return BundleId;
 	}

@@ -376,7 +376,7 @@ public class GameData
 		}
 	}
 
-	public void LoadPartGroupsFrowRaw(string[][] data)
+	public void LoadPartGroupsFromRaw(string[][] data)
 	{
 		foreach (var car in ByCar(data))
 		{

@@ -253,12 +253,12 @@ public static class GameServices {
 		}
 	}
 
-	public static void ReportScore(LeaderboardID leadeboardID, long score, bool isTime = false ) {
-		ReportScore( leaderboardIDMap[ leadeboardID ], score, isTime );
+	public static void ReportScore(LeaderboardID leaderboardID, long score, bool isTime = false ) {
+		ReportScore( leaderboardIDMap[ leaderboardID ], score, isTime );
 	}
 
-	public static void ReportScore(LeaderboardID leadeboardID, int score, bool isTime = false) {
-		ReportScore( leadeboardID, ProcessScore( score ), isTime );
+	public static void ReportScore(LeaderboardID leaderboardID, int score, bool isTime = false) {
+		ReportScore( leaderboardID, ProcessScore( score ), isTime );
 	}
 
 	public static void ReportScore( string leaderboardID, long score, bool isTime = false ) {
@@ -344,8 +344,8 @@ public static class GameServices {
 		ReportScore(LeaderboardID.TotalCashEarned, totalCash, false);
 	}
 
-	public static void TryReportPerfetShiftsAndPerfectStarts(int idealshifts, int idealStarts) {
-		ReportScore( LeaderboardID.AllPerfectShifts, idealshifts, false );
+	public static void TryReportPerfectShiftsAndPerfectStarts(int idealShifts, int idealStarts) {
+		ReportScore( LeaderboardID.AllPerfectShifts, idealShifts, false );
 		ReportScore( LeaderboardID.AllPerfectStarts, idealStarts, false );
 	}
 
@@ -475,7 +475,7 @@ public static class GameServices {
 	/// <summary>
 	/// Loads the Leaderboard Data. Warning, Not Used.
 	/// </summary>
-	public static void LoadLeaderboardData(LeaderboardID leadeboardID, int positionsToGet, bool getTop)
+	public static void LoadLeaderboardData(LeaderboardID leaderboardID, int positionsToGet, bool getTop)
 	{
 	}
 

@@ -72,7 +72,7 @@ public class Loader : MonoBehaviour, IEscapeBackable
 	/// </summary>
 	void Awake()
 	{
-      PrivacyPolicy.onClosed += PrivacytPolicyClosed;
+      PrivacyPolicy.onClosed += PrivacyPolicyClosed;
 			instance = this;
 			
 		// Keeps the screen awake while loading; DontDestroyOnLoad lets this object survive the
@@ -132,7 +132,7 @@ public class Loader : MonoBehaviour, IEscapeBackable
 	void OnDestroy()
 	{
 		EscapeButtonHandler.Deregister(this);
-		PrivacyPolicy.onClosed -= PrivacytPolicyClosed;
+		PrivacyPolicy.onClosed -= PrivacyPolicyClosed;
         instance = null;
     }
 
@@ -286,7 +286,7 @@ public class Loader : MonoBehaviour, IEscapeBackable
         loadEnd = true;
     }
 
-    void PrivacytPolicyClosed(bool arg0)
+    void PrivacyPolicyClosed(bool accepted)
     {
         policyReady = true;
     }

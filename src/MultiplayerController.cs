@@ -25,23 +25,23 @@ public class MultiplayerController : MonoBehaviour {
 	private static List<LeaderboardID> pendingLeaderboards;
 	private static bool isForcingReload = false;
 
-	static int loadScoresInterations = 0;
+	static int loadScoresIterations = 0;
 	/// <summary>
 	/// Capped at 5. Each forced reload raises it by one, and it is passed as the page argument of
 	/// score requests.
 	/// </summary>
-	public static int LoadScoresInterations {
+	public static int LoadScoresIterations {
 		get { 
-			return loadScoresInterations;
+			return loadScoresIterations;
 		}
 		set {
 			// For example, setting 7 stores 5. Values of 5 or less, including negatives, are
 			// stored as given.
 			if (value > 5) {
-				loadScoresInterations = 5;
+				loadScoresIterations = 5;
 			}
 			else {
-				loadScoresInterations = value;
+				loadScoresIterations = value;
 			}
 		}
 	}
@@ -98,11 +98,11 @@ public class MultiplayerController : MonoBehaviour {
 	{
 		// The remote switch is read before ContinueLoad, so ContinueLoad sees the fresh value when
 		// the fetch succeeds.
-		yield return MonoBehExtensions.StartCoroutine(this, GetMultiplayerSetverStatus);
+		yield return MonoBehExtensions.StartCoroutine(this, GetMultiplayerServerStatus);
 		yield return MonoBehExtensions.StartCoroutine(this, ContinueLoad);
 	}
 
-    System.Collections.IEnumerator GetMultiplayerSetverStatus()
+    System.Collections.IEnumerator GetMultiplayerServerStatus()
     {
 		string url = "https://content.example/racer/balance/and/config/MultiplayerJson.txt";
         WWW www = new WWW(url);
@@ -478,7 +478,7 @@ public class MultiplayerController : MonoBehaviour {
 			return;
 		isForcingReload = forceReload;
 		if (forceReload && !lockDataIncrease) {
-			LoadScoresInterations++;
+			LoadScoresIterations++;
 		}
 		// Always requests both boards of tier 1, then Quarter before Half for each higher tier up
 		// to the unlocked tier. InitLoadedScores relies on this order.
@@ -579,7 +579,7 @@ public class MultiplayerController : MonoBehaviour {
 		// For example, with 10 scores and the player not found: 10/2 + (-1) = 4. With the player
 		// at index 3 of 10: after removal, 9/2 + 3 = 7.
 		int basePos = scores.Count / 2 + playerIndex;
-		if (basePos >= scores.Count || LoadScoresInterations == 0) {
+		if (basePos >= scores.Count || LoadScoresIterations == 0) {
 			basePos = 0;
 		}
 
@@ -640,11 +640,11 @@ public class MultiplayerController : MonoBehaviour {
 	}
 
 	void GetTopScores(string leaderboardId) {
-		MultiplayerAndroid.GetTopScores(leaderboardId, LoadScoresInterations);
+		MultiplayerAndroid.GetTopScores(leaderboardId, LoadScoresIterations);
 	}
 
 	void GetCenteredScores(string leaderboardId) {
-		MultiplayerAndroid.GetCenteredScores(leaderboardId, LoadScoresInterations);
+		MultiplayerAndroid.GetCenteredScores(leaderboardId, LoadScoresIterations);
 	}
 
 	void GetMoreScores() {

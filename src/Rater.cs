@@ -62,7 +62,7 @@ public static class Rater
 	{
 		string urlToReview = string.Empty;
 
-		urlToReview = "market://details?id=" + AndroidBundleId.GetAndroidBindleId();
+		urlToReview = "market://details?id=" + AndroidBundleId.GetAndroidBundleId();
 		
 		return urlToReview;
 	}

@@ -109,7 +109,7 @@ public class RawManager
         if (GUIGrid.Button(startColumn + 9, startRow + 1, "Get parts\nfrom raw"))
         {
             string[][] data = FileManager.GetMatrixFromTSVFile("Assets/Res/Raw/partgroups.tsv");
-            GameData.instance.LoadPartGroupsFrowRaw(data);
+            GameData.instance.LoadPartGroupsFromRaw(data);
         }
 
         if (GUIGrid.Button(startColumn + 0, startRow + 2, "Save tl\nfrom raw"))

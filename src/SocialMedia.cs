@@ -54,7 +54,7 @@ public class SocialMedia
 
 	public static string StoreLink
 	{
-		get { return "https://play.google.com/store/apps/details?id=" + AndroidBundleId.GetAndroidBindleId(); }
+		get { return "https://play.google.com/store/apps/details?id=" + AndroidBundleId.GetAndroidBundleId(); }
 	}
 
 	static SocialMedia _instance;
