@@ -8,7 +8,7 @@ public class AchievementManager
 {
 	private const string PrefsKey = "Achievements";
 	private const char SaveSeparator = ';';
-	private const long MillionareCash = 1000000;
+	private const long MillionaireCash = 1000000;
 
 	public class Achievement
 	{
@@ -66,7 +66,7 @@ public class AchievementManager
 	/// </summary>
 	public void CashEarned(long totalCash)
 	{
-		if (totalCash >= MillionareCash)
+		if (totalCash >= MillionaireCash)
 			Unlock(AchievID.Millionare);
 	}
 

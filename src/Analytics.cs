@@ -40,10 +40,10 @@ public class Analytics : MonoBehaviour
 	{
 		// Google Analytics is spawned and its session started before any event can be mirrored to
 		// GoogleAnalyticsV4.instance.
-		var googleAnalyticsPrefab = CreationHelper.SpawnLocal<GoogleAnalyticsV4>("Prefab/GAv4", PersistentAnchor.Get(), Vector3.zero);
-		googleAnalyticsPrefab.name = "GoogleAnalyticsV4";
-		googleAnalyticsPrefab.StartSession();
-		googleAnalyticsPrefab.LogScreen("Loader");
+		var googleAnalytics = CreationHelper.SpawnLocal<GoogleAnalyticsV4>("Prefab/GAv4", PersistentAnchor.Get(), Vector3.zero);
+		googleAnalytics.name = "GoogleAnalyticsV4";
+		googleAnalytics.StartSession();
+		googleAnalytics.LogScreen("Loader");
 		GoogleAdWordsPlugin.Init();
 		
 		//UnityAnalytics Section

@@ -30,7 +30,7 @@ public static class DistributedPrefs
 	public static bool useDistributedStorage = true;
 
 	public static string pendingSave;
-	public static string loadedAndSnapshot = string.Empty;
+	public static string loadedSnapshot = string.Empty;
 
 	public static void Init()
 	{
@@ -202,7 +202,7 @@ public static class DistributedPrefs
 
                 long value = 0L;
                 System.Int64.TryParse(prefSnapDate, out value);
-                System.DateTime plataformDate = ToDateTimeFromEpoch(value);
+                System.DateTime platformDate = ToDateTimeFromEpoch(value);
 
                 System.Int64.TryParse(prefsDate, out value);
                 System.DateTime localDate = ToDateTimeFromEpoch(value);
@@ -214,13 +214,13 @@ public static class DistributedPrefs
 
                 // Snapshot data is used only for the Main key, which the loaded snapshot holds, when
                 // online, a snapshot was loaded and it is at least as new as the local save.
-                if(!string.IsNullOrEmpty(loadedAndSnapshot) && key == "Main")
+                if(!string.IsNullOrEmpty(loadedSnapshot) && key == "Main")
                 {
                     // me da preferencia para os dados da plataforma
                     // SERÁ VERIFICADO A ORDEM DO ARQUIVO SNAP, EM CASO DO ARQUIVO SNAP CONTER UMA ORDEM
                     // MENOR, SERÁ SOBRESCRITO O ARQUIVO SNAP PERDENDO OS DADOS ANTIGOS
                     
-                    if(plataformDate >= localDate)
+                    if(platformDate >= localDate)
                     {
                         int snapProgress = System.Convert.ToInt32(GameServices.snapProgress);
                         int currentProgress = System.Convert.ToInt32(PlayerPrefs.GetString("TMP_PROGRESS", "0"));
@@ -235,7 +235,7 @@ public static class DistributedPrefs
                         }
 
                         // The snapshot is the whole saved value of the Main key.
-                        return loadedAndSnapshot;
+                        return loadedSnapshot;
                     }
                     else
                     {

@@ -705,21 +705,21 @@ public static class GameServices {
 			if( snapshot==null )
 				return;
 			
-			string precData = Encoding.UTF8.GetString(snapshot.snapshotData);
+			string snapshotText = Encoding.UTF8.GetString(snapshot.snapshotData);
 
 			if(!firstSnapshotProcessed) {
-				if( string.IsNullOrEmpty( precData ) ) { // IF NO DATA ON REMOTE
+				if( string.IsNullOrEmpty( snapshotText ) ) { // IF NO DATA ON REMOTE
 					firstSnapshotProcessed = true;
 					if(Loader.instance!=null)
 						Loader.instance.LoadManualStart();
 					return;
 				}
 
-				Dictionary<string, string> file = LitJson.JsonMapper.ToObject<Dictionary<string, string>>(precData);
+				Dictionary<string, string> file = LitJson.JsonMapper.ToObject<Dictionary<string, string>>(snapshotText);
 
 				snapProgress = file["totalraces"];
 
-				DistributedPrefs.loadedAndSnapshot = precData;
+				DistributedPrefs.loadedSnapshot = snapshotText;
 
 				Global.ForceReload(true);
 

@@ -13,10 +13,10 @@ public static class JSONPrinter
 	}
 
 	/// <summary>
-	/// Each nesting level adds a tab before startGizmo. Lists print on one line, such as "k =&gt;
+	/// Each nesting level adds a tab to indent. Lists print on one line, such as "k =&gt;
 	/// array(1,2)".
 	/// </summary>
-	public static string Print(Dictionary<string, object> dictionary, string startGizmo)
+	public static string Print(Dictionary<string, object> dictionary, string indent)
 	{
 		string returnString = String.Empty;
 		
@@ -24,12 +24,12 @@ public static class JSONPrinter
 		{
 			if (item.Value is Dictionary<string,object>) 
 			{
-				returnString = returnString + startGizmo + " " + item.Key + " => dict(\n" + 
-					Print((Dictionary<string,object>)item.Value, "\t" + startGizmo) + startGizmo + ")\n";
+				returnString = returnString + indent + " " + item.Key + " => dict(\n" + 
+					Print((Dictionary<string,object>)item.Value, "\t" + indent) + indent + ")\n";
 			}
 			else if (item.Value is IList) 
 			{
-				returnString = returnString + startGizmo + " " + item.Key + " => array(";
+				returnString = returnString + indent + " " + item.Key + " => array(";
 				IList tempList = item.Value as IList;
 				if (tempList.Count > 0) 
 				{
@@ -46,7 +46,7 @@ public static class JSONPrinter
 			}
 			else 
 			{
-				returnString = returnString + startGizmo + " " + item.Key + " => " + item.Value + "\n";
+				returnString = returnString + indent + " " + item.Key + " => " + item.Value + "\n";
 			}
 		}
 		return returnString;

@@ -730,14 +730,14 @@ public class MultiplayerController : MonoBehaviour {
 		bool isHalfMileRace = false;
 
 		// Picks a leaderboard slot 0 to 9 places after the tier's start position.
-		int OpponentsPositions = startPos[tier] + GetRandomNumber();
+		int opponentPosition = startPos[tier] + GetRandomNumber();
 
 		int refTime = 0;
 
 		Opponent multiOp = null;
 		if (!Application.isEditor)
 		{
-			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 		}
 
 		int minusMod = -1 * timeSource[tier-1].raceTimes[1].targetTimesModMinus[0];
@@ -752,7 +752,7 @@ public class MultiplayerController : MonoBehaviour {
 			if (!Application.isEditor)
 			{
 				isHalfMileRace = true;
-				multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+				multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 			}
         	refTime = timeSource[tier-1].raceTimes[1].targetTimes[1];
             minusMod = -1 * timeSource[tier-1].raceTimes[1].targetTimesModMinus[1];
@@ -806,15 +806,15 @@ public class MultiplayerController : MonoBehaviour {
 		LimitedRaceGroup limitedRaceGroup = RaceManager.Instance.GetTierData(tier).limitedRaceGroup;
 		int raceOrderInRaceGroup = limitedRaceGroup.CurrentStep;
 		
-		int OpponentsPositions = startPos[tier] + raceOrderInRaceGroup;
+		int opponentPosition = startPos[tier] + raceOrderInRaceGroup;
 		// The integer Random.Range excludes MaxStep.
-		OpponentsPositions = UnityEngine.Random.Range(OpponentsPositions, limitedRaceGroup.MaxStep);
+		opponentPosition = UnityEngine.Random.Range(opponentPosition, limitedRaceGroup.MaxStep);
 
 		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceOrderInRaceGroup];
 		Opponent multiOp = null;
 		if (!Application.isEditor)
 		{
-			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 		}
 
 		CreateMultiplayerRace(tier, refTime, multiOp, raceData, isHalfMileRace);
@@ -827,12 +827,12 @@ public class MultiplayerController : MonoBehaviour {
 		ModifiedRaceGroup modifiedGroup = RaceManager.Instance.GetTierData(tier).modifiedGroup;
 		int raceOrderInRaceGroup = modifiedGroup.CurrentStep;
 		
-		int OpponentsPositions = startPos[tier] + raceOrderInRaceGroup;
+		int opponentPosition = startPos[tier] + raceOrderInRaceGroup;
 		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceOrderInRaceGroup];
 		Opponent multiOp = null;
 		if (!Application.isEditor)
 		{
-			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 		}
 
 		CreateMultiplayerRace(tier, refTime, multiOp, raceData, isHalfMileRace);
@@ -845,12 +845,12 @@ public class MultiplayerController : MonoBehaviour {
 		MasterRaceGroup masterRaceGroup = RaceManager.Instance.GetTierData(tier).masterRaceGroup;
 		int raceOrderInRaceGroup = masterRaceGroup.CurrentStep;
 		
-		int OpponentsPositions = startPos[tier] + raceOrderInRaceGroup;
+		int opponentPosition = startPos[tier] + raceOrderInRaceGroup;
 		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceOrderInRaceGroup];
 		Opponent multiOp = null;
 		if (!Application.isEditor)
 		{
-			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 		}
 
 		CreateMultiplayerRace(tier, refTime, multiOp, raceData, isHalfMileRace);
@@ -896,30 +896,30 @@ public class MultiplayerController : MonoBehaviour {
 
 		switch (raceData.Variant) {
 		case RaceVariant.Influence:
-			RaceData isInfluenceRaceData = raceData.Clone();
-			instance.InfluenceGoRace(isInfluenceRaceData);
+			RaceData influenceRaceData = raceData.Clone();
+			instance.InfluenceGoRace(influenceRaceData);
 			appliedMultiplayer = true;
 			break;
 		case RaceVariant.Zone:
-			RaceData isZoneRaceData = raceData.Clone();
-			Opponent isZoneOpponent = raceData.GetOpponent();
-            isZoneRaceData.opponent = isZoneOpponent;
-			instance.StreetGoRace(isZoneRaceData);
+			RaceData zoneRaceData = raceData.Clone();
+			Opponent zoneOpponent = raceData.GetOpponent();
+            zoneRaceData.opponent = zoneOpponent;
+			instance.StreetGoRace(zoneRaceData);
 			appliedMultiplayer = true;
 			break;
 		case RaceVariant.Modified:
-			RaceData isModifiedRaceData = raceData.Clone();
-			instance.ModifiedRaceGo(isModifiedRaceData);
+			RaceData modifiedRaceData = raceData.Clone();
+			instance.ModifiedRaceGo(modifiedRaceData);
 			appliedMultiplayer = true;
 			break;
 		case RaceVariant.Limited:
-			RaceData isLimitedRaceData = raceData.Clone();
-			instance.LimitedGoRace(isLimitedRaceData);
+			RaceData limitedRaceData = raceData.Clone();
+			instance.LimitedGoRace(limitedRaceData);
 			appliedMultiplayer = true;
 			break;
 		case RaceVariant.Master:
-			RaceData isMasterRaceData = raceData.Clone();
-			instance.MasterRaceGo(isMasterRaceData);
+			RaceData masterRaceData = raceData.Clone();
+			instance.MasterRaceGo(masterRaceData);
 			appliedMultiplayer = true;
 			break;
 		default:
@@ -1011,7 +1011,7 @@ public class MultiplayerController : MonoBehaviour {
 			{
 				for (int i = 0; i < count; i++)
 				{
-					int rand = GetRandomNumberTest();
+					int rand = GetRandomRankingPosition();
 					MultiplayerPlayerData.rankingOpponents[2, i] = MultiplayerPlayerData.OpponentFromScorePosition(rand, LeaderboardID.Tier_2_BestTimeQuarterMile, true);
 				}
 			}
@@ -1019,7 +1019,7 @@ public class MultiplayerController : MonoBehaviour {
 			{
 				for (int i = 0; i < count; i++)
 				{
-					int rand = GetRandomNumberTest();
+					int rand = GetRandomRankingPosition();
 					MultiplayerPlayerData.rankingOpponents[3, i] = MultiplayerPlayerData.OpponentFromScorePosition(rand, LeaderboardID.Tier_3_BestTimeQuarterMile, true);
 				}
 			}
@@ -1027,7 +1027,7 @@ public class MultiplayerController : MonoBehaviour {
 			{
 				for (int i = 0; i < count; i++)
 				{
-					int randPos = GetRandomNumberTest();
+					int randPos = GetRandomRankingPosition();
 					MultiplayerPlayerData.rankingOpponents[4, i] = MultiplayerPlayerData.OpponentFromScorePosition(randPos, LeaderboardID.Tier_4_BestTimeQuarterMile, true);
 				}
 			}
@@ -1035,7 +1035,7 @@ public class MultiplayerController : MonoBehaviour {
 			{
 				for (int i = 0; i < count; i++)
 				{
-					int rand = GetRandomNumberTest();
+					int rand = GetRandomRankingPosition();
 					MultiplayerPlayerData.rankingOpponents[5, i] = MultiplayerPlayerData.OpponentFromScorePosition(rand, LeaderboardID.Tier_5_BestTimeQuarterMile, true);
 				}
 			}
@@ -1047,7 +1047,7 @@ public class MultiplayerController : MonoBehaviour {
 	/// so the 24 slots of a tier repeat positions across cycles. The same list is shared across
 	/// tiers.
 	/// </summary>
-	int GetRandomNumberTest() {
+	int GetRandomRankingPosition() {
 		
 		int interval_ = 10;
 		

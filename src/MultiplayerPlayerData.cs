@@ -120,21 +120,21 @@ public class MultiplayerPlayerData
         if(listToCheck == null)
             listToCheck = usedPlayersData;
 
-        bool found1 = false;
-        int index1 = listToCheck.FindIndex(x => x.playerId == score.playerId);
-        if(index1 >= 0)
+        bool foundById = false;
+        int idIndex = listToCheck.FindIndex(x => x.playerId == score.playerId);
+        if(idIndex >= 0)
         {
-            found1 = true;
+            foundById = true;
         }
 
-        bool found2 = false;
-        int index2 = listToCheck.FindIndex(x => x.displayName == score.displayName);
-        if(index2 >= 0)
+        bool foundByName = false;
+        int nameIndex = listToCheck.FindIndex(x => x.displayName == score.displayName);
+        if(nameIndex >= 0)
         {
-            found2 = true;
+            foundByName = true;
         }
         // Matches by id, by display name, or by the same score reference.
-        return found1 || found2 || listToCheck.Contains(score);
+        return foundById || foundByName || listToCheck.Contains(score);
     }
 
     public static Opponent OpponentCurrentPlayerFromScorePosition(LeaderboardID leaderboardId)
@@ -228,18 +228,18 @@ public class MultiplayerPlayerData
                     MultiplayerController.currentLoadingLeaderboardId = item;
 
                     GPGScore playerPrefsScore = new GPGScore();
-                    string[] currentPlayerDataArray;
+                    string[] savedFields;
                     
-                    string currentPlayerData = PlayerPrefs.GetString(prefixPl + item.ToString());
+                    string savedData = PlayerPrefs.GetString(prefixPl + item.ToString());
                     // With no saved current player, an empty score is passed on and then dropped
                     // by AddCurrentPlayerData's empty-name check.
-                    if(!string.IsNullOrEmpty(currentPlayerData))
+                    if(!string.IsNullOrEmpty(savedData))
                     {
-                        currentPlayerDataArray = currentPlayerData.Split(separator);
-                        playerPrefsScore.displayName = currentPlayerDataArray[0];
-                        playerPrefsScore.avatarUrl = currentPlayerDataArray[1];
-                        double.TryParse(currentPlayerDataArray[2], out playerPrefsScore.rank);
-                        playerPrefsScore.playerId = currentPlayerDataArray[3];
+                        savedFields = savedData.Split(separator);
+                        playerPrefsScore.displayName = savedFields[0];
+                        playerPrefsScore.avatarUrl = savedFields[1];
+                        double.TryParse(savedFields[2], out playerPrefsScore.rank);
+                        playerPrefsScore.playerId = savedFields[3];
 
                         if (playerPrefsScore.avatarUrl.Equals("[none]"))
                             playerPrefsScore.avatarUrl = string.Empty;
@@ -249,18 +249,18 @@ public class MultiplayerPlayerData
                     AddCurrentPlayerData(item, playerPrefsScore);
                     
                     List<GPGScore> newScoreList = new List<GPGScore>();
-                    currentPlayerData = PlayerPrefs.GetString(item.ToString());
+                    savedData = PlayerPrefs.GetString(item.ToString());
                     // Drops the trailing separator so the split yields exactly four fields per
                     // entry, e.g. 2 entries give 8 fields; an empty list gives no entry.
-                    currentPlayerData = currentPlayerData.Substring(0, Math.Max(currentPlayerData.Length - 1, 0));
-                    currentPlayerDataArray = currentPlayerData.Split(separator);
-                    for(int i = 0; i + 3 < currentPlayerDataArray.Length; i += 4)
+                    savedData = savedData.Substring(0, Math.Max(savedData.Length - 1, 0));
+                    savedFields = savedData.Split(separator);
+                    for(int i = 0; i + 3 < savedFields.Length; i += 4)
                     {
                         playerPrefsScore = new GPGScore();
-                        playerPrefsScore.displayName = currentPlayerDataArray[i];
-                        playerPrefsScore.avatarUrl = currentPlayerDataArray[i+1];
-                        double.TryParse(currentPlayerDataArray[i+2], out playerPrefsScore.rank);
-                        playerPrefsScore.playerId = currentPlayerDataArray[i+3];
+                        playerPrefsScore.displayName = savedFields[i];
+                        playerPrefsScore.avatarUrl = savedFields[i+1];
+                        double.TryParse(savedFields[i+2], out playerPrefsScore.rank);
+                        playerPrefsScore.playerId = savedFields[i+3];
                         if (playerPrefsScore.avatarUrl.Equals("[none]"))
                             playerPrefsScore.avatarUrl = string.Empty;
                         newScoreList.Add(playerPrefsScore);

@@ -182,7 +182,7 @@ public class PlayGamesTests : EngineTest
 	public void AKeyBesideTheLoadedSnapshotIsReadFoundAndDeleted()
 	{
 		DistributedPrefs.SetString("Other", "mine");
-		DistributedPrefs.loadedAndSnapshot = "{\"totalraces\":\"0\"}";
+		DistributedPrefs.loadedSnapshot = "{\"totalraces\":\"0\"}";
 		try
 		{
 			Assert.Equal("mine", DistributedPrefs.GetString("Other"));
@@ -192,7 +192,7 @@ public class PlayGamesTests : EngineTest
 		}
 		finally
 		{
-			DistributedPrefs.loadedAndSnapshot = string.Empty;
+			DistributedPrefs.loadedSnapshot = string.Empty;
 		}
 	}
 
