@@ -60,7 +60,6 @@ public class Analytics : MonoBehaviour
 	/// </summary>
 	public static void AddPendingEvent(string eventName, Dictionary<string, object> eventParams)
 	{
-		string paramsToString = new List<string>(eventParams.Keys).ToPrintableString();
 		PendingEvent pendingEvent = pendingEvents.Find(pe => pe.eventName == eventName);
 		if (pendingEvent != null) 
 		{
@@ -206,7 +205,7 @@ public class Analytics : MonoBehaviour
 				{
 					if (kvp.Value is int)
 					{
-						GoogleAnalyticsV4.instance.LogEvent(name, kvp.Key, String.Empty, (long)((int)kvp.Value));
+						GoogleAnalyticsV4.instance.LogEvent(name, kvp.Key, String.Empty, (int)kvp.Value);
 					}
 					else if (kvp.Value is long)
 					{

@@ -287,8 +287,6 @@ public static class GameServices {
 	#endregion API methods
 
 	public static void TryReportTimeAndDistance(int time, int tier, string carId, RaceDistance distance, float totalDistance, bool overallBest) {
-		
-		int trunkedTime = time;
 
 		LeaderboardID board = LeaderboardID.empty_id;
 		
@@ -319,7 +317,7 @@ public static class GameServices {
 
 		}
 
-		ReportScore( board, trunkedTime, true );
+		ReportScore( board, time, true );
 
 
 
@@ -774,8 +772,7 @@ public static class GameServices {
 	/// <param name="achieveId">Achieve identifier.</param>
 	public static string GetAchieveBundleId( string achieveId ) {
 		int achIDInt = Convert.ToInt32( achieveId );
-		string achieve = achievIDMap[(AchievID)achIDInt];
-		return achieve;
+		return achievIDMap[(AchievID)achIDInt];
 	}
 
 	public static void TryReportSavedScores() {

@@ -669,9 +669,8 @@ public class MultiplayerController : MonoBehaviour {
 	/// </summary>
 	static void CreateMultiplayerRace(int tier, int refTime, Opponent multiOp, RaceData raceData, bool isHalfMile) {
         nextUsedOpponent = multiOp;
-		RaceData _raceData = raceData;
 		
-		Opponent opponent = _raceData.opponent;
+		Opponent opponent = raceData.opponent;
 		
 		if (multiOp != null) {
 			opponent.name = multiOp.name;
@@ -694,12 +693,12 @@ public class MultiplayerController : MonoBehaviour {
 		instance.currentOpponent = opponent;
 		instance.currentPlayerAsOpp = MultiplayerPlayerData.OpponentCurrentPlayerFromScorePosition(GetLeaderboardIdForTier(tier, isHalfMile));
 		
-		_raceData.opponent.carParams.decalId = "random";
-		_raceData.opponent.carParams.colorId = -1;
+		raceData.opponent.carParams.decalId = "random";
+		raceData.opponent.carParams.colorId = -1;
 		instance.opponentAvatarTex = null;
 		
 		IsInMultiplayerRace = true;
-		MenuControl.instance.GoRace(_raceData);
+		MenuControl.instance.GoRace(raceData);
 	}
 
 	void InfluenceGoRace(RaceData raceData) {
@@ -709,17 +708,15 @@ public class MultiplayerController : MonoBehaviour {
 		InfluenceRaceGroup influenceRaceGroup = RaceManager.Instance.GetTierData(tier).influenceRaceGroup;
 		int raceOrderInRaceGroup = influenceRaceGroup.CurrentStep;
 		
-		int raceIndexInTier = raceOrderInRaceGroup;
 		// The tier is 1-based here, so timeSource is read at tier-1. raceTimes[0] holds the
 		// ranking race times.
-		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceIndexInTier];
+		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceOrderInRaceGroup];
 		Opponent multiOp = null;
 		// In the editor the leaderboard opponent is skipped, and the race uses raceData's own
 		// opponent name.
 		if (!Application.isEditor)
 		{
-			int basePosInLeaderboardIndex = raceIndexInTier;
-			multiOp = MultiplayerPlayerData.rankingOpponents[tier, basePosInLeaderboardIndex];
+			multiOp = MultiplayerPlayerData.rankingOpponents[tier, raceOrderInRaceGroup];
 		}
 
 		CreateMultiplayerRace(tier, refTime, multiOp, raceData, isHalfMileRace);
@@ -781,20 +778,17 @@ public class MultiplayerController : MonoBehaviour {
 	/// </summary>
 	int GetRandomNumber(int interval = 10, List<int> targetList = null) {
 
-        int interval_ = interval;
-		
-		List<int> targetList_ = targetList;
-		if (targetList_ == null || targetList_.Count >= interval_) {
-			targetList_ = new List<int>();
+		if (targetList == null || targetList.Count >= interval) {
+			targetList = new List<int>();
 		}
 		
 		int rand;
 		do {
-			rand = UnityEngine.Random.Range(0, interval_);
+			rand = UnityEngine.Random.Range(0, interval);
 		}
-		while (targetList_.Count >= interval_ || targetList_.Contains(rand));
+		while (targetList.Count >= interval || targetList.Contains(rand));
 		
-        targetList_.Add(rand);
+        targetList.Add(rand);
 
         return rand;
     }
@@ -1004,8 +998,7 @@ public class MultiplayerController : MonoBehaviour {
             int tier = RaceManager.Instance.ClampedUnlockedTier;
 			for (int i = 0; i < count; i++)
 			{
-				int pos = i;
-				MultiplayerPlayerData.rankingOpponents[1, i] = MultiplayerPlayerData.OpponentFromScorePosition(pos, LeaderboardID.Tier_1_BestTimeQuarterMile, true);
+				MultiplayerPlayerData.rankingOpponents[1, i] = MultiplayerPlayerData.OpponentFromScorePosition(i, LeaderboardID.Tier_1_BestTimeQuarterMile, true);
 			}
             if (tier >= 2)
 			{
@@ -1049,17 +1042,17 @@ public class MultiplayerController : MonoBehaviour {
 	/// </summary>
 	int GetRandomRankingPosition() {
 		
-		int interval_ = 10;
+		int interval = 10;
 		
-		if (rankingRacePos == null || rankingRacePos.Count >= interval_) {
+		if (rankingRacePos == null || rankingRacePos.Count >= interval) {
 			rankingRacePos = new List<int>();
 		}
 		
 		int rand;
 		do {
-			rand = UnityEngine.Random.Range(0, interval_);
+			rand = UnityEngine.Random.Range(0, interval);
 		}
-		while (rankingRacePos.Count >= interval_ || rankingRacePos.Contains(rand));
+		while (rankingRacePos.Count >= interval || rankingRacePos.Contains(rand));
 		
 		rankingRacePos.Add(rand);
 		

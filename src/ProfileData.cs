@@ -190,8 +190,7 @@ public class ProfileData
 
 	public static void Load ()
 	{
-		string strData = SaveManager.Instance.GetString(PrefsKey);
-		Load(strData);
+		Load(SaveManager.Instance.GetString(PrefsKey));
 	}
 
 	public static void Load (string savedString)

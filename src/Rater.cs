@@ -60,11 +60,7 @@ public static class Rater
 
 	private static string GetReviewUrl()
 	{
-		string urlToReview = string.Empty;
-
-		urlToReview = "market://details?id=" + AndroidBundleId.GetAndroidBundleId();
-		
-		return urlToReview;
+		return "market://details?id=" + AndroidBundleId.GetAndroidBundleId();
 	}
 
 	private static void Save()
