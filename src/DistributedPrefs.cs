@@ -258,11 +258,11 @@ public static class DistributedPrefs
         }
 	}
 
-    public static System.DateTime ToDateTimeFromEpoch(long intDate)
+    public static System.DateTime ToDateTimeFromEpoch(long epochSeconds)
     {
         // Seconds to ticks at 10,000,000 per second, e.g. 60 gives 600,000,000 ticks past the UTC
         // epoch.
-        long timeStamp = intDate * 10000000L;
+        long timeStamp = epochSeconds * 10000000L;
         System.DateTime dateTime = new System.DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
         dateTime = dateTime.AddTicks(timeStamp);
         return dateTime;
