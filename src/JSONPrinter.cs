@@ -30,14 +30,14 @@ public static class JSONPrinter
 			else if (item.Value is IList) 
 			{
 				returnString = returnString + indent + " " + item.Key + " => array(";
-				IList tempList = item.Value as IList;
-				if (tempList.Count > 0) 
+				IList list = item.Value as IList;
+				if (list.Count > 0) 
 				{
-					for (int i = 0; i < tempList.Count - 1; i++) 
+					for (int i = 0; i < list.Count - 1; i++) 
 					{
-						returnString = returnString + tempList[i] + ",";
+						returnString = returnString + list[i] + ",";
 					}
-					returnString = returnString + tempList[tempList.Count - 1] + ")\n";
+					returnString = returnString + list[list.Count - 1] + ")\n";
 				}
 				else 
 				{

@@ -230,30 +230,30 @@ public struct UpgradeVals
         }
     }
 
-    void SetVal(UpgradeType upgradeType, int val)
+    void SetVal(UpgradeType upgradeType, int level)
     {
         switch (upgradeType)
         {
             case UpgradeType.Engine:
-                engine = val;
+                engine = level;
                 break;
             case UpgradeType.Turbo:
-                turbo = val;
+                turbo = level;
                 break;
             case UpgradeType.Intake:
-                intake = val;
+                intake = level;
                 break;
             case UpgradeType.Nitro:
-                nitro = val;
+                nitro = level;
                 break;
             case UpgradeType.Body:
-                body = val;
+                body = level;
                 break;
             case UpgradeType.Tires:
-                tires = val;
+                tires = level;
                 break;
             case UpgradeType.Gearbox:
-                gearbox = val;
+                gearbox = level;
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
