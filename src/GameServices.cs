@@ -253,12 +253,12 @@ public static class GameServices {
 		}
 	}
 
-	public static void ReportScore(LeaderboardID leadeboardID, long score, bool isTime = false ) {
-		ReportScore( leaderboardIDMap[ leadeboardID ], score, isTime );
+	public static void ReportScore(LeaderboardID leaderboardID, long score, bool isTime = false ) {
+		ReportScore( leaderboardIDMap[ leaderboardID ], score, isTime );
 	}
 
-	public static void ReportScore(LeaderboardID leadeboardID, int score, bool isTime = false) {
-		ReportScore( leadeboardID, ProcessScore( score ), isTime );
+	public static void ReportScore(LeaderboardID leaderboardID, int score, bool isTime = false) {
+		ReportScore( leaderboardID, ProcessScore( score ), isTime );
 	}
 
 	public static void ReportScore( string leaderboardID, long score, bool isTime = false ) {
@@ -287,8 +287,6 @@ public static class GameServices {
 	#endregion API methods
 
 	public static void TryReportTimeAndDistance(int time, int tier, string carId, RaceDistance distance, float totalDistance, bool overallBest) {
-		
-		int trunkedTime = time;
 
 		LeaderboardID board = LeaderboardID.empty_id;
 		
@@ -319,7 +317,7 @@ public static class GameServices {
 
 		}
 
-		ReportScore( board, trunkedTime, true );
+		ReportScore( board, time, true );
 
 
 
@@ -344,8 +342,8 @@ public static class GameServices {
 		ReportScore(LeaderboardID.TotalCashEarned, totalCash, false);
 	}
 
-	public static void TryReportPerfetShiftsAndPerfectStarts(int idealshifts, int idealStarts) {
-		ReportScore( LeaderboardID.AllPerfectShifts, idealshifts, false );
+	public static void TryReportPerfectShiftsAndPerfectStarts(int idealShifts, int idealStarts) {
+		ReportScore( LeaderboardID.AllPerfectShifts, idealShifts, false );
 		ReportScore( LeaderboardID.AllPerfectStarts, idealStarts, false );
 	}
 
@@ -475,7 +473,7 @@ public static class GameServices {
 	/// <summary>
 	/// Loads the Leaderboard Data. Warning, Not Used.
 	/// </summary>
-	public static void LoadLeaderboardData(LeaderboardID leadeboardID, int positionsToGet, bool getTop)
+	public static void LoadLeaderboardData(LeaderboardID leaderboardID, int positionsToGet, bool getTop)
 	{
 	}
 
@@ -705,21 +703,21 @@ public static class GameServices {
 			if( snapshot==null )
 				return;
 			
-			string precData = Encoding.UTF8.GetString(snapshot.snapshotData);
+			string snapshotText = Encoding.UTF8.GetString(snapshot.snapshotData);
 
 			if(!firstSnapshotProcessed) {
-				if( string.IsNullOrEmpty( precData ) ) { // IF NO DATA ON REMOTE
+				if( string.IsNullOrEmpty( snapshotText ) ) { // IF NO DATA ON REMOTE
 					firstSnapshotProcessed = true;
 					if(Loader.instance!=null)
 						Loader.instance.LoadManualStart();
 					return;
 				}
 
-				Dictionary<string, string> file = LitJson.JsonMapper.ToObject<Dictionary<string, string>>(precData);
+				Dictionary<string, string> file = LitJson.JsonMapper.ToObject<Dictionary<string, string>>(snapshotText);
 
 				snapProgress = file["totalraces"];
 
-				DistributedPrefs.loadedAndSnapshot = precData;
+				DistributedPrefs.loadedSnapshot = snapshotText;
 
 				Global.ForceReload(true);
 
@@ -774,8 +772,7 @@ public static class GameServices {
 	/// <param name="achieveId">Achieve identifier.</param>
 	public static string GetAchieveBundleId( string achieveId ) {
 		int achIDInt = Convert.ToInt32( achieveId );
-		string achieve = achievIDMap[(AchievID)achIDInt];
-		return achieve;
+		return achievIDMap[(AchievID)achIDInt];
 	}
 
 	public static void TryReportSavedScores() {

@@ -25,23 +25,23 @@ public class MultiplayerController : MonoBehaviour {
 	private static List<LeaderboardID> pendingLeaderboards;
 	private static bool isForcingReload = false;
 
-	static int loadScoresInterations = 0;
+	static int loadScoresIterations = 0;
 	/// <summary>
 	/// Capped at 5. Each forced reload raises it by one, and it is passed as the page argument of
 	/// score requests.
 	/// </summary>
-	public static int LoadScoresInterations {
+	public static int LoadScoresIterations {
 		get { 
-			return loadScoresInterations;
+			return loadScoresIterations;
 		}
 		set {
 			// For example, setting 7 stores 5. Values of 5 or less, including negatives, are
 			// stored as given.
 			if (value > 5) {
-				loadScoresInterations = 5;
+				loadScoresIterations = 5;
 			}
 			else {
-				loadScoresInterations = value;
+				loadScoresIterations = value;
 			}
 		}
 	}
@@ -98,11 +98,11 @@ public class MultiplayerController : MonoBehaviour {
 	{
 		// The remote switch is read before ContinueLoad, so ContinueLoad sees the fresh value when
 		// the fetch succeeds.
-		yield return MonoBehExtensions.StartCoroutine(this, GetMultiplayerSetverStatus);
+		yield return MonoBehExtensions.StartCoroutine(this, GetMultiplayerServerStatus);
 		yield return MonoBehExtensions.StartCoroutine(this, ContinueLoad);
 	}
 
-    System.Collections.IEnumerator GetMultiplayerSetverStatus()
+    System.Collections.IEnumerator GetMultiplayerServerStatus()
     {
 		string url = "https://content.example/racer/balance/and/config/MultiplayerJson.txt";
         WWW www = new WWW(url);
@@ -478,7 +478,7 @@ public class MultiplayerController : MonoBehaviour {
 			return;
 		isForcingReload = forceReload;
 		if (forceReload && !lockDataIncrease) {
-			LoadScoresInterations++;
+			LoadScoresIterations++;
 		}
 		// Always requests both boards of tier 1, then Quarter before Half for each higher tier up
 		// to the unlocked tier. InitLoadedScores relies on this order.
@@ -579,7 +579,7 @@ public class MultiplayerController : MonoBehaviour {
 		// For example, with 10 scores and the player not found: 10/2 + (-1) = 4. With the player
 		// at index 3 of 10: after removal, 9/2 + 3 = 7.
 		int basePos = scores.Count / 2 + playerIndex;
-		if (basePos >= scores.Count || LoadScoresInterations == 0) {
+		if (basePos >= scores.Count || LoadScoresIterations == 0) {
 			basePos = 0;
 		}
 
@@ -640,11 +640,11 @@ public class MultiplayerController : MonoBehaviour {
 	}
 
 	void GetTopScores(string leaderboardId) {
-		MultiplayerAndroid.GetTopScores(leaderboardId, LoadScoresInterations);
+		MultiplayerAndroid.GetTopScores(leaderboardId, LoadScoresIterations);
 	}
 
 	void GetCenteredScores(string leaderboardId) {
-		MultiplayerAndroid.GetCenteredScores(leaderboardId, LoadScoresInterations);
+		MultiplayerAndroid.GetCenteredScores(leaderboardId, LoadScoresIterations);
 	}
 
 	void GetMoreScores() {
@@ -669,9 +669,8 @@ public class MultiplayerController : MonoBehaviour {
 	/// </summary>
 	static void CreateMultiplayerRace(int tier, int refTime, Opponent multiOp, RaceData raceData, bool isHalfMile) {
         nextUsedOpponent = multiOp;
-		RaceData _raceData = raceData;
 		
-		Opponent opponent = _raceData.opponent;
+		Opponent opponent = raceData.opponent;
 		
 		if (multiOp != null) {
 			opponent.name = multiOp.name;
@@ -694,12 +693,12 @@ public class MultiplayerController : MonoBehaviour {
 		instance.currentOpponent = opponent;
 		instance.currentPlayerAsOpp = MultiplayerPlayerData.OpponentCurrentPlayerFromScorePosition(GetLeaderboardIdForTier(tier, isHalfMile));
 		
-		_raceData.opponent.carParams.decalId = "random";
-		_raceData.opponent.carParams.colorId = -1;
+		raceData.opponent.carParams.decalId = "random";
+		raceData.opponent.carParams.colorId = -1;
 		instance.opponentAvatarTex = null;
 		
 		IsInMultiplayerRace = true;
-		MenuControl.instance.GoRace(_raceData);
+		MenuControl.instance.GoRace(raceData);
 	}
 
 	void InfluenceGoRace(RaceData raceData) {
@@ -709,17 +708,15 @@ public class MultiplayerController : MonoBehaviour {
 		InfluenceRaceGroup influenceRaceGroup = RaceManager.Instance.GetTierData(tier).influenceRaceGroup;
 		int raceOrderInRaceGroup = influenceRaceGroup.CurrentStep;
 		
-		int raceIndexInTier = raceOrderInRaceGroup;
 		// The tier is 1-based here, so timeSource is read at tier-1. raceTimes[0] holds the
 		// ranking race times.
-		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceIndexInTier];
+		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceOrderInRaceGroup];
 		Opponent multiOp = null;
 		// In the editor the leaderboard opponent is skipped, and the race uses raceData's own
 		// opponent name.
 		if (!Application.isEditor)
 		{
-			int basePosInLeaderboardIndex = raceIndexInTier;
-			multiOp = MultiplayerPlayerData.rankingOpponents[tier, basePosInLeaderboardIndex];
+			multiOp = MultiplayerPlayerData.rankingOpponents[tier, raceOrderInRaceGroup];
 		}
 
 		CreateMultiplayerRace(tier, refTime, multiOp, raceData, isHalfMileRace);
@@ -730,14 +727,14 @@ public class MultiplayerController : MonoBehaviour {
 		bool isHalfMileRace = false;
 
 		// Picks a leaderboard slot 0 to 9 places after the tier's start position.
-		int OpponentsPositions = startPos[tier] + GetRandomNumber();
+		int opponentPosition = startPos[tier] + GetRandomNumber();
 
 		int refTime = 0;
 
 		Opponent multiOp = null;
 		if (!Application.isEditor)
 		{
-			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 		}
 
 		int minusMod = -1 * timeSource[tier-1].raceTimes[1].targetTimesModMinus[0];
@@ -752,7 +749,7 @@ public class MultiplayerController : MonoBehaviour {
 			if (!Application.isEditor)
 			{
 				isHalfMileRace = true;
-				multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+				multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 			}
         	refTime = timeSource[tier-1].raceTimes[1].targetTimes[1];
             minusMod = -1 * timeSource[tier-1].raceTimes[1].targetTimesModMinus[1];
@@ -781,20 +778,17 @@ public class MultiplayerController : MonoBehaviour {
 	/// </summary>
 	int GetRandomNumber(int interval = 10, List<int> targetList = null) {
 
-        int interval_ = interval;
-		
-		List<int> targetList_ = targetList;
-		if (targetList_ == null || targetList_.Count >= interval_) {
-			targetList_ = new List<int>();
+		if (targetList == null || targetList.Count >= interval) {
+			targetList = new List<int>();
 		}
 		
 		int rand;
 		do {
-			rand = UnityEngine.Random.Range(0, interval_);
+			rand = UnityEngine.Random.Range(0, interval);
 		}
-		while (targetList_.Count >= interval_ || targetList_.Contains(rand));
+		while (targetList.Count >= interval || targetList.Contains(rand));
 		
-        targetList_.Add(rand);
+        targetList.Add(rand);
 
         return rand;
     }
@@ -806,15 +800,15 @@ public class MultiplayerController : MonoBehaviour {
 		LimitedRaceGroup limitedRaceGroup = RaceManager.Instance.GetTierData(tier).limitedRaceGroup;
 		int raceOrderInRaceGroup = limitedRaceGroup.CurrentStep;
 		
-		int OpponentsPositions = startPos[tier] + raceOrderInRaceGroup;
+		int opponentPosition = startPos[tier] + raceOrderInRaceGroup;
 		// The integer Random.Range excludes MaxStep.
-		OpponentsPositions = UnityEngine.Random.Range(OpponentsPositions, limitedRaceGroup.MaxStep);
+		opponentPosition = UnityEngine.Random.Range(opponentPosition, limitedRaceGroup.MaxStep);
 
 		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceOrderInRaceGroup];
 		Opponent multiOp = null;
 		if (!Application.isEditor)
 		{
-			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 		}
 
 		CreateMultiplayerRace(tier, refTime, multiOp, raceData, isHalfMileRace);
@@ -827,12 +821,12 @@ public class MultiplayerController : MonoBehaviour {
 		ModifiedRaceGroup modifiedGroup = RaceManager.Instance.GetTierData(tier).modifiedGroup;
 		int raceOrderInRaceGroup = modifiedGroup.CurrentStep;
 		
-		int OpponentsPositions = startPos[tier] + raceOrderInRaceGroup;
+		int opponentPosition = startPos[tier] + raceOrderInRaceGroup;
 		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceOrderInRaceGroup];
 		Opponent multiOp = null;
 		if (!Application.isEditor)
 		{
-			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 		}
 
 		CreateMultiplayerRace(tier, refTime, multiOp, raceData, isHalfMileRace);
@@ -845,12 +839,12 @@ public class MultiplayerController : MonoBehaviour {
 		MasterRaceGroup masterRaceGroup = RaceManager.Instance.GetTierData(tier).masterRaceGroup;
 		int raceOrderInRaceGroup = masterRaceGroup.CurrentStep;
 		
-		int OpponentsPositions = startPos[tier] + raceOrderInRaceGroup;
+		int opponentPosition = startPos[tier] + raceOrderInRaceGroup;
 		int refTime = timeSource[tier-1].raceTimes[0].targetTimes[raceOrderInRaceGroup];
 		Opponent multiOp = null;
 		if (!Application.isEditor)
 		{
-			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(OpponentsPositions, GetLeaderboardIdForTier(tier, isHalfMileRace));
+			multiOp = MultiplayerPlayerData.OpponentFromScorePosition(opponentPosition, GetLeaderboardIdForTier(tier, isHalfMileRace));
 		}
 
 		CreateMultiplayerRace(tier, refTime, multiOp, raceData, isHalfMileRace);
@@ -896,30 +890,30 @@ public class MultiplayerController : MonoBehaviour {
 
 		switch (raceData.Variant) {
 		case RaceVariant.Influence:
-			RaceData isInfluenceRaceData = raceData.Clone();
-			instance.InfluenceGoRace(isInfluenceRaceData);
+			RaceData influenceRaceData = raceData.Clone();
+			instance.InfluenceGoRace(influenceRaceData);
 			appliedMultiplayer = true;
 			break;
 		case RaceVariant.Zone:
-			RaceData isZoneRaceData = raceData.Clone();
-			Opponent isZoneOpponent = raceData.GetOpponent();
-            isZoneRaceData.opponent = isZoneOpponent;
-			instance.StreetGoRace(isZoneRaceData);
+			RaceData zoneRaceData = raceData.Clone();
+			Opponent zoneOpponent = raceData.GetOpponent();
+            zoneRaceData.opponent = zoneOpponent;
+			instance.StreetGoRace(zoneRaceData);
 			appliedMultiplayer = true;
 			break;
 		case RaceVariant.Modified:
-			RaceData isModifiedRaceData = raceData.Clone();
-			instance.ModifiedRaceGo(isModifiedRaceData);
+			RaceData modifiedRaceData = raceData.Clone();
+			instance.ModifiedRaceGo(modifiedRaceData);
 			appliedMultiplayer = true;
 			break;
 		case RaceVariant.Limited:
-			RaceData isLimitedRaceData = raceData.Clone();
-			instance.LimitedGoRace(isLimitedRaceData);
+			RaceData limitedRaceData = raceData.Clone();
+			instance.LimitedGoRace(limitedRaceData);
 			appliedMultiplayer = true;
 			break;
 		case RaceVariant.Master:
-			RaceData isMasterRaceData = raceData.Clone();
-			instance.MasterRaceGo(isMasterRaceData);
+			RaceData masterRaceData = raceData.Clone();
+			instance.MasterRaceGo(masterRaceData);
 			appliedMultiplayer = true;
 			break;
 		default:
@@ -1004,14 +998,13 @@ public class MultiplayerController : MonoBehaviour {
             int tier = RaceManager.Instance.ClampedUnlockedTier;
 			for (int i = 0; i < count; i++)
 			{
-				int pos = i;
-				MultiplayerPlayerData.rankingOpponents[1, i] = MultiplayerPlayerData.OpponentFromScorePosition(pos, LeaderboardID.Tier_1_BestTimeQuarterMile, true);
+				MultiplayerPlayerData.rankingOpponents[1, i] = MultiplayerPlayerData.OpponentFromScorePosition(i, LeaderboardID.Tier_1_BestTimeQuarterMile, true);
 			}
             if (tier >= 2)
 			{
 				for (int i = 0; i < count; i++)
 				{
-					int rand = GetRandomNumberTest();
+					int rand = GetRandomRankingPosition();
 					MultiplayerPlayerData.rankingOpponents[2, i] = MultiplayerPlayerData.OpponentFromScorePosition(rand, LeaderboardID.Tier_2_BestTimeQuarterMile, true);
 				}
 			}
@@ -1019,7 +1012,7 @@ public class MultiplayerController : MonoBehaviour {
 			{
 				for (int i = 0; i < count; i++)
 				{
-					int rand = GetRandomNumberTest();
+					int rand = GetRandomRankingPosition();
 					MultiplayerPlayerData.rankingOpponents[3, i] = MultiplayerPlayerData.OpponentFromScorePosition(rand, LeaderboardID.Tier_3_BestTimeQuarterMile, true);
 				}
 			}
@@ -1027,7 +1020,7 @@ public class MultiplayerController : MonoBehaviour {
 			{
 				for (int i = 0; i < count; i++)
 				{
-					int randPos = GetRandomNumberTest();
+					int randPos = GetRandomRankingPosition();
 					MultiplayerPlayerData.rankingOpponents[4, i] = MultiplayerPlayerData.OpponentFromScorePosition(randPos, LeaderboardID.Tier_4_BestTimeQuarterMile, true);
 				}
 			}
@@ -1035,7 +1028,7 @@ public class MultiplayerController : MonoBehaviour {
 			{
 				for (int i = 0; i < count; i++)
 				{
-					int rand = GetRandomNumberTest();
+					int rand = GetRandomRankingPosition();
 					MultiplayerPlayerData.rankingOpponents[5, i] = MultiplayerPlayerData.OpponentFromScorePosition(rand, LeaderboardID.Tier_5_BestTimeQuarterMile, true);
 				}
 			}
@@ -1047,19 +1040,19 @@ public class MultiplayerController : MonoBehaviour {
 	/// so the 24 slots of a tier repeat positions across cycles. The same list is shared across
 	/// tiers.
 	/// </summary>
-	int GetRandomNumberTest() {
+	int GetRandomRankingPosition() {
 		
-		int interval_ = 10;
+		int interval = 10;
 		
-		if (rankingRacePos == null || rankingRacePos.Count >= interval_) {
+		if (rankingRacePos == null || rankingRacePos.Count >= interval) {
 			rankingRacePos = new List<int>();
 		}
 		
 		int rand;
 		do {
-			rand = UnityEngine.Random.Range(0, interval_);
+			rand = UnityEngine.Random.Range(0, interval);
 		}
-		while (rankingRacePos.Count >= interval_ || rankingRacePos.Contains(rand));
+		while (rankingRacePos.Count >= interval || rankingRacePos.Contains(rand));
 		
 		rankingRacePos.Add(rand);
 		
