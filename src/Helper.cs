@@ -91,11 +91,6 @@ public static class Helper
 		return item;
 	}
 
-	public static string ToPrintableString(this List<string> list)
-	{
-		return "[" + string.Join(", ", list.ToArray()) + "]";
-	}
-
 	public static int ToBit(this bool value)
 	{
 		return value ? 1 : 0;
